@@ -1,0 +1,11 @@
+using System.Threading.Tasks;
+namespace CyveRo.Mobile.Core.Interfaces
+{
+    /// <summary>
+    /// Runs the app upgrade.
+    /// </summary>
+    public interface IUpgradeService
+    {
+        Task Upgrade();
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Globalization;
+using VELRIVIA.Common.Interfaces;
+using VELRIVIA.Common.Models;
+using CyveRo.Mobile.Core.Helpers;
+using CyveRo.Mobile.Core.Interfaces;
+namespace CyveRo.Mobile.Core.Models
+{
+    [TypeToUrl("WSRecipient")]
+    public class BackOfficeRecipient : BackOfficeRecipientMobile<BackOfficeRecipientBody>,IBusinessEntity, IDeltaSyncItem
+    {
+        #region Constructors and Destructors
+
+        public BackOfficeRecipient()
+        {
+        }
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Equality and hash code rest only on Id, so two recipients with the same Id count as one
+        /// in sets and dictionaries.
+        /// </summary>
+        public override Boolean Equals(Object obj)
+        {
+            var tmp = obj as BackOfficeRecipient;
+            if (tmp == null)
+            {
+                return false;
+            }
+            // Throws if this Id is null.
+            return this.Id.Equals(tmp.Id);
+        }
+
+        public override Int32 GetHashCode()
+        {
+            return this.Id.GetHashCode();
+        }
+
+        public override String ToString()
+        {
+            // Shows "LastName - FirstName" when either name is present, for example "Doe - " with
+            // only a last name; otherwise "--".
+            if (!String.IsNullOrEmpty(this.FirstName)  || !String.IsNullOrEmpty(this.LastName))
+            {
+                return String.Format(CultureInfo.CurrentCulture, "{0} - {1}", this.LastName, this.FirstName);
+            }
+            else
+            {
+                return "--";
+            }
+        }
+        #endregion
+
+        #region Properties
+
+        String IBusinessEntity.Id { get => this.Id; set => this.Id = value; }
+        #endregion
+    }
+}

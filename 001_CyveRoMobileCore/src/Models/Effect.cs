@@ -1,0 +1,47 @@
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
+using CyveRo.Mobile.Core.Helpers;
+
+namespace CyveRo.Mobile.Core.Models
+{
+    /// <summary>
+    /// Implements the effect business entity for mobile applications.
+    /// </summary>
+    [TypeToUrl("WSEffect")]
+    public class Effect : EffectMobile, IBusinessEntity
+    {
+        public Effect()
+            : base()
+        {
+        }
+
+        /// <summary>
+        /// Equality rests on Id alone; Value is ignored.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            Effect ec = obj as Effect;
+            if (ec == null)
+            {
+                return false;
+            }
+            // Expects a non-null Id on this instance; the comparison is ordinal and
+            // case-sensitive.
+            return Id.Equals(ec.Id);
+        }
+
+        public override int GetHashCode()
+        {
+            // Expects a non-null Id, consistent with Equals.
+            return Id.GetHashCode();
+        }
+
+        /// <summary>
+        /// Shows "-" when Value is null or empty, so lists never show a blank entry.
+        /// </summary>
+        public override string ToString()
+        {
+            return string.IsNullOrEmpty(Value) ? "-" : Value;
+        }
+    }
+}

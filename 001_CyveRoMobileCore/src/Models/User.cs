@@ -1,0 +1,49 @@
+using System;
+using System.Globalization;
+using VELRIVIA.Common.Interfaces;
+using VELRIVIA.Common.Models;
+using CyveRo.Mobile.Core.Helpers;
+namespace CyveRo.Mobile.Core.Models
+{
+    [TypeToUrl("WSUser")]
+    public class User : UserMobile, IBusinessEntity
+    {
+        #region Constructors and Destructors
+
+        public User()
+        {
+        }
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Users are equal when their Ids match; a null Id throws.
+        /// </summary>
+        public override Boolean Equals(Object obj)
+        {
+            var tmp = obj as User;
+
+            if (tmp == null)
+            {
+                return false;
+            }
+
+            return this.Id.Equals(tmp.Id);
+        }
+
+        public override int GetHashCode()
+        {
+            return this.Id.GetHashCode();
+        }
+
+        /// <summary>
+        /// Always formats both names, so a user without names shows " - " rather than "--".
+        /// </summary>
+        public override String ToString()
+        {
+            return string.Format(CultureInfo.CurrentCulture, "{0} - {1}", this.LastName?? string.Empty, this.FirstName?? string.Empty);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+using VELRIVIA.Common.Interfaces;
+using VELRIVIA.Common.Models;
+
+namespace CyveRo.Mobile.Core.Models
+{
+    /// <summary>
+    /// Work order task usable as a business entity.
+    /// </summary>
+    public class WOTask : BackOfficeWorkOrderTaskMobile, IBusinessEntity
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using VELRIVIA.Common.Interfaces;
+using VELRIVIA.Common.Models;
+
+namespace CyveRo.Mobile.Core.Models
+{
+    /// <summary>
+    /// Work report task usable as a business entity.
+    /// </summary>
+    public class WRTask : AppWorkReportTaskMobile, IBusinessEntity
+    {
+    }
+}

@@ -1,0 +1,35 @@
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
+using CyveRo.Mobile.Core.Helpers;
+using CyveRo.Mobile.Core.Interfaces;
+
+namespace CyveRo.Mobile.Core.Models
+{
+    /// <summary>
+    /// Equality and hash use Id. Equals follows the back-office string rule, while GetHashCode uses
+    /// the default string hash.
+    /// </summary>
+    [TypeToUrl("WSWorkRequestTitle")]
+    public class WorkRequestTitle : WorkRequestTitleMobile, IBusinessEntity
+    {
+        #region PUBLIC METHODS
+        public override bool Equals(object obj)
+        {
+            WorkRequestTitle receivedState = obj as WorkRequestTitle;
+            if (receivedState != null)
+            {
+                return StringHelper.StringAreBackOfficeEqual(this.Id, receivedState.Id);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Id must not be null here.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            return this.Id.GetHashCode();
+        }
+        #endregion
+    }
+}

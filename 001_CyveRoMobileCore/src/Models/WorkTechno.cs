@@ -1,0 +1,44 @@
+using System;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
+using CyveRo.Mobile.Core.Helpers;
+
+namespace CyveRo.Mobile.Core.Models
+{
+    #region ENTITY
+    /// <summary>
+    /// Equality and hash use Id alone. Id must not be null.
+    /// </summary>
+    [TypeToUrl("WSWorkTechno")]
+    public class WorkTechno : WorkOrderTechnologyMobile, IBusinessEntity
+    {
+        #region PUBLIC METHODS
+        public override bool Equals(object obj)
+        {
+            WorkTechno receivedTechno = obj as WorkTechno;
+            if (receivedTechno == null)
+            {
+                return false;
+            }
+            else
+            {
+                return this.Id.Equals(receivedTechno.Id);
+            }
+        }
+
+        public override int GetHashCode()
+        {
+            return this.Id.GetHashCode();
+        }
+
+        /// <summary>
+        /// Shows "--" when Value is null or empty.
+        /// </summary>
+        public override string ToString()
+        {
+            return !string.IsNullOrEmpty(Value) ? Value : "--";
+        }
+        #endregion
+    }
+    #endregion
+}

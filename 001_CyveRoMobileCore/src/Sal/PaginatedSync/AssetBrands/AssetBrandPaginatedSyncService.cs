@@ -1,0 +1,112 @@
+using CyveRo.Mobile.Core.Interfaces;
+using CyveRo.Mobile.Core.Models;
+using CyveRo.Mobile.Core.Resources;
+using MvvmCross.Base;
+using MvvmCross.Logging;
+using MvvmCross.Plugin.Messenger;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetBrands
+{
+    /// <summary>
+    /// Sync service for asset brands: downloads the whole list in one request and applies saves and
+    /// deletes to the local store.
+    /// </summary>
+    public class AssetBrandPaginatedSyncService : PaginatedSyncService<BackOfficeAssetBrand, AssetBrandSyncItemResult>
+    {
+        private readonly IDBService dbService;
+        private readonly ITypeToUrlService typeToUrlService;
+        protected override bool DisplayProgress { get; set; } = false;
+
+        public AssetBrandPaginatedSyncService(IDeltaSyncService<BackOfficeAssetBrand> deltaSyncService,
+            IBackOfficeComparisonService<BackOfficeAssetBrand> backOfficeComparison,
+            ISyncWithChildsService<BackOfficeAssetBrand, AssetBrandSyncItemResult> syncService,
+            IBackOfficeComFactory backOfficeComFactory,
+            IProgressView progressView,
+            IMvxLogProvider mvxLogProvider,
+            ITypeToUrlService typeToUrlService,
+            IDBService dbService,
+            IMvxMessenger mvxMessenger,
+            IMvxMainThreadAsyncDispatcher mvxMainThreadAsyncDispatcher)
+            : base(deltaSyncService, backOfficeComparison, syncService, backOfficeComFactory, progressView, mvxLogProvider, mvxMainThreadAsyncDispatcher, mvxMessenger)
+        {
+
+            this.typeToUrlService = typeToUrlService;
+            this.dbService = dbService;
+        }
+
+        protected override bool CanSyncDiff => false;
+
+        /// <summary>
+        /// With Paginated false the page size is not used to split the download.
+        /// </summary>
+        protected override int PageSize => 2000;
+
+        protected override bool Paginated => false;
+
+        protected override async Task DeleteItems(IList<string> ids)
+        {
+            await dbService.DeleteAssetBrandsAsync(ids);
+        }
+
+        protected override async Task<IDictionary<string, BackOfficeAssetBrand>> GetItemsWithChilds()
+        {
+            IList<BackOfficeAssetBrand> AssetBrands = await dbService.GetAssetBrandsWithChilds();
+            // ToDictionary throws if two stored brands share an Id, so local Ids must be unique.
+            return AssetBrands.ToDictionary(x => x.Id);
+        }
+
+        /// <summary>
+        /// The date, start and count arguments are ignored; the same full-list URL is always
+        /// returned.
+        /// </summary>
+        protected override Uri GetItemUrl(DateTime notModifiedAfterDate, int start, int count)
+        {
+            var wendpoint = typeToUrlService.GetFullUrl<BackOfficeAssetBrand>();
+            return wendpoint;
+        }
+
+        protected override async Task<BackOfficeAssetBrand> GetItemWithChilds(string id)
+        {
+            BackOfficeAssetBrand item = await dbService.GetAssetBrandWithChilds(id);
+            return item;
+        }
+
+        /// <summary>
+        /// Saves, record deletes and body deletes run inside one transaction so the local copy is
+        /// never left half updated.
+        /// </summary>
+        protected override async Task SaveSyncResult(AssetBrandSyncItemResult syncItemResult)
+        {
+            // A null result means there is nothing to apply, and no transaction is opened.
+            if (syncItemResult == null)
+                return;
+
+            dbService.StartTransaction();
+
+            // Each step is skipped when its list is empty, so an empty result only opens and
+            // commits an empty transaction.
+            if (syncItemResult.ToSave?.Count > 0)
+            {
+                MvxLog.Trace("Will save {0} BackOfficeAssetBrand", syncItemResult.ToSave.Count);
+                await dbService.SaveAssetBrandsAsync(syncItemResult.ToSave);
+            }
+
+            if (syncItemResult.ToDelete?.Count > 0)
+            {
+                MvxLog.Trace("Will Delete {0} BackOfficceAssetBrand", syncItemResult.ToDelete.Count);
+                await dbService.DeleteAssetBrandsAsync(syncItemResult.ToDelete);
+            }
+            if (syncItemResult.ToDeleteBodies?.Count > 0)
+            {
+                MvxLog.Trace("Will Delete {0} BackOfficeAssetBrandBody", syncItemResult.ToDeleteBodies.Count);
+                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+            }
+            // If any awaited call above throws, Commit is not reached.
+            dbService.Commit();
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using CyveRo.Mobile.Core.Interfaces;
+using CyveRo.Mobile.Core.Models;
+using MvvmCross.Base;
+using MvvmCross.Logging;
+using MvvmCross.Plugin.Messenger;
+
+namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetModels
+{
+    /// <summary>
+    /// Syncs asset models from the back office into the local database, together with their bodies,
+    /// as one full list rather than page by page.
+    /// </summary>
+    public class AssetModelPaginatedSyncService : PaginatedSyncService<BackOfficeAssetModel, AssetModelSyncItemResult>
+    {
+        private readonly IDBService dbService;
+        private readonly ITypeToUrlService typeToUrlService;
+
+        protected override bool DisplayProgress { get; set; } = false;
+
+        /// <summary>
+        /// The base class drives the fetch, compare and merge cycle; this class supplies the URL,
+        /// the local reads and the database writes.
+        /// </summary>
+        public AssetModelPaginatedSyncService(IDeltaSyncService<BackOfficeAssetModel> deltaSyncService, IBackOfficeComparisonService<BackOfficeAssetModel> backOfficeComparison, ISyncWithChildsService<BackOfficeAssetModel, AssetModelSyncItemResult> syncService, IBackOfficeComFactory backOfficeComFactory, IProgressView progressView, IMvxLogProvider mvxLogProvider, ITypeToUrlService typeToUrlService, IDBService dbService, IMvxMessenger mvxMessenger, IMvxMainThreadAsyncDispatcher mvxMainThreadAsyncDispatcher) : base(deltaSyncService, backOfficeComparison, syncService, backOfficeComFactory, progressView, mvxLogProvider, mvxMainThreadAsyncDispatcher, mvxMessenger)
+        {
+            this.typeToUrlService = typeToUrlService;
+            this.dbService = dbService;
+        }
+
+        protected override bool CanSyncDiff
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        protected override int PageSize
+        {
+            get
+            {
+                return 2000;
+            }
+        }
+
+        protected override bool Paginated
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        protected override async Task DeleteItems(IList<string> ids)
+        {
+            await dbService.DeleteAssetModelsAsync(ids);
+        }
+
+        protected override Uri GetItemCountUrl(DateTime notModifiedAfterDate)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// Keys every local asset model by Id. ToDictionary throws if two rows share an Id or an Id
+        /// is null.
+        /// </summary>
+        protected override async Task<IDictionary<string, BackOfficeAssetModel>> GetItemsWithChilds()
+        {
+            var AssetModels = await dbService.GetAssetModelsWithChilds();
+            return AssetModels.ToDictionary(x => x.Id);
+        }
+
+        /// <summary>
+        /// The date, start and count are ignored: the URL is the same for every call, which matches
+        /// Paginated being false.
+        /// </summary>
+        protected override Uri GetItemUrl(DateTime notModifiedAfterDate, int start, int count)
+        {
+            var url = typeToUrlService.GetFullUrl<BackOfficeAssetModel>();
+            return url;
+        }
+
+        protected override async Task<BackOfficeAssetModel> GetItemWithChilds(string id)
+        {
+            var item = await dbService.GetAssetModelWithChilds(id);
+            return item;
+        }
+
+        protected override async Task SaveSyncResult(AssetModelSyncItemResult syncItemResult)
+        {
+            if (syncItemResult == null)
+                return;
+
+            // Saves, deletes and body deletions run inside one transaction so a sync result is
+            // applied as a whole. If a call throws, Commit is never reached.
+            dbService.StartTransaction();
+
+            if (syncItemResult.ToSave?.Count() > 0)
+            {
+                MvxLog.Trace($"Will save {syncItemResult.ToSave.Count} BackOfficeAssetModel");
+                await dbService.SaveAssetModelsAsync(syncItemResult.ToSave);
+            }
+
+            if (syncItemResult.ToDelete?.Count() > 0)
+            {
+                MvxLog.Trace($"Will Delete {syncItemResult.ToDelete.Count} BackOfficceAssetModel");
+                await dbService.DeleteAssetModelsAsync(syncItemResult.ToDelete);
+            }
+
+            // Bodies are deleted as rows in their own right, since a saved model no longer lists
+            // the bodies removed from it.
+            if (syncItemResult.ToDeleteBodies?.Count() > 0)
+            {
+                MvxLog.Trace($"Will Delete {syncItemResult.ToDeleteBodies.Count} BackOfficeAssetModelBody");
+                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+            }
+
+            dbService.Commit();
+        }
+    }
+}
