@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using Zxcvbn_cs;
+using Zxcvbn;
 
 namespace PasswordHelper
 {
@@ -25,7 +25,7 @@ namespace PasswordHelper
             {
                 // The empty list means no user-specific words are added to the strength check, so
                 // the name only counts through the exact comparison below.
-                var passwordService = Zxcvbn.MatchPassword(password, new List<string>(), default(CancellationToken));
+                var passwordService = Zxcvbn.Zxcvbn.MatchPassword(password, new List<string>());
                 int score = passwordService.Score;
 
                 // The name check ignores case only, so "Alice" equals "ALICE" but "alice1" passes.
