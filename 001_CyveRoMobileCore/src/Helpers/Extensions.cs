@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using VELRIVIA.Common;
-using VELRIVIA.Common.Enums;
-using VELRIVIA.Common.Interfaces;
+using DMA.Common;
+using DMA.Common.Enums;
+using DMA.Common.Interfaces;
 
 namespace CyveRo.Mobile.Core.Helpers
 {

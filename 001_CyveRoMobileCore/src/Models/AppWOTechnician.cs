@@ -1,6 +1,6 @@
 using System;
-using VELRIVIA.Common.Interfaces;
-using VELRIVIA.Common.Models;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
 using CyveRo.Mobile.Core.ViewModels.Common;
 namespace CyveRo.Mobile.Core.Models
 {

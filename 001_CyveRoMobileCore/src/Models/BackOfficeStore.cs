@@ -1,8 +1,8 @@
 using System;
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
-using VELRIVIA.Common.Interfaces;
-using VELRIVIA.Common.Models;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
 namespace CyveRo.Mobile.Core.Models
 {
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
-using VELRIVIA.Common;
-using VELRIVIA.Common.Interfaces;
+using DMA.Common;
+using DMA.Common.Interfaces;
 using CyveRo.Mobile.Core.Helpers;
 namespace CyveRo.Mobile.Core.Models
 {

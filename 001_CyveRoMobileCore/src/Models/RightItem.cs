@@ -1,6 +1,6 @@
 using System;
-using VELRIVIA.Common.Interfaces;
-using VELRIVIA.Common.Models;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
 using CyveRo.Mobile.Core.Helpers;
 using Newtonsoft.Json;
 using SQLite;
@@ -14,14 +14,14 @@ namespace CyveRo.Mobile.Core.Models
         /// <summary>
         /// Cache for the identifier derived from Id; null means not yet computed.
         /// </summary>
-        private VELRIVIA.Common.Enums.ControlIdentifier? controlIdentifier;
+        private DMA.Common.Enums.ControlIdentifier? controlIdentifier;
         #endregion
 
         #region Public Properties
 
         [JsonIgnore]
         [Ignore]
-        public VELRIVIA.Common.Enums.ControlIdentifier ControlIdentifier
+        public DMA.Common.Enums.ControlIdentifier ControlIdentifier
         {
             get
             {
@@ -29,7 +29,7 @@ namespace CyveRo.Mobile.Core.Models
                 if (!this.controlIdentifier.HasValue)
                 {
                     // An empty or null Id maps to None without calling the converter.
-                    this.controlIdentifier = !String.IsNullOrEmpty(this.Id) ? this.Id.BackofficeCodeToControlIdentifier() : VELRIVIA.Common.Enums.ControlIdentifier.None;
+                    this.controlIdentifier = !String.IsNullOrEmpty(this.Id) ? this.Id.BackofficeCodeToControlIdentifier() : DMA.Common.Enums.ControlIdentifier.None;
                 }
                 return this.controlIdentifier.Value;
             }

@@ -1,7 +1,7 @@
 using System;
-using VELRIVIA.Common.Enums;
-using VELRIVIA.Common.Interfaces;
-using VELRIVIA.Common.Models;
+using DMA.Common.Enums;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
 using CyveRo.Mobile.Core.Helpers;
 using Newtonsoft.Json;
 using SQLite;
@@ -15,8 +15,8 @@ namespace CyveRo.Mobile.Core.Models
         /// <summary>
         /// Caches for codes derived from DocumentName and Value; null means recompute on next read.
         /// </summary>
-        private VELRIVIA.Common.Enums.RightDocumentCode? documentCode;
-        private VELRIVIA.Common.Enums.RightDocumentTypes? rightCode;
+        private DMA.Common.Enums.RightDocumentCode? documentCode;
+        private DMA.Common.Enums.RightDocumentTypes? rightCode;
         #endregion
 
         #region Public Properties

@@ -1,5 +1,5 @@
 using System;
-using VELRIVIA.Common.Interfaces;
+using DMA.Common.Interfaces;
 using SQLite;
 namespace CyveRo.Mobile.Core.Models
 {

@@ -1,5 +1,5 @@
-using VELRIVIA.Common.Interfaces;
-using VELRIVIA.Common.Models;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
 using CyveRo.Mobile.Core.Helpers;
 namespace CyveRo.Mobile.Core.Models
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using VELRIVIA.Common.Interfaces;
-using VELRIVIA.Common.Models;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
 using CyveRo.Mobile.Core.Helpers;
 namespace CyveRo.Mobile.Core.Models
 {

@@ -1,5 +1,5 @@
-using VELRIVIA.Common.Interfaces;
-using VELRIVIA.Common.Models;
+using DMA.Common.Interfaces;
+using DMA.Common.Models;
 
 namespace CyveRo.Mobile.Core.Models
 {

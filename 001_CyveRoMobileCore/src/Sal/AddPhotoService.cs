@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using CyveRo.Mobile.Core.Interfaces;
-using VELRIVIA.Common.Enums;
+using DMA.Common.Enums;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Logging;

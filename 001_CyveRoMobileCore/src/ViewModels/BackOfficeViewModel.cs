@@ -1,8 +1,8 @@
 #region
 
-using VELRIVIA.Common.Enums;
-using VELRIVIA.Common.Errors;
-using VELRIVIA.Common.Format;
+using DMA.Common.Enums;
+using DMA.Common.Errors;
+using DMA.Common.Format;
 using CyveRo.Mobile.Core.Helpers;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using VELRIVIA.Common;
+using DMA.Common;
 using CyveRo.Mobile.Core.Exceptions;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.ViewModels.Common;

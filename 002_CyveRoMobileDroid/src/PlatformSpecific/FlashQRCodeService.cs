@@ -5,7 +5,7 @@ using Microsoft.Extensions.Logging;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 using System.Threading.Tasks;
-using ENumLabel = VELRIVIA.Common.Enums.Label;
+using ENumLabel = DMA.Common.Enums.Label;
 
 namespace CyveRo.Mobile.Droid.PlatformSpecific
 {

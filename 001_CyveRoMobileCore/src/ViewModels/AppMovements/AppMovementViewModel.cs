@@ -7,7 +7,7 @@ using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels.AppMovements.Common;
 using CyveRo.Mobile.Core.ViewModels.Common;
-using VELRIVIA.Common.Enums;
+using DMA.Common.Enums;
 using MvvmCross;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;

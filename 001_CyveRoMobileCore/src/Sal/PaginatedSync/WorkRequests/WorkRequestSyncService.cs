@@ -4,18 +4,18 @@ using CyveRo.Mobile.Core.Interfaces.Api;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.Services;
 using CyveRo.Mobile.Core.Services.UserStore;
-using VELRIVIA.Common;
-using VELRIVIA.Common.ViewModels;
+using DMA.Common;
+using DMA.Common.ViewModels;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using Xamarin.Essentials;
-using VELRIVIA.Common.Models.DTOs;
-using VELRIVIA.Common.ConnexionServices;
+using DMA.Common.Models.DTOs;
+using DMA.Common.ConnexionServices;
 using CyveRo.Mobile.Core.ModelsAbstractClass;
-using VELRIVIA.Common.Models;
+using DMA.Common.Models;
 
 namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
 {

@@ -33,7 +33,7 @@ namespace CyveRo.Mobile.Shared
             logger.LogTrace("Testing => " + url);
 
             // Stays null when the request completes, whatever the HTTP status.
-            var err = default(VELRIVIA.Common.Errors.IGmError);
+            var err = default(DMA.Common.Errors.IGmError);
 
             // The DNS lookup runs only for host names; IP-literal URLs skip straight to the
             // request.
@@ -82,12 +82,12 @@ namespace CyveRo.Mobile.Shared
                 return true;
 
             // Refere to errors dictionnary code
-            if (err.ErrorType == VELRIVIA.Common.Errors.GmErrorType.COMM)
+            if (err.ErrorType == DMA.Common.Errors.GmErrorType.COMM)
             {
                 // Only COMM NOT_READY and COMM SSL mean unreachable. Every other mapped error
                 // falls through and returns true.
-                if (err.ErrorSubtype == VELRIVIA.Common.Errors.GmErrorSubtype.NOT_READY  // The server can't response to the request
-                   || err.ErrorSubtype == VELRIVIA.Common.Errors.GmErrorSubtype.SSL)  // Ssl certificat error
+                if (err.ErrorSubtype == DMA.Common.Errors.GmErrorSubtype.NOT_READY  // The server can't response to the request
+                   || err.ErrorSubtype == DMA.Common.Errors.GmErrorSubtype.SSL)  // Ssl certificat error
                     return false;
             }
 

@@ -4,8 +4,8 @@ namespace CyveRo.Mobile.Shared
 {
 #nullable enable
 
-    using VELRIVIA.Common.Enums;
-    using VELRIVIA.Common.Errors;
+    using DMA.Common.Enums;
+    using DMA.Common.Errors;
     using CyveRo.Mobile.Core.Exceptions;
     using CyveRo.Mobile.Core.Helpers;
     using Java.Security.Cert;
