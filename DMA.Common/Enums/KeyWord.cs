@@ -1,0 +1,11 @@
+namespace DMA.Common.Enums
+{
+    /// <summary>
+    /// Key words of the statements that drive the action menus.
+    /// </summary>
+    public enum KeyWord
+    {
+        NONE,
+        NOT
+    }
+}
