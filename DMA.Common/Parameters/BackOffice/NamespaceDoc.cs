@@ -1,0 +1,10 @@
+namespace DMA.Common.Parameters.BackOffice
+{
+    /// <summary>
+    /// Namespace of the library's back-office parameters. The app imports it but uses none of its types, so only
+    /// this marker is written here to keep the namespace in existence.
+    /// </summary>
+    internal static class NamespaceDoc
+    {
+    }
+}

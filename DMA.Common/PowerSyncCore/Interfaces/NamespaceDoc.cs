@@ -1,0 +1,10 @@
+namespace DMA.Common.PowerSyncCore.Interfaces
+{
+    /// <summary>
+    /// Namespace of the library's synchronisation interfaces. The app imports it but uses none of its types, so only
+    /// this marker is written here to keep the namespace in existence.
+    /// </summary>
+    internal static class NamespaceDoc
+    {
+    }
+}
