@@ -1,0 +1,26 @@
+using SQLite;
+
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Link between an asset model and a body (organisational unit) that can use it.
+    /// </summary>
+    public class BackOfficeAssetModelBody
+    {
+        /// <summary>
+        /// Identifier of the link; primary key of its table.
+        /// </summary>
+        [PrimaryKey]
+        public string Id { get; set; }
+
+        /// <summary>
+        /// Identifier of the asset model.
+        /// </summary>
+        public string AssetModelId { get; set; }
+
+        /// <summary>
+        /// Identifier of the body.
+        /// </summary>
+        public string BodyId { get; set; }
+    }
+}

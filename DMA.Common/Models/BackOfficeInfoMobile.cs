@@ -1,0 +1,36 @@
+using SQLite;
+
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Version and database of the back office the device is connected to.
+    /// </summary>
+    public class BackOfficeInfoMobile
+    {
+        /// <summary>
+        /// Identifier of the row; primary key of its table.
+        /// </summary>
+        [PrimaryKey]
+        public string Id { get; set; }
+
+        /// <summary>
+        /// Version of the back office.
+        /// </summary>
+        public string BackOfficeVersion { get; set; }
+
+        /// <summary>
+        /// Name of the back-office database.
+        /// </summary>
+        public string BackOfficeDatabaseName { get; set; }
+
+        /// <summary>
+        /// Type of the back-office database.
+        /// </summary>
+        public string BackOfficeDatabaseType { get; set; }
+
+        /// <summary>
+        /// Version of the back-office database.
+        /// </summary>
+        public string BackOfficeDatabaseVersion { get; set; }
+    }
+}
