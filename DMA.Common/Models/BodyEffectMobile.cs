@@ -1,0 +1,26 @@
+using SQLite;
+
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Link between an organisational body and a failure effect.
+    /// </summary>
+    public class BodyEffectMobile
+    {
+        /// <summary>
+        /// Back-office identifier of the link; primary key of the row.
+        /// </summary>
+        [PrimaryKey]
+        public string Id { get; set; }
+
+        /// <summary>
+        /// Identifier of the body.
+        /// </summary>
+        public string BodyId { get; set; }
+
+        /// <summary>
+        /// Identifier of the effect.
+        /// </summary>
+        public string EffectId { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+using SQLite;
+
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Link between an organisational body and a work type.
+    /// </summary>
+    public class BodyWorkTypeMobile
+    {
+        /// <summary>
+        /// Back-office identifier of the link; primary key of the row.
+        /// </summary>
+        [PrimaryKey]
+        public string Id { get; set; }
+
+        /// <summary>
+        /// Identifier of the body.
+        /// </summary>
+        public string RefBody { get; set; }
+
+        /// <summary>
+        /// Identifier of the work type.
+        /// </summary>
+        public string RefWorkType { get; set; }
+    }
+}

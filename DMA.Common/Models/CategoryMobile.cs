@@ -1,0 +1,9 @@
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Labour category.
+    /// </summary>
+    public class CategoryMobile : BaseMobile
+    {
+    }
+}

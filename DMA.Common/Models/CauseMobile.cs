@@ -1,0 +1,9 @@
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Failure cause.
+    /// </summary>
+    public class CauseMobile : BaseMobile
+    {
+    }
+}

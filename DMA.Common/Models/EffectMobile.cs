@@ -1,0 +1,9 @@
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Failure effect.
+    /// </summary>
+    public class EffectMobile : BaseMobile
+    {
+    }
+}

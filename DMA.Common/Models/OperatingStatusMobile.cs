@@ -1,0 +1,9 @@
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Operating status of an asset or component.
+    /// </summary>
+    public class OperatingStatusMobile : BaseMobile
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Remedy applied to a failure.
+    /// </summary>
+    public class RemedyMobile : BaseMobile
+    {
+    }
+}

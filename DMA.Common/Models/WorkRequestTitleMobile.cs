@@ -1,0 +1,9 @@
+namespace DMA.Common.Models
+{
+    /// <summary>
+    /// Predefined title of a work request.
+    /// </summary>
+    public class WorkRequestTitleMobile : BaseMobile
+    {
+    }
+}
