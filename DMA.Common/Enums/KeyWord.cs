@@ -6,6 +6,8 @@ namespace DMA.Common.Enums
     public enum KeyWord
     {
         NONE,
-        NOT
+        NOT,
+        AND,
+        OR
     }
 }

@@ -22,7 +22,7 @@ namespace DMA.Common.Format
         /// <summary>
         /// Back-office product.
         /// </summary>
-        public Product? ProductName { get; set; }
+        public Product ProductName { get; set; }
 
         /// <summary>
         /// Protocol of the server address, "http" or "https".
