@@ -11,7 +11,7 @@ namespace DMA.Common.Models
         public bool ConversionOk { get; set; }
 
         /// <summary>
-        /// Identifier (code) of the work order created.
+        /// Code of the work order created.
         /// </summary>
         public string RefWo { get; set; }
     }
