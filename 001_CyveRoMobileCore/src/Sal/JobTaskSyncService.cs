@@ -1,0 +1,31 @@
+using DMA.Common.Models;
+
+namespace CyveRo.Mobile.Core.Sal
+{
+    /// <summary>
+    /// Copies a job (a group of tasks) from the back office onto the local copy: the fields the
+    /// job comparison looks at, code, description, id and the task list.
+    /// </summary>
+    public class JobTaskSyncService<TJobTask> : SyncService<TJobTask> where TJobTask : WorkOrderJob
+    {
+        /// <summary>
+        /// Returns false and copies nothing when the source is null; the target must then not be
+        /// null. The target takes the source's task list instance.
+        /// </summary>
+        public override bool SyncBaseProperties(TJobTask sourceInstance, TJobTask targetInstance)
+        {
+            SourceInstance = sourceInstance;
+            TargetInstance = targetInstance;
+            if (SourceInstance == null)
+            {
+                return false;
+            }
+
+            TargetInstance.Code = SourceInstance.Code;
+            TargetInstance.Description = SourceInstance.Description;
+            TargetInstance.Id = SourceInstance.Id;
+            TargetInstance.JobTasks = SourceInstance.JobTasks;
+            return true;
+        }
+    }
+}

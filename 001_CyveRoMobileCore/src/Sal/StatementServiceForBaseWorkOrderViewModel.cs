@@ -1,0 +1,24 @@
+using DMA.Common.Enums;
+using DMA.Common.Interfaces;
+using CyveRo.Mobile.Core.Interfaces;
+
+namespace CyveRo.Mobile.Core.Sal
+{
+    /// <summary>
+    /// Supplies the base statement service with property evaluators for the work order view
+    /// models.
+    /// </summary>
+    public class StatementServiceForBaseWorkOrderViewModel : StatementService<IMobileWorkOrderBaseViewModelProperties, WorkOrderBaseViewModelProperties>
+    {
+        public StatementServiceForBaseWorkOrderViewModel(IMessageDialog messageDialog, ITranslationsService transService, ILogsService logsService) : base(messageDialog, transService, logsService)
+        { }
+
+        /// <summary>
+        /// A new evaluator is built on every call, bound to the current ViewModel.
+        /// </summary>
+        protected override IStatementAble GetPropertySubClass(WorkOrderBaseViewModelProperties statement)
+        {
+            return new PropertyOfWorkOrderBaseViewModel(ViewModel, statement);
+        }
+    }
+}
