@@ -1,6 +1,5 @@
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Models.Sync;
 using DMA.Common.LiveSql;
 using SQLite;
 using System;

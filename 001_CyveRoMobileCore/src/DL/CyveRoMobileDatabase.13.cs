@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using SQLite;
-using CyveRo.Mobile.Core.Entities;
 using CyveRo.Mobile.Core.Models;
-using static CyveRo.Mobile.Core.Entities.ChangedModel;
-using static CyveRo.Mobile.Core.Entities.ProxyModel;
 
 namespace CyveRo.Mobile.Core.DL
 {

@@ -8,7 +8,7 @@ using MvvmCross.Logging;
 using SQLite;
 
 using CyveRo.Mobile.Core.Exceptions;
-using CyveRo.Mobile.Core.Extensions;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 

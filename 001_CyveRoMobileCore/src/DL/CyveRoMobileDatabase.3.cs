@@ -16,7 +16,6 @@ using DMA.Common;
 using DMA.Common.Helpers;
 using DMA.Common.Models;
 using DMA.Common.Models.StaticData;
-using CyveRo.Mobile.Core.Database;
 using MvvmCross.Logging;
 using System.Reflection;
 

@@ -1,5 +1,4 @@
 using DMA.Common.Models.Inventory;
-using CyveRo.Mobile.Core.Enums;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Logging;

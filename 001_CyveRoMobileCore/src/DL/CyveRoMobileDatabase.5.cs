@@ -1,4 +1,4 @@
-using CyveRo.Mobile.Core.Helpers.Extensions;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using DMA.Common.ClientConfig;

@@ -4,7 +4,7 @@ using DMA.Common.Models;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Logging;
-using CyveRo.Mobile.Core.Extensions;
+using CyveRo.Mobile.Core.Helpers;
 using SQLite;
 using System;
 using System.Collections.Generic;

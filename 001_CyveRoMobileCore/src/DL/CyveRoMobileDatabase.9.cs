@@ -1,5 +1,4 @@
 using DMA.Common.ModelsAbstractClass;
-using CyveRo.Mobile.Core.DL.Abstractions;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross;

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
-using CyveRo.Mobile.Core.Models.WebserviceApi;
 using CyveRo.Mobile.Core.Helpers;
 
 namespace CyveRo.Mobile.Core.DL

@@ -1,4 +1,3 @@
-using CyveRo.Mobile.Core.ViewModels.WorkRequests.NewWorkRequest;
 using DMA.Common.Enums;
 
 namespace CyveRo.Mobile.Core.Helpers

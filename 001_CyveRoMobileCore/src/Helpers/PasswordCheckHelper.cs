@@ -1,5 +1,5 @@
 using System;
-using CyveRo.Password;
+using PasswordHelper;
 
 namespace CyveRo.Mobile.Core.Helpers
 {
@@ -15,7 +15,7 @@ namespace CyveRo.Mobile.Core.Helpers
             {
                 // The checker takes the password first and the login second, the reverse of this
                 // method's order.
-                return PasswordHelper.CheckPassword.IsPasswordValid(password,login);
+                return PasswordHelper.CheckPassword.IsPasswordValid(password, login, 8);
             }
             catch (Exception)
             {

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Services;
 using DMA.Common.Models;
 
 namespace CyveRo.Mobile.Core.Interfaces

@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using CyveRo.Mobile.Core.Services;
 using DMA.Common.Models;
 
 namespace CyveRo.Mobile.Core.Interfaces

@@ -4,6 +4,7 @@ using DMA.Common.Models;
 using Newtonsoft.Json;
 using DMA.Common.Models.Symbol;
 using CyveRo.Mobile.Core.Sal;
+using CyveRo.Mobile.Core.Helpers;
 
 namespace CyveRo.Mobile.Core.Models
 {

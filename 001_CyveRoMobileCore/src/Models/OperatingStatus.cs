@@ -4,6 +4,7 @@ using DMA.Common.Models;
 using DMA.Common.Models.Symbol;
 using DMA.Common.Services.Abstract.ComparisonService;
 using CyveRo.Mobile.Core.Sal;
+using CyveRo.Mobile.Core.Helpers;
 using Newtonsoft.Json;
 
 namespace CyveRo.Mobile.Core.Models

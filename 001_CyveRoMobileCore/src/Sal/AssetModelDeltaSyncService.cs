@@ -5,7 +5,6 @@ using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.Sal;
 using MvvmCross.Logging;
-using Translate = Jalsario.Translate.Translate;
 
 namespace CyveRo.Mobile.Core.Sal
 {

@@ -4,7 +4,6 @@ using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Logging;
-using Translate = Jalsario.Translate.Translate;
 
 namespace CyveRo.Mobile.Core.Sal
 {

@@ -5,7 +5,6 @@ using MvvmCross.Logging;
 using System;
 using CyveRo.Mobile.Core.Exceptions;
 using CyveRo.Mobile.Core.Sal;
-using Translate = Jalsario.Translate.Translate;
 
 namespace CyveRo.Mobile.Core.Sal
 {

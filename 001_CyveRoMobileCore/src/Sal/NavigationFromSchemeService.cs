@@ -11,12 +11,8 @@ using CyveRo.Mobile.Core.ViewModels;
 using CyveRo.Mobile.Core.ViewModels.AppWorkOrders;
 using CyveRo.Mobile.Core.ViewModels.Assets;
 using CyveRo.Mobile.Core.ViewModels.Common.WorkOrders;
-using CyveRo.Mobile.Core.ViewModels.DialogViewModels;
-using CyveRo.Mobile.Core.ViewModels.Home;
 using CyveRo.Mobile.Core.ViewModels.Meters;
 using CyveRo.Mobile.Core.ViewModels.WorkRequests;
-using CyveRo.Mobile.Core.ViewModels.WorkTasks;
-using CyveRo.Mobile.Core.ViewModels.WorkTasks.Masters;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
 

@@ -1,6 +1,5 @@
 using DMA.Common.Enums;
 using DMA.Common.Interfaces;
-using CyveRo.Mobile.Core.ViewModels.Execution;
 
 namespace CyveRo.Mobile.Core.Sal
 {

@@ -1,7 +1,6 @@
 using DMA.Common.Enums;
 using DMA.Common.Interfaces;
 using CyveRo.Mobile.Core.Interfaces;
-using CyveRo.Mobile.Core.Resources;
 
 namespace CyveRo.Mobile.Core.Sal
 {

@@ -1,6 +1,5 @@
 namespace CyveRo.Mobile.Core.Sal
 {
-    using Items;
     using CyveRo.Mobile.Core.Interfaces;
     using CyveRo.Mobile.Core.Models;
     using CyveRo.Mobile.Core.Sal.PaginatedSync.WorkOrders;

@@ -1,7 +1,6 @@
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Resources;
 using System;
 using System.Threading.Tasks;
 

@@ -1,5 +1,4 @@
 using DMA.Common.Enums;
-using CyveRo.Mobile.Core.Enums;
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
@@ -76,7 +75,7 @@ namespace CyveRo.Mobile.Core.ViewModels
                  backOfficeConfigService,
                  navigationService,
                  mvxLogProvider,
-                 cultureAndGlobalizationService)
+                 cultureAndGlobalizationService, newControlService)
         {
             this.currentUserService = currentuserservice;
             this.wReqSyncService = wReqSyncService;

@@ -13,7 +13,6 @@ using CyveRo.Mobile.Core.Sal.PaginatedSync.StorageLocations;
 using CyveRo.Mobile.Core.Sal.PaginatedSync.Stores;
 using CyveRo.Mobile.Core.Sal.Scheduler;
 using CyveRo.Mobile.Core.Sal.Scheduler.AsyncWork;
-using CyveRo.Mobile.Core.Translation;
 using CyveRo.Mobile.Core.UIHelper;
 using CyveRo.Mobile.Core.ViewModels.Common;
 
@@ -73,7 +72,7 @@ namespace CyveRo.Mobile.Core.ViewModels
             backOfficeConfigService,
             navigationService,
             mvxLogProvider,
-            cultureAndGlobalizationService)
+            cultureAndGlobalizationService, controlService)
         {
             this.messenger = messenger;
             this.woDeltaSyncService = woDeltaSyncService;

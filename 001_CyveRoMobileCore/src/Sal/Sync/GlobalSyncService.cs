@@ -11,6 +11,7 @@ namespace CyveRo.Mobile.Core.Sal.Sync
     using CyveRo.Mobile.Core.Sal.PaginatedSync.Stores;
     using CyveRo.Mobile.Core.Sal.PaginatedSync.StorageLocations;
     using Scheduler;
+    using AsyncWork = CyveRo.Mobile.Core.Sal.Scheduler.AsyncWork;
 
     /// <summary>
     /// Starts a full synchronisation. Asset, request and order syncs are only queued on the

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using DMA.Common.Enums;
 using CyveRo.Mobile.Core.Interfaces;
-using CyveRo.Mobile.Core.Messages;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels.Common;
 using CyveRo.Mobile.Core.ViewModels.Parts;

@@ -6,11 +6,9 @@ using MvvmCross.Logging;
 using MvvmCross.ViewModels;
 
 using CyveRo.Mobile.Core.Interfaces;
-using CyveRo.Mobile.Core.Operations;
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Models.Db;
-using CyveRo.Mobile.Core.Services;
+using CyveRo.Mobile.Core.DL;
 using CyveRo.Mobile.Core.ViewModels.Common;
 using CyveRo.Mobile.Core.ViewModels.Common.WorkOrders;
 

@@ -6,7 +6,6 @@ using DMA.Common.Enums;
 using DMA.Common.Models;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Services;
 using CyveRo.Mobile.Core.ViewModels.Common;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;

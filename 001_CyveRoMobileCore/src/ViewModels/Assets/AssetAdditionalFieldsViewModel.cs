@@ -6,7 +6,7 @@ using Microsoft.Extensions.Logging;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.IoC;
-using CyveRo.Mobile.Core.Extensions;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels.Common;

@@ -4,12 +4,10 @@ using DMA.Common.Connectivity;
 using CyveRo.Mobile.Core.Models;
 using DMA.Common.Exceptions;
 using CyveRo.Mobile.Core.Exceptions;
-using CyveRo.Mobile.Core.Sal.ServicesFactory;
 using DMA.Common.Enums;
 using Internet = DMA.Common.CrossConnectivity.IInternetConnectivityService;
 using DMA.Common;
 using MvvmCross.Logging;
-using CyveRo.Mobile.Core.Handlers;
 using MvvmCross.Localization;
 using MvvmCross.Commands;
 using MvvmCross.Binding.Localization;
@@ -49,6 +47,27 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
         {
        
             // Starts hidden; only the view lifecycle calls below make it true.
+            this.IsVisible = false;
+        }
+
+        /// <summary>
+        /// Form of the screens that log through Microsoft.Extensions.Logging and build their
+        /// children through the given container.
+        /// </summary>
+        protected LifeViewModel(
+            ICheckAuthService checkAuthService,
+            IProgressView progressView,
+            IMessageDialog messDial,
+            ITranslationsService transService,
+            IBackOfficeConfigService backOfficeConfigService,
+            MvvmCross.Navigation.IMvxNavigationService navigationService,
+            Microsoft.Extensions.Logging.ILoggerProvider loggerProvider,
+            ICultureAndGlobalizationService cultureAndGlobalizationService,
+            INewControlService newControlService,
+            MvvmCross.IoC.IMvxIoCProvider mvxIoCProvider)
+            : base(checkAuthService, progressView, messDial, transService, backOfficeConfigService, navigationService,
+                  loggerProvider, cultureAndGlobalizationService, newControlService, mvxIoCProvider)
+        {
             this.IsVisible = false;
         }
 

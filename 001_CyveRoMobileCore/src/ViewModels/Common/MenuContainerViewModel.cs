@@ -1,13 +1,9 @@
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Messages;
 using CyveRo.Mobile.Core.Interfaces;
 using MvvmCross;
 using MvvmCross.Logging;
-using CyveRo.Mobile.Core.Services;
-using CyveRo.Mobile.Core.ViewModels.Request;
 using CyveRo.Mobile.Core.Helpers;
-using CyveRo.Mobile.Core.ViewModels.Asset;
-using CyveRo.Mobile.Core.Models.Request;
+using CyveRo.Mobile.Core.ViewModels.Assets;
 using DMA.Common.Enums;
 
 namespace CyveRo.Mobile.Core.ViewModels.Common

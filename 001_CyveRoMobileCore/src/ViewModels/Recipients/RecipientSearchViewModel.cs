@@ -7,7 +7,6 @@ using DMA.Common.Enums;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
 using DMA.Common.Models;
-using CyveRo.Mobile.Core.ViewModels.Bodys;
 using System.Collections.Generic;
 
 namespace CyveRo.Mobile.Core.ViewModels.Recipients

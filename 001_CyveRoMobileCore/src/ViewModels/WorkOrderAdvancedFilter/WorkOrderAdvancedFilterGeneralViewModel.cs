@@ -1,12 +1,9 @@
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
-using CyveRo.Mobile.Core.Resources;
-using CyveRo.Mobile.Core.Sal.Notifications;
 using MvvmCross.Commands;
 using MvvmCross.Logging;
 using System;
 using System.Threading.Tasks;
-using static CyveRo.Mobile.Core.Constants.Constants;
 
 namespace CyveRo.Mobile.Core.ViewModels.WorkOrderAdvancedFilter
 {

@@ -1,10 +1,8 @@
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Resources;
 using CyveRo.Mobile.Core.Sal.Scheduler;
 using CyveRo.Mobile.Core.Sal.Scheduler.AsyncWork;
 using CyveRo.Mobile.Core.ViewModels.Common;
-using CyveRo.Mobile.Core.ViewModels.Settings;
 using CyveRo.Mobile.Core.ViewModels.Technicians;
 using DMA.Common.Enums;
 using MvvmCross;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using CyveRo.Mobile.Core.Cache;
 using CyveRo.Mobile.Core.Models;
 using DMA.Common.Models;
 using MvvmCross.ViewModels;

@@ -1,4 +1,3 @@
-using CyveRo.Mobile.Core.Collections;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.UIHelper;
 using DMA.Common.Models;

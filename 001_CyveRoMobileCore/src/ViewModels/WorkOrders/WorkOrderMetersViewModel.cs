@@ -1,4 +1,4 @@
-using CyveRo.Mobile.Core.Extensions;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross;

@@ -1,7 +1,6 @@
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Models.Database;
+using CyveRo.Mobile.Core.DL;
 using DMA.Common.Models;
-using CyveRo.Mobile.Core.Cache;
 
 namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
 {

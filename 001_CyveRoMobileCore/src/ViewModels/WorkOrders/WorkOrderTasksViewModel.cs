@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using DMA.Common.Enums;
 using DMA.Common.Models;
-using CyveRo.Mobile.Core.Extensions;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels.Common;

@@ -8,6 +8,7 @@ using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.Sal.Scheduler;
+using AsyncWork = CyveRo.Mobile.Core.Sal.Scheduler.AsyncWork;
 using CyveRo.Mobile.Core.ViewModels.Common.WorkOrders;
 using CyveRo.Mobile.Core.ViewModels.WorkOrders;
 using DMA.Common.Enums;

@@ -1,6 +1,5 @@
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Resources;
 using MvvmCross.Base;
 using MvvmCross.Logging;
 using MvvmCross.Plugin.Messenger;

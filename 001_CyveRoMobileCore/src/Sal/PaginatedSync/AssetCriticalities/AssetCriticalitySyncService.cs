@@ -1,5 +1,4 @@
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Resources;
 using MvvmCross.Logging;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
-using CyveRo.Mobile.Core.Interfaces.Api;
 using CyveRo.Mobile.Core.Models;
-using CyveRo.Mobile.Core.Services;
-using CyveRo.Mobile.Core.Services.UserStore;
 using DMA.Common;
 using DMA.Common.ViewModels;
 using MvvmCross.ViewModels;
@@ -14,7 +11,6 @@ using System.Net.Http;
 using Xamarin.Essentials;
 using DMA.Common.Models.DTOs;
 using DMA.Common.ConnexionServices;
-using CyveRo.Mobile.Core.ModelsAbstractClass;
 using DMA.Common.Models;
 
 namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests

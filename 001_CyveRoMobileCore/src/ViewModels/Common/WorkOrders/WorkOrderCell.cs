@@ -1,15 +1,11 @@
 using System;
 using System.Windows.Input;
 using DMA.Common.Enums;
-using CyveRo.MobileDevice.Messenger.Commons;
-using CyveRo.Mobile.API.Models.File;
-using CyveRo.Mobile.API.Models.WorkOrder;
 using CyveRo.Mobile.Core.Exceptions;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using DMA.Common.Enums;
 using DMA.Common.Interfaces;
-using DMA.SQLite.Messenger.Commons.Models;
 
 namespace CyveRo.Mobile.Core.ViewModels.Common.WorkOrders
 {
