@@ -18,6 +18,10 @@ using DMA.Common.Models;
 using DMA.Common.Models.StaticData;
 using MvvmCross.Logging;
 using System.Reflection;
+using BackOfficeAssetCriticality = CyveRo.Mobile.Core.Models.BackOfficeAssetCriticality;
+using BackOfficeAssetFamily = CyveRo.Mobile.Core.Models.BackOfficeAssetFamily;
+using BackOfficeAssetModel = CyveRo.Mobile.Core.Models.BackOfficeAssetModel;
+using BackOfficeAssetState = CyveRo.Mobile.Core.Models.BackOfficeAssetState;
 
 namespace CyveRo.Mobile.Core.DL
 {

@@ -7,6 +7,11 @@ using DMA.Common.Models;
 using DMA.Common.Enums;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.Helpers;
+using BackOfficeAssetBrand = CyveRo.Mobile.Core.Models.BackOfficeAssetBrand;
+using BackOfficeAssetCriticality = CyveRo.Mobile.Core.Models.BackOfficeAssetCriticality;
+using BackOfficeAssetFamily = CyveRo.Mobile.Core.Models.BackOfficeAssetFamily;
+using BackOfficeAssetModel = CyveRo.Mobile.Core.Models.BackOfficeAssetModel;
+using BackOfficeAssetState = CyveRo.Mobile.Core.Models.BackOfficeAssetState;
 
 namespace CyveRo.Mobile.Core.Interfaces
 {

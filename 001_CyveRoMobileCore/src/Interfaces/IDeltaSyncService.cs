@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using CyveRo.Mobile.Core.Models;
 using DMA.Common.Models;
+using DMA.Common.Interfaces;
 
 namespace CyveRo.Mobile.Core.Interfaces
 {

@@ -1,5 +1,6 @@
 using DMA.Common.Errors;
 using System;
+using System.Threading;
 
 namespace CyveRo.Mobile.Core.Interfaces
 {
@@ -13,7 +14,8 @@ namespace CyveRo.Mobile.Core.Interfaces
         /// </summary>
         /// <param name="exception"></param>
         /// <param name="url"></param>
+        /// <param name="cancellationToken">the caller's token: a cancel through it is the user's</param>
         /// <returns></returns>
-        IGmError GetErrorFromServerException(Exception exception, Uri url);
+        IGmError GetErrorFromServerException(Exception exception, Uri url, CancellationToken cancellationToken = default);
     }
 }

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using MvvmCross.Logging;
+using Microsoft.Extensions.Logging;
 
 namespace CyveRo.Mobile.Core.Interfaces
 {
@@ -20,7 +20,7 @@ namespace CyveRo.Mobile.Core.Interfaces
         /// <summary>
         /// Returns the logger used by the scan.
         /// </summary>
-        IMvxLog GetMvxLog();
+        ILogger GetLogger();
         /// <summary>
         /// Starts a scan and returns the value that was read.
         /// </summary>

@@ -26,6 +26,6 @@ namespace CyveRo.Mobile.Core.Models
         /// Read-only through ITechnician, writable through IBusinessEntity.
         /// </summary>
         string ITechnician.Id => Id;
-        bool ITechnician.IsAchieved { get => IsAchieved; set => IsAchieved = value; }
+        bool ITechnician.Achieved { get => IsAchieved; set => IsAchieved = value; }
     }
 }

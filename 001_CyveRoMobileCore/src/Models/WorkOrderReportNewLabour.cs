@@ -36,6 +36,6 @@ namespace CyveRo.Mobile.Core.Models
         /// <summary>
         /// Maps straight to the inherited IsAchieved, so both views share one value.
         /// </summary>
-        bool ITechnician.IsAchieved { get => IsAchieved; set => IsAchieved = value; }
+        bool ITechnician.Achieved { get => IsAchieved; set => IsAchieved = value; }
     }
 }

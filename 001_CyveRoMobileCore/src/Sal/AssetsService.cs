@@ -11,6 +11,12 @@ using CyveRo.Mobile.Core.Exceptions;
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
+using BackOfficeAssetBrand = CyveRo.Mobile.Core.Models.BackOfficeAssetBrand;
+using BackOfficeAssetCriticality = CyveRo.Mobile.Core.Models.BackOfficeAssetCriticality;
+using BackOfficeAssetFamily = CyveRo.Mobile.Core.Models.BackOfficeAssetFamily;
+using BackOfficeAssetInterventionInfo = CyveRo.Mobile.Core.Models.BackOfficeAssetInterventionInfo;
+using BackOfficeAssetModel = CyveRo.Mobile.Core.Models.BackOfficeAssetModel;
+using BackOfficeAssetState = CyveRo.Mobile.Core.Models.BackOfficeAssetState;
 
 
 namespace CyveRo.Mobile.Core.Sal

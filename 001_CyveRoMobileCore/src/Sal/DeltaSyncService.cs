@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
+using DMA.Common.Interfaces;
 using MvvmCross.Logging;
 using Newtonsoft.Json;
 

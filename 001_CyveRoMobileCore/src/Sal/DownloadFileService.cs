@@ -119,6 +119,16 @@ public class DownloadFileService : IDownloadFileService
         }
     }
 
+    /// <summary>
+    /// Downloads the files one after the other, as DownloadFileAsync does for one.
+    /// </summary>
+    public async Task DownloadFilesAsync<TFile>(IList<TFile> genFiles)
+        where TFile : DownloadedFileMobileAbstract, new()
+    {
+        foreach (var genFile in genFiles)
+            await DownloadFileAsync(genFile);
+    }
+
     public bool FileIsDownloading(string fileId)
     {
         bool result = false;

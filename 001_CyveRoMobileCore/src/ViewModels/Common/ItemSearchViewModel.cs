@@ -89,19 +89,19 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
 
         protected abstract TCell CreateCell(TItem item);
 
-        protected abstract ItemSearchViewModelResult<TItem> CreateEmptyWithCode(string code);
+        protected virtual ItemSearchViewModelResult<TItem> CreateEmptyWithCode(string code) => new ItemSearchViewModelResult<TItem>() { IsFake = true };
 
         protected abstract Task<TItem> GetItemLight(string id);
 
         protected abstract Task<TItem> GetItemLightByCode(string code, TSearchViewModelParameters parameters);
 
-        protected abstract string GetItemName(TItem item);
+        protected virtual string GetItemName(TItem item) => item?.ToString();
 
-        protected abstract Task<TItem> GetItemWithChilds(string id);
+        protected virtual Task<TItem> GetItemWithChilds(string id) => GetItemLight(id);
 
         protected abstract Task<IList<ObjectId>> GetObjectIds(string searchText, TSearchViewModelParameters parameters);
 
-        protected abstract Task<IList<ObjectId>> GetObjectIds(string searchText, TSearchViewModelParameters parameters, List<string> notIn);
+        protected virtual async Task<IList<ObjectId>> GetObjectIds(string searchText, TSearchViewModelParameters parameters, List<string> notIn) => (await GetObjectIds(searchText, parameters)).Where(x => !notIn.Contains(x.Id)).ToList();
 
         #endregion Abstract and Virtuals
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using DMA.Common.Enums;
 using DMA.Common.ModelsAbstractClass;
+using DMA.Common.Models;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels.Common;

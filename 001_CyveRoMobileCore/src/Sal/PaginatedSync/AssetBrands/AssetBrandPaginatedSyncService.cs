@@ -59,6 +59,11 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetBrands
         }
 
         /// <summary>
+        /// Never called: this list is not paginated, so no item count is asked for.
+        /// </summary>
+        protected override Uri GetItemCountUrl(DateTime notModifiedAfterDate) => throw new NotSupportedException();
+
+        /// <summary>
         /// The date, start and count arguments are ignored; the same full-list URL is always
         /// returned.
         /// </summary>

@@ -61,6 +61,11 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetCriticalities
         }
 
         /// <summary>
+        /// Never called: this list is not paginated, so no item count is asked for.
+        /// </summary>
+        protected override Uri GetItemCountUrl(DateTime notModifiedAfterDate) => throw new NotSupportedException();
+
+        /// <summary>
         /// The date, start and count arguments are ignored; the same full-list URL is always
         /// returned.
         /// </summary>

@@ -59,6 +59,11 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetFamilies
 			return AssetFamilys.ToDictionary(x => x.Id);
 		}
 
+		/// <summary>
+		/// Never called: this list is not paginated, so no item count is asked for.
+		/// </summary>
+		protected override Uri GetItemCountUrl(DateTime notModifiedAfterDate) => throw new NotSupportedException();
+
 		protected override Uri GetItemUrl(DateTime notModifiedAfterDate, int start, int count)
 		{
             var uri = typeToUrlService.GetFullUrl<BackOfficeAssetFamily>();
