@@ -47,7 +47,7 @@ namespace CyveRo.Mobile.Droid
                 cancellationTokenSource?.Cancel();
 
                 // App enters foreground => call restart scheduler
-                if (Mvx.IoCProvider.TryResolve<ISchedulerService>(out var schedulerService) && schedulerService.RunningState == SchedulerRunningState.Paused)
+                if (Mvx.IoCProvider.TryResolve<ISchedulerService>(out var schedulerService) && schedulerService.RunningState == SchedulerRunningState.PausedBySystem)
                 {
                     schedulerService.RestartScheduler();
                 }

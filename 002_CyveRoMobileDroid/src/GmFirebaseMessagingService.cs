@@ -36,23 +36,23 @@ namespace CyveRo.Mobile.Droid
                 // per matching type.
                 if (message.Data.ContainsKey("workOrderAlertTechnician"))
                 {
-                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.NotifyWorkOrderToTechnician, notification?.Title, notification?.Body);
+                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.WorkOrderAlertTechnician, notification?.Title, notification?.Body);
                 }
                 if (message.Data.ContainsKey("workOrderAlertRequester"))
                 {
-                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.NotifyWorkOrderToRequester, notification?.Title, notification?.Body);
+                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.WorkOrderAlertRequester, notification?.Title, notification?.Body);
                 }
                 if (message.Data.ContainsKey("workRequestAlertRecipient"))
                 {
-                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.NotifyWorkRequestToRecipient, notification?.Title, notification?.Body);
+                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.WorkRequestAlertRecipient, notification?.Title, notification?.Body);
                 }
                 if (message.Data.ContainsKey("workRequestUpdated"))
                 {
-                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.NotifyWorkRequestStateChanged, notification?.Title, notification?.Body);
+                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.WorkRequestUpdated, notification?.Title, notification?.Body);
                 }
                 if (message.Data.ContainsKey("workOrderUpdated"))
                 {
-                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.NotifyWorkOrderStateChanged, notification?.Title, notification?.Body);
+                    notificationsService.NotificationReceived(Core.Interfaces.NotificationType.WorkOrderUpdated, notification?.Title, notification?.Body);
                 }
                 if (notificationsService.CanTreatDatas)
                 {

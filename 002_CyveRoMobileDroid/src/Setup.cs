@@ -128,6 +128,7 @@ namespace CyveRo.Mobile.Droid
             ioCProvider.LazyConstructAndRegisterSingleton<IHttpMessageHandlerFactory, HttpMessageHandlerFactory>();
             ioCProvider.LazyConstructAndRegisterSingleton<IDeepLinkingService, DeepLinkingService>();
             ioCProvider.LazyConstructAndRegisterSingleton<IOidcBrowserFactory, OidcBrowserFactory>();
+            ioCProvider.LazyConstructAndRegisterSingleton<IAdfsPlatformParametersService, AdfsPlatformParametersService>();
         }
     }
 

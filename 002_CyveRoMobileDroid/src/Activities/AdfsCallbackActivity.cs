@@ -11,7 +11,7 @@ namespace CyveRo.Mobile.Droid.Activities
     [Activity(Label = "AdfsCallbackActivity")]
     [IntentFilter(new[] { Android.Content.Intent.ActionView },
         Categories = new[] { Android.Content.Intent.CategoryBrowsable, Android.Content.Intent.CategoryDefault },
-        DataScheme = "adfsgalnerixapp",
+        DataScheme = "adfsdimomaintapp",
         DataHost = "auth"
     )]
     public class AdfsCallbackActivity : BrowserTabActivity

@@ -2,14 +2,12 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using CyveRo.Mobile.Core.ViewModels;
-using DMAMobile.Core.ViewModels;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Extensions;
 using MvvmCross.Commands;
 using MvvmCross.Converters;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Views;
-using DMAMobile.Core.Strings;
 using MvvmCross.ViewModels;
 using AndroidX.AppCompat.Widget;
 using Android.Views.InputMethods;
@@ -19,8 +17,6 @@ using MvvmCross.WeakSubscription;
 using MvvmCross.Base;
 using CyveRo.Mobile.Droid.Helpers;
 using AndroidX.Core.View;
-using CyveRo.Mobile.Core.Models.Cache;
-using CyveRo.Mobile.Core.BL;
 
 namespace CyveRo.Mobile.Droid.Activities
 {

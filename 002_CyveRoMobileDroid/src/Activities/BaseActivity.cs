@@ -59,8 +59,7 @@ namespace CyveRo.Mobile.Droid.Activities
     }
 
     /// <summary>
-    /// Gives a typed ViewModel with a setter only. Reading ViewModel through this type does not
-    /// compile, so derived classes read it from the base instead.
+    /// Gives a typed ViewModel over the base one.
     /// </summary>
     public abstract class BaseActivity<T> : BaseActivity where T : MvxViewModel
     {
@@ -69,6 +68,7 @@ namespace CyveRo.Mobile.Droid.Activities
 
         public new T ViewModel
         {
+            get => (T)base.ViewModel;
             set => base.ViewModel = value;
         }
     }

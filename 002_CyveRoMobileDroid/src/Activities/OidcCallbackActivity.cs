@@ -16,7 +16,7 @@ namespace CyveRo.Mobile.Droid.Activities
     [Activity(Label = "OidcCallbackActivity")]
     [IntentFilter(new[] { Intent.ActionView },
         Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable },
-        DataScheme = "authgalnerixapp",
+        DataScheme = "authdimomaintapp",
         DataHost = "auth"
     )]
     public class OidcCallbackActivity : Activity

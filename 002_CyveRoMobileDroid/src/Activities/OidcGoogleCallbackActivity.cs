@@ -11,7 +11,7 @@ namespace CyveRo.Mobile.Droid.Activities
     [Activity(Label = "OidcGoogleCallbackActivity")]
     [IntentFilter(new[] { Intent.ActionView },
         Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable },
-        DataScheme = "auth.galnerix.app", DataHost = "")]
+        DataScheme = "auth.dimomaint.app", DataHost = "")]
     public class OidcGoogleCallbackActivity : OidcBaseCallbackActivity
     {
 

@@ -11,7 +11,7 @@ namespace CyveRo.Mobile.Droid.Activities
     [Activity(Label = "OidcOtherCallbackActivity")]
     [IntentFilter(new[] { Intent.ActionView },
         Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable },
-        DataScheme = "authgalnerixapp", DataHost = "auth")]
+        DataScheme = "authdimomaintapp", DataHost = "auth")]
     public class OidcOtherCallbackActivity : OidcBaseCallbackActivity
     {
 

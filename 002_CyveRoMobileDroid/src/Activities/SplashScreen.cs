@@ -69,18 +69,18 @@ namespace CyveRo.Mobile.Droid.Activities
             }
             else if (!String.IsNullOrEmpty(Intent?.Data?.EncodedAuthority) && this.isCalledFromOnResume) //Scheme intent
             {
-                // The authority names the record type and the raw query is passed on unparsed as
+                // The authority names the target screen and the raw query is passed on unparsed as
                 // the entity id; either may be null and the service receives it as is.
                 string schemeType = Intent?.Data?.EncodedAuthority;
                 string schemeEntityId = Intent?.Data?.EncodedQuery;
 
-                // Comparisons ignore case, so "WorkOrder" and "WO" both match; four names cover
-                // two record types.
+                // Comparisons ignore case, so "assetscreen" matches AssetScreen; the four names are
+                // the screens the scheme service can open.
                 if (schemeType != null
-                    && (schemeType.Equals(SchemeForNavigation.workorder.ToString(), StringComparison.OrdinalIgnoreCase)
-                    || schemeType.Equals(SchemeForNavigation.workrequest.ToString(), StringComparison.OrdinalIgnoreCase)
-                    || schemeType.Equals(SchemeForNavigation.request.ToString(), StringComparison.OrdinalIgnoreCase)
-                    || schemeType.Equals(SchemeForNavigation.wo.ToString(), StringComparison.OrdinalIgnoreCase)))
+                    && (schemeType.Equals(SchemeForNavigation.AssetScreen.ToString(), StringComparison.OrdinalIgnoreCase)
+                    || schemeType.Equals(SchemeForNavigation.CreateWorkRequestFromAsset.ToString(), StringComparison.OrdinalIgnoreCase)
+                    || schemeType.Equals(SchemeForNavigation.CreateWorkOrderFromAsset.ToString(), StringComparison.OrdinalIgnoreCase)
+                    || schemeType.Equals(SchemeForNavigation.MeterInputScreen.ToString(), StringComparison.OrdinalIgnoreCase)))
                 {
                     if (Mvx.IoCProvider.TryResolve(out INavigationFromSchemeService navScheme))
                     {

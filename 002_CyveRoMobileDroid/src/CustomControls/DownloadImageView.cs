@@ -45,7 +45,7 @@ namespace CyveRo.Mobile.Droid.CustomControls
         }
 
         /// <summary>
-        /// This must be set before DFState becomes NOTLOCAL; changing it later does not refresh the
+        /// This must be set before DFState becomes ToDownload; changing it later does not refresh the
         /// image.
         /// </summary>
         public string ToDownLoadImageName { get; set; }
@@ -56,16 +56,16 @@ namespace CyveRo.Mobile.Droid.CustomControls
             switch (dfState)
             {
                 // Each state first clears the running animation so the shake started for
-                // DOWNLOADED does not carry over.
-                case DownloadedFileState.NOTLOCAL:
+                // Downloaded does not carry over.
+                case DownloadedFileState.ToDownload:
                     ClearAnimation();
                     this.SetImage(this.ToDownLoadImageName, Resource.Drawable.download);
                     break;
-                case DownloadedFileState.PARTIALLYLOCAL:
+                case DownloadedFileState.Downloading:
                     ClearAnimation();
                     SetImageResource(Resource.Drawable.download_partially);
                     break;
-                case DownloadedFileState.DOWNLOADED:
+                case DownloadedFileState.Downloaded:
                     ClearAnimation();
                     SetImageResource(Resource.Drawable.download_arrows);
                     Animation shakeAnimation = AnimationUtils.LoadAnimation(Context, Resource.Animation.BtnInOutAnimationFast);

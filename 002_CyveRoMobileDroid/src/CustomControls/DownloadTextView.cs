@@ -48,20 +48,20 @@ namespace CyveRo.Mobile.Droid.CustomControls
         }
 
         /// <summary>
-        /// Other states leave the font and colour as they were.
+        /// Sets the font and colour of the state.
         /// </summary>
         private void UpdateFontAndColor()
         {
             switch (dfState)
             {
-                // Download and NotUpdatable share the bold red style; Updatable uses the regular
+                // ToDownload and Downloading share the bold red style; Downloaded uses the regular
                 // font in green.
-                case DownloadedFileState.Download:
-                case DownloadedFileState.NotUpdatable:
+                case DownloadedFileState.ToDownload:
+                case DownloadedFileState.Downloading:
                     Typeface = UIHelper.BodyBoldFont;
                     SetTextColor(ResourceHelper.GetColor(Context, Resource.Color.red1_material));
                     break;
-                case DownloadedFileState.Updatable:
+                case DownloadedFileState.Downloaded:
                     Typeface = UIHelper.BodyFont;
                     SetTextColor(ResourceHelper.GetColor(Context, Resource.Color.green1_material));
                     break;

@@ -107,6 +107,17 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
             new DateDialog(utcDate, text, validText, okAction, cancelAction);
         }
 
+        /// <summary>
+        /// Asks the date, then the time on that date; okAction gets both, in UTC. A cancel at either
+        /// step ends the question without calling okAction.
+        /// </summary>
+        public override void AskDateTime(DateTime utcDate, string text, string validText, Action<DateTime> okAction)
+        {
+            AskDate(utcDate, text, validText,
+                date => AskTime(date, text, validText, okAction, () => { }),
+                () => { });
+        }
+
         public override void AskDecimal(string text, string cancelText, string validText,
             Action<decimal> okAction, Action cancelAction)
         {

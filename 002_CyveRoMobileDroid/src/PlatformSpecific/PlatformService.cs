@@ -12,7 +12,17 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
     public class PlatformService : PlatformServiceBase
     {
         #region Propertie
-        public override bool IsAndroidPlatform { get; set; } = true;
+        public bool IsAndroidPlatform { get; set; } = true;
+
+        /// <summary>
+        /// Product whose update package PackageUpdateUrl points at.
+        /// </summary>
+        public string ProductName { get; set; }
+
+        /// <summary>
+        /// The target version as the update URL carries it.
+        /// </summary>
+        public string TargetVersionForUrl => TargetVersion;
         #endregion
 
         #region Methods
@@ -23,7 +33,7 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
             return null;
         }
 
-        public override bool IsAndroidInstalledFromPlayStore()
+        public bool IsAndroidInstalledFromPlayStore()
         {
             IMvxAndroidCurrentTopActivity currentActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
             Android.App.Activity activity = currentActivity.Activity;

@@ -22,7 +22,7 @@ namespace CyveRo.Mobile.Shared
             });
         }
 
-        public async Task DeleteFiles(IList<string> listFilePath)
+        public async Task DeleteFiles(List<string> listFilePath)
         {
             await Task.Run(() =>
             {
