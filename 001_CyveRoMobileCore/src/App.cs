@@ -41,6 +41,11 @@ using MvvmCross.ViewModels;
 using System.Net.Http;
 using System.Resources;
 using System.Security.Cryptography.X509Certificates;
+using BackOfficeAssetBrand = CyveRo.Mobile.Core.Models.BackOfficeAssetBrand;
+using BackOfficeAssetCriticality = CyveRo.Mobile.Core.Models.BackOfficeAssetCriticality;
+using BackOfficeAssetFamily = CyveRo.Mobile.Core.Models.BackOfficeAssetFamily;
+using BackOfficeAssetModel = CyveRo.Mobile.Core.Models.BackOfficeAssetModel;
+using BackOfficeAssetState = CyveRo.Mobile.Core.Models.BackOfficeAssetState;
 
 namespace CyveRo.Mobile.Core
 {

@@ -22,6 +22,10 @@ using BackOfficeAssetCriticality = CyveRo.Mobile.Core.Models.BackOfficeAssetCrit
 using BackOfficeAssetFamily = CyveRo.Mobile.Core.Models.BackOfficeAssetFamily;
 using BackOfficeAssetModel = CyveRo.Mobile.Core.Models.BackOfficeAssetModel;
 using BackOfficeAssetState = CyveRo.Mobile.Core.Models.BackOfficeAssetState;
+using BackOfficeAssetCriticalityBody = CyveRo.Mobile.Core.Models.BackOfficeAssetCriticalityBody;
+using BackOfficeAssetFamilyBody = CyveRo.Mobile.Core.Models.BackOfficeAssetFamilyBody;
+using BackOfficeAssetModelBody = CyveRo.Mobile.Core.Models.BackOfficeAssetModelBody;
+using BackOfficeAssetStateBody = CyveRo.Mobile.Core.Models.BackOfficeAssetStateBody;
 
 namespace CyveRo.Mobile.Core.DL
 {

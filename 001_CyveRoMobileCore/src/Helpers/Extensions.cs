@@ -252,6 +252,14 @@ namespace CyveRo.Mobile.Core.Helpers
         }
 
         /// <summary>
+        /// True when the text starts or ends with white space, so that Trim would change it.
+        /// </summary>
+        public static bool IsTrimmable(this string s)
+        {
+            return !string.IsNullOrEmpty(s) && (char.IsWhiteSpace(s[0]) || char.IsWhiteSpace(s[s.Length - 1]));
+        }
+
+        /// <summary>
         /// Replaces each character found in a ForeignCharacters key with that entry's value and
         /// keeps other characters; the first matching entry wins.
         /// </summary>

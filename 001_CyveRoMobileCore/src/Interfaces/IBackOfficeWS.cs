@@ -20,7 +20,7 @@ namespace CyveRo.Mobile.Core.Interfaces
         /// <summary>
         /// productName is nullable, so a call need not name a product.
         /// </summary>
-        Task<TRes> PostAsync<TReq, TRes>(Uri url, RequestMessage request, Product? productName) where TReq : class, new() where TRes : class, new();
+        Task<TRes> PostAsync<TReq, TRes>(Uri url, RequestMessage request, Product? productName = null) where TReq : class, new() where TRes : class, new();
 
         Task<SendFileResult> SendFileAsync(Uri url, SendFileRequest request, Product? productName);
     }

@@ -22,7 +22,7 @@ namespace CyveRo.Mobile.Core.Interfaces
         /// <summary>
         /// Search filtered by bodies, stock management and a part.
         /// </summary>
-        Task<IList<ObjectId>> GetStoreLightWhere(string search, IList<string> bodyIds, bool? stockManagement, string partId);
+        Task<IList<ObjectId>> GetStoreLightWhere(string search, IList<string> bodyIds, bool? stockManagement = null, string partId = null);
         Task<BackOfficeStore> GetStoreWithChilds(string id);
         bool IsStoreOnBody(string storeId, string bodyId);
         /// <summary>

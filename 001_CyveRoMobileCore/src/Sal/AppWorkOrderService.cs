@@ -177,7 +177,7 @@ namespace CyveRo.Mobile.Core.Sal
                 EndDate = currentDate,
                 RefBody = bodyId,
                 RefIssuer = this.GetDefaultIssuerId(),
-                SyncWanted = this.woSyncWantedService.ValidateValue(WOSyncWantedSituation.OnInitValue, true),
+                SyncWanted = this.woSyncWantedService.ValidateValue(WOSyncWantedSituation.OnInitValue, true, null),
             };
 
             foreach (var item in this.defaultValues)
@@ -482,10 +482,10 @@ namespace CyveRo.Mobile.Core.Sal
             }
             else if (!string.IsNullOrEmpty(workOrder.AssetCode))
             {
-                var assetOldBody = await this.assetsService.GetAssetLightByCode(workOrder.AssetCode, oldBodyId);
+                var assetOldBody = await this.assetsService.GetAssetLightByCode(workOrder.AssetCode, oldBodyId, null);
                 if (assetOldBody != null)
                 {
-                    var assetNewBody = await this.assetsService.GetAssetLightByCode(workOrder.AssetCode, newBody.Id);
+                    var assetNewBody = await this.assetsService.GetAssetLightByCode(workOrder.AssetCode, newBody.Id, null);
                     if (assetNewBody == null)
                     {
                         workOrder.AssetCode = string.Empty;

@@ -668,11 +668,11 @@ namespace CyveRo.Mobile.Core.Sal
         }
 
         /// <summary>
-        /// GmaoSite has no preset and returns false without any change.
+        /// None has no preset and returns false without any change.
         /// </summary>
         public async Task<bool> UpdateConfigAsync(ConfigWanted conf, CancellationToken cancellationToken)
         {
-            if (conf != ConfigWanted.GmaoSite)
+            if (conf != ConfigWanted.None)
             {
                 QRCode qrCode = GetQRCodeFromConfig(conf);
                 return await UpdateConfigAsync(qrCode, cancellationToken);

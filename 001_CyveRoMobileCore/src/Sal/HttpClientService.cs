@@ -54,7 +54,7 @@ namespace CyveRo.Mobile.Core.Sal
         {
             this.backOfficeParametersService = backOfficeParametersService;
             this.httpMessageHandlerFactory = httpMessageHandlerFactory;
-            httpClient = new HttpClient(this.httpMessageHandlerFactory.CreateHttpMessageHandler(DefaultTimeout, IsDisableCaching));
+            httpClient = new HttpClient(this.httpMessageHandlerFactory.CreateHttpMessageHandler(DefaultTimeout, IsDisableCaching, false));
             this.jsonParser = jsonParser;
             mvxLog = mvxLogProvider.GetLogFor(GetType().Name);
             this.transService = transService;
@@ -398,14 +398,14 @@ namespace CyveRo.Mobile.Core.Sal
                     // Every other failing status, including 5xx, becomes a ServerError with a
                     // generic translated message and the status in StackTrace.
                     default:
-                        var err = new GmSimpleError
+                        var err2 = new GmSimpleError
                         {
                             Message = transService.GetLabel(Label.ErrOperationFailed),
                             StackTrace = GetStatusCodeStr(resp.StatusCode, resp.RequestMessage.RequestUri),
                             ErrorType = GmErrorType.ServerError,
                             ErrorSubtype = GmErrorSubtype.Default
                         };
-                        throw new GMException(err);
+                        throw new GMException(err2);
                 }
             }
         }

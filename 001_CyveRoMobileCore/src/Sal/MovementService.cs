@@ -148,7 +148,7 @@ namespace CyveRo.Mobile.Core.Sal
 
         public async Task<BackOfficeStore> GetStoreFromSelectedPart(string partId, string bodyId)
         {
-            var storeIdsWithStockManagement = await storeService.GetStoreLightWhere(refBody: string.Empty, authorizedScopingBodies: new List<string> { bodyId }, stockManagement: true, partId: partId);
+            var storeIdsWithStockManagement = await storeService.GetStoreLightWhere(search: string.Empty, bodyIds: new List<string> { bodyId }, stockManagement: true, partId: partId);
             var mainStore = await storeService.GetDefaultStore(bodyId);
             var mainStoreId = mainStore?.Id;
 

@@ -602,11 +602,11 @@ namespace CyveRo.Mobile.Core.Sal
             {
                 // A code with no id is cleared only when it matched an asset in the old unit but
                 // matches none in the new unit. A code that never matched any asset is kept.
-                var assetOldBody = await assetsService.GetAssetLightByCode(workRequest.AssetCode, oldBody);
+                var assetOldBody = await assetsService.GetAssetLightByCode(workRequest.AssetCode, oldBody, null);
 
                 if(assetOldBody != null)
                 {
-                    var assetNewBody = await assetsService.GetAssetLightByCode(workRequest.AssetCode, newBody.Id);
+                    var assetNewBody = await assetsService.GetAssetLightByCode(workRequest.AssetCode, newBody.Id, null);
 
                     if(assetNewBody == null)
                     {

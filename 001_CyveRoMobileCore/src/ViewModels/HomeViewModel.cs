@@ -700,9 +700,9 @@ namespace CyveRo.Mobile.Core.ViewModels
         private void OnReceiveSyncEndMessage(PaginatedSyncEndMessage message)
         {
 
-            // Update-operation syncs never touch the home progress bar; only the other work types
+            // Sends (update operations) never touch the home progress bar; only the other work types
             // drive it.
-            if (message.WorkType != WorkTypes.UPDATE_OPERATION)
+            if (message.WorkType != Sal.Scheduler.AsyncWork.AsyncWorkType.WorkOrderSend && message.WorkType != Sal.Scheduler.AsyncWork.AsyncWorkType.WorkRequestSend)
             {
                 // Non-update syncs first report a full bar (1 of 1) and then reset both values to
                 // 0, so the bar ends at complete and then clears. Reordering these four
@@ -716,7 +716,7 @@ namespace CyveRo.Mobile.Core.ViewModels
 
         private void OnReceiveSyncProgressMessage(PaginatedSyncProgressMessage message)
         {
-            if (message.WorkType != WorkTypes.UPDATE_OPERATION)
+            if (message.WorkType != Sal.Scheduler.AsyncWork.AsyncWorkType.WorkOrderSend && message.WorkType != Sal.Scheduler.AsyncWork.AsyncWorkType.WorkRequestSend)
             {
                 // Each bound is updated only when present, so a progress message carrying just
                 // Count keeps the maximum set by the start message or an earlier progress message.
@@ -727,7 +727,7 @@ namespace CyveRo.Mobile.Core.ViewModels
 
         private void OnReceiveSyncStartMessage(PaginatedSyncStartMessage message)
         {
-            if (message.WorkType != WorkTypes.UPDATE_OPERATION)
+            if (message.WorkType != Sal.Scheduler.AsyncWork.AsyncWorkType.WorkOrderSend && message.WorkType != Sal.Scheduler.AsyncWork.AsyncWorkType.WorkRequestSend)
             {
                 // A start message without Max resets the bar to 0 rather than keeping the maximum
                 // of a previous sync. The value always restarts at 0.

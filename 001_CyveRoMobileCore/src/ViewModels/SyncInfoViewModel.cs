@@ -178,7 +178,7 @@ namespace CyveRo.Mobile.Core.ViewModels
             // that are actually shown, whatever lines were skipped.
             infoLines = new List<SyncInfoLineViewModel>
             {
-                new SyncInfoLineViewModel(TranslationsService.GetLabel(Label.M262_Error), syncInfo[AsyncWorkType.Unknown].Date, PrepareLogHistory(syncInfo[AsyncWorkType.Unknown].ValueHistory), syncInfo[AsyncWorkType.Unknown].PercentProgress, alternateShadow++ % 2 == 0, keepExpanded: keepExpanded)
+                new SyncInfoLineViewModel(TranslationsService.GetLabel(Label.M262_Error), syncInfo[AsyncWorkType.Unknown].Date, PrepareLogHistory(syncInfo[AsyncWorkType.Unknown].ValueHistory), syncInfo[AsyncWorkType.Unknown].PercentProgress, alternateShadow++ % 2 == 0, isExtended: keepExpanded)
             };
 
             // The asset line appears when its control is visible or the user has at least read

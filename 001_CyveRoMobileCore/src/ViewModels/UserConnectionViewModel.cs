@@ -459,7 +459,7 @@ namespace CyveRo.Mobile.Core.ViewModels
         {
             try
             {
-                await globalSyncService.SyncAll(cancellationToken, sendFileQueue: true, getSettings: true, promptSyncNotice: false);
+                await globalSyncService.SyncAll(cancellationToken);
             }
             catch (Exception ex)
             {

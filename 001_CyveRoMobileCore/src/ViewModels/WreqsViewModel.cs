@@ -519,8 +519,8 @@ namespace CyveRo.Mobile.Core.ViewModels
 
                 bool delete = await MessageDialog.AskAsync(
                     title: TranslationsService.GetLabel(Label.Lgm_ManageLocalData),
-                    ttlConfirmation: TranslationsService.GetLabel(Label.Ttl_AskDeleteWorkRequest),
-                    ttlOK: TranslationsService.GetLabel(Label.Lbl_Confirm));
+                    mess: TranslationsService.GetLabel(Label.Ttl_AskDeleteWorkRequest),
+                    yes: TranslationsService.GetLabel(Label.Lbl_Confirm), no: TranslationsService.GetLabel(Label.Cancel));
 
                 if (delete)
                     await wreqSyncService.DeleteWorkRequestAsync(wReq);

@@ -53,7 +53,7 @@ namespace CyveRo.Mobile.Core.Sal.Scheduler
         public async Task PauseScheduler(bool pausedByUser)
         {
             // The state is set first so the drain loop stops as soon as the current work returns.
-            RunningState = pausedByUser ? SchedulerRunningState.PausedByUser : SchedulerRunningState.PausedByNetworkFailure;
+            RunningState = pausedByUser ? SchedulerRunningState.PausedByUser : SchedulerRunningState.PausedBySystem;
             await PauseOrCancelCurrentWork();
             Log("Scheduler paused");
         }

@@ -106,7 +106,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppMovements
             if (backOfficeParametersService.GetMovementsParameters().InitOnlyWithLastStore)
                 store = await storeService.GetLastUsedStore();
             else
-                store = await storeService.GetDefaultOrLastUsedStore(null);
+                store = await storeService.GetDefaultOrLastUsedStore((string)null);
 
             currentStore = store;
 

@@ -272,7 +272,7 @@ namespace CyveRo.Mobile.Core.ViewModels.BackOfficeInventories
                                                                                 backOfficeInventoriesIds;
                                                                         RaisePropertyChanged(() => NBBackOfficeInventoriesToSyncStr);
                                                                         RaisePropertyChanged(() => SyncColored);
-                                                                    }, execEvenIfAccessNotGranted: true);
+                                                                    });
             });
         }
 

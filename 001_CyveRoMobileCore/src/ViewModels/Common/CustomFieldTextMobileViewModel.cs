@@ -6,7 +6,7 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
     public class CustomFieldTextMobileViewModel : BaseCustomFieldViewModel
     {
         public CustomFieldTextMobileViewModel(Action<BaseCustomFieldViewModel> customFieldsChanged, CustomFieldMobile resourceCustomFieldMobile)
-                : base(customFieldsChanged, resourceCustomFieldMobile)
+                : base(customFieldsChanged, resourceCustomFieldMobile, null, null, null, null, null, null, null)
         {
         }
 

@@ -1,12 +1,14 @@
+using System.Threading.Tasks;
 using CyveRo.Mobile.Core.Interfaces;
+using MvvmCross.ViewModels;
 
 namespace CyveRo.Mobile.Core.ViewModels.Common
 {
     /// <summary>
     /// Screen opened with a TParameter that gives back a TResult when it closes; the screen itself
-    /// declares how it takes the parameter and completes the result.
+    /// takes the parameter and holds the pending result.
     /// </summary>
-    public abstract class LifeViewModel<TParameter, TResult> : LifeViewModel
+    public abstract class LifeViewModel<TParameter, TResult> : LifeViewModel, IMvxViewModel<TParameter, TResult>
     {
         protected LifeViewModel(
             ICheckAuthService checkAuthService,
@@ -30,5 +32,15 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
                   newControlService)
         {
         }
+
+        /// <summary>
+        /// Completed with the result when the screen closes.
+        /// </summary>
+        public abstract TaskCompletionSource<object> CloseCompletionSource { get; set; }
+
+        /// <summary>
+        /// Receives the navigation parameter before the screen is initialised.
+        /// </summary>
+        public abstract void Prepare(TParameter parameter);
     }
 }

@@ -236,7 +236,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
             messDial.AskDecimal(transService.GetLabel(DMA.Common.Enums.Label.Date),
                 transService.GetLabel(DMA.Common.Enums.Label.Value),
                 transService.GetLabel(DMA.Common.Enums.Label.InsertValue),
-                OnValueEdited);
+                OnValueEdited, null);
         }
 
         /// <summary>

@@ -119,7 +119,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
             }
         }
 
-        public TaskCompletionSource<object> CloseCompletionSource { get; set; }
+        public override TaskCompletionSource<object> CloseCompletionSource { get; set; }
 
         public IList<TaskResponse> TaskResponses { get; private set; } = new List<TaskResponse> { EmptyTask };
 
@@ -128,7 +128,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
         #endregion Properties
         #region Public Methods
 
-        public void Prepare(WorkOrderTaskEditViewModelParameter parameter)
+        public override void Prepare(WorkOrderTaskEditViewModelParameter parameter)
         {
             // A missing navigation parameter is replaced by an empty one, so the property getters
             // do not meet a null Parameter.

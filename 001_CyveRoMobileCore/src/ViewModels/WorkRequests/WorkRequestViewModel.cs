@@ -23,7 +23,7 @@ using MvvmCross.ViewModels;
 
 namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
 {
-    public class WorkRequestViewModel : ParentViewModel<WorkRequestChildViewModel>, IWorkRequestViewModel
+    public class WorkRequestViewModel : ParentViewModel<WorkRequestChildViewModel>, IWorkRequestViewModel, IMvxViewModel<WorkRequestViewModelParameters, bool>
     {
         #region Constructid
 
@@ -342,9 +342,9 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
 
             IList<ObjectId> costCenter = await assetsService.GetAssetsLightWhere(String.Empty,
                                                                                  wRequest.RefBody,
-                                                                                 assetType: EntityType.CentreDeCout,
-                                                                                 active: AssetDest.IsForWorkRequestAndWorkOrder,
-                                                                                 connected: true);
+                                                                                 EntityType.CentreDeCout, string.Empty,
+                                                                                 AssetDest.IsForWorkRequestAndWorkOrder,
+                                                                                 true);
             // A default cost center is set only when exactly one cost center applies to the body;
             // with none or several the user picks one.
             if (costCenter.Count == 1)
