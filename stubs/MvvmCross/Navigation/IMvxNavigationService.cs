@@ -26,6 +26,10 @@ namespace MvvmCross.Navigation
         Task<TResult> Navigate<TViewModel, TParameter, TResult>(TParameter param, CancellationToken cancellationToken = default)
             where TViewModel : IMvxViewModel<TParameter, TResult>;
 
+        /// <summary>The same, with a presentation bundle handed to the view presenter's request.</summary>
+        Task<TResult> Navigate<TViewModel, TParameter, TResult>(TParameter param, IMvxBundle presentationBundle, CancellationToken cancellationToken = default)
+            where TViewModel : IMvxViewModel<TParameter, TResult>;
+
         /// <summary>Closes the view model's view; true when closed.</summary>
         Task<bool> Close(IMvxViewModel viewModel, CancellationToken cancellationToken = default);
 

@@ -69,6 +69,14 @@ namespace MvvmCross.Navigation
         }
 
         /// <inheritdoc />
+        public Task<TResult> Navigate<TViewModel, TParameter, TResult>(TParameter param, IMvxBundle presentationBundle, CancellationToken cancellationToken = default)
+            where TViewModel : IMvxViewModel<TParameter, TResult>
+        {
+            // No presenter here reads presentation values, so the bundle is not passed on.
+            return Navigate<TViewModel, TParameter, TResult>(param, cancellationToken);
+        }
+
+        /// <inheritdoc />
         public Task<bool> Close(IMvxViewModel viewModel, CancellationToken cancellationToken = default)
         {
             return ViewDispatcher.ChangePresentation(new MvxClosePresentationHint(viewModel));
