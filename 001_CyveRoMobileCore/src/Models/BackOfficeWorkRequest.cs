@@ -89,14 +89,14 @@ namespace CyveRo.Mobile.Core.Models
         /// </summary>
         private void Update()
         {
-            CreationDateUtc = base.CreationDate.UtcDateTime;
-            CreationDateOffset = base.CreationDate.Offset;
+            CreationDateUtc = CreationDate.UtcDateTime;
+            CreationDateOffset = CreationDate.Offset;
         }
 
         private void UpdateDueStartDate()
         {
-            DueStartDateUtc = base.DueStartDate.UtcDateTime;
-            DueStartDateOffset = base.DueStartDate.Offset;
+            DueStartDateUtc = DueStartDate.UtcDateTime;
+            DueStartDateOffset = DueStartDate.Offset;
         }
         #endregion 
 

@@ -60,13 +60,13 @@ namespace CyveRo.Mobile.Core.Models
 
         #region PRIVATE METHODS
         /// <summary>
-        /// Splits the base class's DueStartDate into a UTC instant and an offset. For example,
+        /// Splits DueStartDate into a UTC instant and an offset. For example,
         /// 10:00 at +02:00 is stored as 08:00 UTC with an offset of 2 hours.
         /// </summary>
         private void UpdateDueStartDate()
         {
-            DueStartDateUtc = base.DueStartDate.UtcDateTime;
-            DueStartDateOffset = base.DueStartDate.Offset;
+            DueStartDateUtc = DueStartDate.UtcDateTime;
+            DueStartDateOffset = DueStartDate.Offset;
         }
         #endregion
 

@@ -118,14 +118,14 @@ namespace CyveRo.Mobile.Core.Models
         /// </summary>
         private void UpdateBeginDate()
         {
-            BeginDateUtc = base.BeginDate.UtcDateTime;
-            BeginDateOffset = base.BeginDate.Offset;
+            BeginDateUtc = BeginDate.UtcDateTime;
+            BeginDateOffset = BeginDate.Offset;
         }
 
         private void UpdateBeginDowntimeDate()
         {
-            BeginDowntimeDateUtc = base.BeginDowntimeDate.UtcDateTime;
-            BeginDowntimeDateOffset = base.BeginDowntimeDate.Offset;
+            BeginDowntimeDateUtc = BeginDowntimeDate.UtcDateTime;
+            BeginDowntimeDateOffset = BeginDowntimeDate.Offset;
         }
         #endregion
 
