@@ -334,6 +334,13 @@ namespace Android.App
         }
 
         /// <summary>
+        /// The activity's resume is complete.
+        /// </summary>
+        protected virtual void OnPostResume()
+        {
+        }
+
+        /// <summary>
         /// The activity loses the user's input.
         /// </summary>
         protected virtual void OnPause()
@@ -393,6 +400,7 @@ namespace Android.App
         {
             OnResume();
             State = ActivityState.Resumed;
+            OnPostResume();
         }
 
         internal void PerformPause()

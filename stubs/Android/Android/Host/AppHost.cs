@@ -189,7 +189,7 @@ namespace Android.Host
             Application = (Application)Create(applicationType);
             Application.Attach(DeviceContext);
             Application.OnCreate();
-            StartActivity(Application, new PackageManager().GetLaunchIntentForPackage(PackageName), -1);
+            Launch(Application, new PackageManager().GetLaunchIntentForPackage(PackageName), -1);
             return Application;
         }
 
@@ -296,17 +296,17 @@ namespace Android.Host
 
         internal static void StartActivity(Context from, Intent intent, int requestCode)
         {
-            if (!Looper.MainLooper.IsCurrentThread)
-            {
-                new Handler(Looper.MainLooper).Post(() => StartActivity(from, intent, requestCode));
-                return;
-            }
+            if (ResolveActivityType(intent) == null && new PackageManager().QueryIntentActivities(intent, 0).Count == 0)
+                throw new ActivityNotFoundException("No Activity found to handle " + intent.Action + " " + intent.DataString);
+            new Handler(Looper.MainLooper).Post(() => Launch(from, intent, requestCode));
+        }
+
+        private static void Launch(Context from, Intent intent, int requestCode)
+        {
             Type type = ResolveActivityType(intent);
             Activity caller = from as Activity;
             if (type == null)
             {
-                if (new PackageManager().QueryIntentActivities(intent, 0).Count == 0)
-                    throw new ActivityNotFoundException("No Activity found to handle " + intent.Action + " " + intent.DataString);
                 external.Add(new ExternalLaunch(intent, caller, requestCode));
                 ToBackground();
                 return;
@@ -366,21 +366,24 @@ namespace Android.Host
             {
                 previous.PerformStop();
                 if (previous.NoHistory)
-                    Finish(previous);
+                {
+                    previous.IsFinishing = true;
+                    Remove(previous);
+                }
             }
         }
 
         internal static void Finish(Activity activity)
         {
-            if (!Looper.MainLooper.IsCurrentThread)
-            {
-                new Handler(Looper.MainLooper).Post(() => Finish(activity));
-                return;
-            }
             if (activity.IsFinishing)
                 return;
             activity.IsFinishing = true;
-            if (activity.State == ActivityState.Initialized || activity.State == ActivityState.Created)
+            new Handler(Looper.MainLooper).Post(() => Close(activity));
+        }
+
+        private static void Close(Activity activity)
+        {
+            if (activity.State == ActivityState.Destroyed || !stack.Contains(activity))
                 return;
             if (TopActivity != activity)
             {

@@ -136,6 +136,11 @@ namespace Android.Views
         public virtual bool Activated { get; set; }
 
         /// <summary>
+        /// Selected state (e.g. the current tab).
+        /// </summary>
+        public virtual bool Selected { get; set; }
+
+        /// <summary>
         /// Text read out for the view.
         /// </summary>
         public string ContentDescription { get; set; }
@@ -365,6 +370,13 @@ namespace Android.Views
             Top = t;
             Right = r;
             Bottom = b;
+        }
+
+        /// <summary>
+        /// Asks for the view to be measured and placed again (nothing is laid out on the stand-in device).
+        /// </summary>
+        public virtual void RequestLayout()
+        {
         }
 
         /// <summary>

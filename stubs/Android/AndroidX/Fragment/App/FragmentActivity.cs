@@ -98,11 +98,11 @@ namespace AndroidX.Fragment.App
         }
 
         /// <summary>
-        /// Resumes the activity, then its fragments.
+        /// Resumes the fragments once the activity is resumed.
         /// </summary>
-        protected override void OnResume()
+        protected override void OnPostResume()
         {
-            base.OnResume();
+            base.OnPostResume();
             SupportFragmentManager.DispatchState(FragmentState.Resumed);
         }
 
