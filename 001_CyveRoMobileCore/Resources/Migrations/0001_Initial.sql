@@ -930,8 +930,8 @@ create table "WRNewTechnician" (
 
 create table "WRNewWorkRequestRecipient" (
     "RefWR" varchar,
-    "Id" varchar primary key not null,
-    "RefRecipient" varchar
+    "RefRecipient" varchar,
+    "Id" varchar primary key not null
 );
 
 create table "WRPart" (
