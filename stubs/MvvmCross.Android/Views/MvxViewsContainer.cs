@@ -12,26 +12,27 @@ namespace MvvmCross.Views
     /// <summary>
     /// View type by view model type. Filled from assemblies: each concrete IMvxView class is the view of
     /// the type of its (nearest declared) ViewModel property, when that type is a concrete view model. A
-    /// view model with several views keeps the first one found.
+    /// view model with several views keeps the first one the platform can present (e.g. an activity
+    /// rather than a page fragment of a pager), else the first one found.
     /// </summary>
     public class MvxViewsContainer
     {
-        private readonly Dictionary<Type, Type> views = new Dictionary<Type, Type>();
+        private readonly Dictionary<Type, KeyValuePair<Type, bool>> views = new Dictionary<Type, KeyValuePair<Type, bool>>();
 
-        /// <summary>Registers the view of the view model type.</summary>
-        public void Add(Type viewModelType, Type viewType)
+        /// <summary>Registers the view of the view model type, unless it has one that is presentable or this one is not.</summary>
+        public void Add(Type viewModelType, Type viewType, bool presentable = true)
         {
             lock (views)
             {
-                if (!views.ContainsKey(viewModelType))
+                if (!views.TryGetValue(viewModelType, out var existing) || (presentable && !existing.Value))
                 {
-                    views[viewModelType] = viewType;
+                    views[viewModelType] = new KeyValuePair<Type, bool>(viewType, presentable);
                 }
             }
         }
 
-        /// <summary>Registers the views found in the assemblies.</summary>
-        public void Fill(IEnumerable<Assembly> assemblies)
+        /// <summary>Registers the views found in the assemblies; presentable tells the views the platform can show by themselves.</summary>
+        public void Fill(IEnumerable<Assembly> assemblies, Func<Type, bool> presentable)
         {
             foreach (var type in assemblies.Distinct().SelectMany(ExportedTypes))
             {
@@ -42,7 +43,7 @@ namespace MvvmCross.Views
                 var viewModelType = GetViewModelType(type);
                 if (viewModelType != null)
                 {
-                    Add(viewModelType, type);
+                    Add(viewModelType, type, presentable(type));
                 }
             }
         }
@@ -54,9 +55,9 @@ namespace MvvmCross.Views
             {
                 for (var current = viewModelType; current != null; current = current.BaseType)
                 {
-                    if (views.TryGetValue(current, out var viewType))
+                    if (views.TryGetValue(current, out var view))
                     {
-                        return viewType;
+                        return view.Key;
                     }
                 }
             }

@@ -21,6 +21,7 @@ using MvvmCross.Plugin.PictureChooser;
 using MvvmCross.Plugin.PictureChooser.Platforms.Android;
 using MvvmCross.Plugin.Visibility;
 using MvvmCross.Presenters;
+using MvvmCross.Presenters.Attributes;
 using MvvmCross.Views;
 
 namespace MvvmCross.Platforms.Android.Core
@@ -29,9 +30,9 @@ namespace MvvmCross.Platforms.Android.Core
     /// Adds to the setup: the looper's main-thread dispatcher; first chance: IMvxAndroidGlobals (this setup),
     /// IMvxAndroidCurrentTopActivity (registered on the application's lifecycle callbacks), the child view
     /// model cache and the picture chooser; the Android view presenter; last chance: the view lookup over
-    /// AndroidViewAssemblies, the target bindings (FillTargetFactories), the converters of the app's
-    /// assemblies with the Visibility, InvertedVisibility and NativeColor
-    /// converters of the plugins, and the layout view-type resolver (ViewNamespaceAbbreviations).
+    /// AndroidViewAssemblies (activities and views with a presentation attribute first), the target
+    /// bindings (FillTargetFactories), the converters of the app's assemblies with the plugins' Visibility,
+    /// InvertedVisibility and NativeColor, and the layout view-type resolver (ViewNamespaceAbbreviations).
     /// </summary>
     public abstract class MvxAndroidSetup : MvxSetup, IMvxAndroidGlobals
     {
@@ -90,7 +91,7 @@ namespace MvvmCross.Platforms.Android.Core
         protected override void InitializeLastChance(IMvxIoCProvider iocProvider)
         {
             var views = new MvxViewsContainer();
-            views.Fill(AndroidViewAssemblies);
+            views.Fill(AndroidViewAssemblies, type => typeof(Activity).IsAssignableFrom(type) || type.GetCustomAttributes<MvxBasePresentationAttribute>(true).Any());
             iocProvider.RegisterSingleton(views);
             var registry = new MvxTargetBindingFactoryRegistry();
             FillTargetFactories(registry);
