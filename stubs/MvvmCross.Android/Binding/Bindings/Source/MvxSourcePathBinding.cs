@@ -259,8 +259,7 @@ namespace MvvmCross.Binding.Bindings.Source
                     {
                         return false;
                     }
-                    value = property.GetValue(source);
-                    return true;
+                    return TryInvoke(() => property.GetValue(source), out value);
                 }
                 if (source is IList list && Key is int index)
                 {
@@ -285,8 +284,23 @@ namespace MvvmCross.Binding.Bindings.Source
                 {
                     return false;
                 }
-                value = indexer.GetValue(source, new[] { Key });
-                return true;
+                return TryInvoke(() => indexer.GetValue(source, new[] { Key }), out value);
+            }
+
+            // As in MvvmCross, a getter that throws leaves the path without a value; the failure is logged.
+            private bool TryInvoke(Func<object> read, out object value)
+            {
+                try
+                {
+                    value = read();
+                    return true;
+                }
+                catch (TargetInvocationException e)
+                {
+                    MvxBindingLog.Error(e.InnerException, $"Reading {(IsIndexer ? "[" + Key + "]" : Name)} failed");
+                    value = null;
+                    return false;
+                }
             }
         }
     }
