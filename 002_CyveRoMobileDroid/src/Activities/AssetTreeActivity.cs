@@ -13,7 +13,6 @@ using AndroidX.AppCompat.Widget;
 using Android.Views.InputMethods;
 using Android.Views;
 using Android.Widget;
-using MvvmCross.WeakSubscription;
 using MvvmCross.Base;
 using CyveRo.Mobile.Droid.Helpers;
 using AndroidX.Core.View;

@@ -78,12 +78,12 @@ namespace CyveRo.Mobile.Droid.Activities
     /// ItemSearchActivity.
     /// </summary>
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class AssetSearchActivity : ItemSearchSingleActivity<AssetSearchViewModel, BackOfficeAsset, ItemCell, AssetSearchViewModelParameters>
+    public class AssetSearchActivity : ItemSearchActivity<AssetSearchViewModel, BackOfficeAsset, ItemCell, AssetSearchViewModelParameters>
     { }
 
 
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class BaseMobileSearchActivity : ItemSearchSingleActivity<BaseMobileSearchViewModel, DMA.Common.Models.BaseMobile, ItemCell, BaseMobileSearchViewModelParameters>
+    public class BaseMobileSearchActivity : ItemSearchActivity<BaseMobileSearchViewModel, DMA.Common.Models.BaseMobile, ItemCell, BaseMobileSearchViewModelParameters>
     { }
 
 
@@ -141,23 +141,23 @@ namespace CyveRo.Mobile.Droid.Activities
     { }
 
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class PartSearchActivity : ItemSearchSingleActivity<PartSearchViewModel, BackOfficePart, ItemCell, PartSearchViewModelParameters>
+    public class PartSearchActivity : ItemSearchActivity<PartSearchViewModel, BackOfficePart, ItemCell, PartSearchViewModelParameters>
     { }
 
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class RecipientSearchActivity : ItemSearchSingleActivity<RecipientSearchViewModel, BackOfficeRecipient, ItemCell, ItemSearchViewModelParameters>
+    public class RecipientSearchActivity : ItemSearchActivity<RecipientSearchViewModel, BackOfficeRecipient, ItemCell, ItemSearchViewModelParameters>
     { }
 
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class StoreSearchActivity : ItemSearchSingleActivity<StoreSearchViewModel, BackOfficeStore, ItemCell, StoreSearchViewModelParameters>
+    public class StoreSearchActivity : ItemSearchActivity<StoreSearchViewModel, BackOfficeStore, ItemCell, StoreSearchViewModelParameters>
     { }
 
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class TechnicianSearchActivity : ItemSearchSingleActivity<TechnicianSearchViewModel, BackOfficeTechnician, ItemCell, ItemSearchViewModelParameters>
+    public class TechnicianSearchActivity : ItemSearchActivity<TechnicianSearchViewModel, BackOfficeTechnician, ItemCell, ItemSearchViewModelParameters>
     { }
 
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class WorkOrderSearchActivity : ItemSearchSingleActivity<WorkOrderSearchViewModel, WorkOrder, ItemCell, WorkOrderSearchViewModelParameters>
+    public class WorkOrderSearchActivity : ItemSearchActivity<WorkOrderSearchViewModel, WorkOrder, ItemCell, WorkOrderSearchViewModelParameters>
     { }
 
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]

@@ -124,7 +124,7 @@ namespace CyveRo.Mobile.Droid.Activities
                 StrokeColor = ResourceHelper.GetColor(this, Resource.Color.deep_blue)
             };
             // Each label falls back to an English default when the configuration leaves it null.
-            signature.Caption.Text = cfg.LabelEnterSign != null ?  cfg.LabelEnterSign : "Enter signature";
+            signature.Caption.Text = cfg.EnterSignText != null ?  cfg.EnterSignText : "Enter signature";
             signature.Caption.Typeface = UIHelper.BodyFont;
             signature.Caption.TextSize = 16;
             signature.ClearLabel.Text = cfg.ClearText != null ? cfg.ClearText : "Clear";

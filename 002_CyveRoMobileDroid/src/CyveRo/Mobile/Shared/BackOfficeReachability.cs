@@ -24,7 +24,7 @@ namespace CyveRo.Mobile.Shared
 
             // One client is shared for the life of this instance, with a 5-second limit set
             // through the handler.
-            var handler = this.httpMessageHandlerFactory.CreateHttpMessageHandler(TimeSpan.FromSeconds(5),true);
+            var handler = this.httpMessageHandlerFactory.CreateHttpMessageHandler(TimeSpan.FromSeconds(5),true, false);
             httpClient = new HttpClient(handler);
         }
 
