@@ -830,6 +830,23 @@ namespace CyveRo.Mobile.Core.Interfaces
         public string OkText { get; set; }
 
         public string TitleText { get; set; }
+
+        /// <summary>
+        /// When true, the signing screen also asks who signs, above the pad.
+        /// </summary>
+        public bool IsSignatoryVisible { get; set; }
+
+        /// <summary>
+        /// Labels of the signatory field and of the box that fills it with the current user.
+        /// </summary>
+        public string LabelSignatary { get; set; }
+
+        public string LabelISign { get; set; }
+
+        /// <summary>
+        /// Name written in the signatory field when the user signs for themselves.
+        /// </summary>
+        public string CurrentUserFirstNameAndLastName { get; set; }
     }
 
     public class SignatureResult
@@ -845,7 +862,17 @@ namespace CyveRo.Mobile.Core.Interfaces
             signArr = signature;
         }
 
+        /// <summary>
+        /// Also keeps the signatory's name; null when the user signed for themselves.
+        /// </summary>
+        public SignatureResult(bool done, byte[] signature, string signatory) : this(done, signature)
+        {
+            Signatory = signatory;
+        }
+
         public bool Done { get; private set; }
+
+        public string Signatory { get; private set; }
 
         public byte[] GetSignatureBytes()
         {
