@@ -27,7 +27,6 @@ namespace CyveRo.Mobile.Droid.Activities
             FragmentTypeForViewmodelType[typeof(AppWorkOrderTechniciansViewModel)] = typeof(AppWorkOrderTechnicianFragment);
             FragmentTypeForViewmodelType[typeof(AppWorkOrderFileViewModel)] = typeof(AppWorkOrderFileFragment);
             FragmentTypeForViewmodelType[typeof(AppWorkOrderDowntimeViewModel)] = typeof(AppWorkOrderDowntimeFragment);
-            FragmentTypeForViewmodelType[typeof(AppWorkOrderDiagnosisesViewModel)] = typeof(AppWorkOrderDiagnosisFragment);
             FragmentTypeForViewmodelType[typeof(AppWorkOrderReportViewModel)] = typeof(AppWorkOrderReportFragment);
         }
         protected override int LayoutResource => Resource.Layout.activity_appworkorder;

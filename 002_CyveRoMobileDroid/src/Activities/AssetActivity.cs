@@ -24,7 +24,6 @@ namespace CyveRo.Mobile.Droid.Activities
         public AssetActivity()
         {
             FragmentTypeForViewmodelType[typeof(AssetInfoViewModel)] = typeof(AssetInfoFragment);
-            FragmentTypeForViewmodelType[typeof(AssetAdditionalFieldsViewModel)] = typeof(AssetAdditionalFieldsFragment);
             FragmentTypeForViewmodelType[typeof(AssetFileViewModel)] = typeof(AssetFileFragment);
             FragmentTypeForViewmodelType[typeof(AssetHistoryViewModel)] = typeof(AssetHistoryFragment);
         }

@@ -159,12 +159,4 @@ namespace CyveRo.Mobile.Droid.Activities
     [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
     public class WorkOrderSearchActivity : ItemSearchActivity<WorkOrderSearchViewModel, WorkOrder, ItemCell, WorkOrderSearchViewModelParameters>
     { }
-
-    [Activity(Label = "", ScreenOrientation = ScreenOrientation.Portrait, WindowSoftInputMode = SoftInput.AdjustResize)]
-    public class WorkRequestMultiStateSearchActivity : ItemSearchMultiActivity<
-        WorkRequestStateMultiSelectViewModel,
-        WorkRequestState,
-        ItemCell,
-        ItemSearchMultiResultViewModelParameters<WorkRequestState>>
-    { }
 }

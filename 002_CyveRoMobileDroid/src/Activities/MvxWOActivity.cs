@@ -25,7 +25,6 @@ namespace CyveRo.Mobile.Droid.Activities
             this.FragmentTypeForViewmodelType[typeof(WorkOrderTechniciansViewModel)] = typeof(WorkOrderTechnicianFragment);
             this.FragmentTypeForViewmodelType[typeof(WorkOrderSignViewModel)] = typeof(WorkOrderSignFragment);
             this.FragmentTypeForViewmodelType[typeof(WorkOrderDowntimeViewModel)] = typeof(WorkOrderDowntimeFragment);
-            this.FragmentTypeForViewmodelType[typeof(WorkOrderDiagnosisesViewModel)] = typeof(WorkOrderDiagnosisFragment);
             this.FragmentTypeForViewmodelType[typeof(WorkOrderReportViewModel)] =  typeof(WorkOrderReportFragment);
             this.FragmentTypeForViewmodelType[typeof(WorkOrderAssetSafetyNotesViewModel)] =  typeof(WorkOrderAssetSafetyNotesFragment);
         }

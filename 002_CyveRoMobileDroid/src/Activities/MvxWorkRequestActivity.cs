@@ -21,9 +21,6 @@ namespace CyveRo.Mobile.Droid.Activities
             this.FragmentTypeForViewmodelType[typeof(WorkRequestDetailViewModel)] = typeof(WorkRequestDetailFragment);
             this.FragmentTypeForViewmodelType[typeof(WorkRequestFilesViewModel)] = typeof(WorkRequestFilesFragment);
             this.FragmentTypeForViewmodelType[typeof(WorkRequestRecipientsViewModel)] = typeof(WorkRequestRecipientsFragment);
-            this.FragmentTypeForViewmodelType[typeof(WorkRequestReportViewModel)] = typeof(WorkRequestReportFragment);
-            this.FragmentTypeForViewmodelType[typeof(WorkRequestMetersViewModel)] = typeof(WorkRequestMeterFragment);
-            this.FragmentTypeForViewmodelType[typeof(WorkRequestWorkOrdersViewModel)] = typeof(WorkRequestWorkOrdersFragment);
         }
 
         protected override int LayoutResource
