@@ -4,6 +4,7 @@ using System;
 using System.Runtime.ExceptionServices;
 using System.Threading.Tasks;
 using Android.Content;
+using Android.OS;
 using Microsoft.Extensions.Logging;
 using MvvmCross.Base;
 using MvvmCross.Core;
@@ -24,6 +25,7 @@ namespace MvvmCross.Platforms.Android.Core
         private readonly MvxAndroidSetup setup;
         private TaskCompletionSource<bool> initialized;
         private IMvxSetupMonitor currentMonitor;
+        private Action pendingSecondary;
 
         private MvxAndroidSetupSingleton(MvxAndroidSetup setup)
         {
@@ -79,7 +81,7 @@ namespace MvvmCross.Platforms.Android.Core
                     }
                     return;
                 }
-                StartSetupInitialization();
+                StartSetupInitialization(true);
             }
         }
 
@@ -102,18 +104,22 @@ namespace MvvmCross.Platforms.Android.Core
             {
                 if (initialized == null)
                 {
-                    StartSetupInitialization();
+                    StartSetupInitialization(false);
                 }
             }
+            RunSecondary();
             initialized.Task.GetAwaiter().GetResult();
         }
 
-        private void StartSetupInitialization()
+        // On a phone the secondary step reaches the app's registrations well after the launching screen's first
+        // main-thread message (create, start, resume) has ended; started from the splash screen, it starts after
+        // that message here, so that the app's lifecycle callbacks never meet a half-registered container.
+        private void StartSetupInitialization(bool afterCurrentMessage)
         {
             initialized = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             setup.InitializePrimary();
             var completion = initialized;
-            Task.Run(async () =>
+            pendingSecondary = () => Task.Run(async () =>
             {
                 ExceptionDispatchInfo failure = null;
                 try
@@ -144,6 +150,25 @@ namespace MvvmCross.Platforms.Android.Core
                     await dispatcher.ExecuteOnMainThreadAsync(() => monitor.InitializationComplete());
                 }
             });
+            if (afterCurrentMessage && Looper.MainLooper.IsCurrentThread)
+            {
+                new Handler(Looper.MainLooper).Post(RunSecondary);
+            }
+            else
+            {
+                RunSecondary();
+            }
+        }
+
+        private void RunSecondary()
+        {
+            Action start;
+            lock (LockObject)
+            {
+                start = pendingSecondary;
+                pendingSecondary = null;
+            }
+            start?.Invoke();
         }
     }
 }
