@@ -30,5 +30,14 @@ namespace Firebase
         {
             return Instance ?? (Instance = new FirebaseApp(context));
         }
+
+        /// <summary>
+        /// A new process of the app: Firebase is not initialized and crash reporting is unset.
+        /// </summary>
+        internal static void Reset()
+        {
+            Instance = null;
+            Crashlytics.FirebaseCrashlytics.Reset();
+        }
     }
 }

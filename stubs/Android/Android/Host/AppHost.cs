@@ -180,6 +180,7 @@ namespace Android.Host
             external.Clear();
             lock (dialogs)
                 dialogs.Clear();
+            Firebase.FirebaseApp.Reset();
             appAssembly = assembly;
             Type[] types = assembly.GetTypes();
             Type applicationType = types.FirstOrDefault(t => t.GetCustomAttribute<ApplicationAttribute>() != null) ?? typeof(Application);

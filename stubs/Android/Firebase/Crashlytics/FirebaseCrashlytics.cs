@@ -13,7 +13,7 @@ namespace Firebase.Crashlytics
         /// <summary>
         /// The crash reporter.
         /// </summary>
-        public static FirebaseCrashlytics Instance { get; } = new FirebaseCrashlytics();
+        public static FirebaseCrashlytics Instance { get; private set; } = new FirebaseCrashlytics();
 
         /// <summary>
         /// Whether crash reports are collected.
@@ -39,6 +39,11 @@ namespace Firebase.Crashlytics
         public virtual void SetUserId(string identifier)
         {
             UserId = identifier;
+        }
+
+        internal static void Reset()
+        {
+            Instance = new FirebaseCrashlytics();
         }
     }
 }
