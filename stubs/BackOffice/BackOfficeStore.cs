@@ -332,9 +332,19 @@ namespace BackOffice
             var deleted = since == null ? new List<string>() : deletions.Where(d => d.Collection == name && d.When >= since).Select(d => d.Id).Distinct().ToList();
             return new JsonObject
             {
-                ["BackOfficeItems"] = new JsonArray(page.Select(x => Localize(x, Language(language))).ToArray()),
+                ["BackOfficeItems"] = new JsonArray(page.Select(x => WithJobTaskLines(Localize(x, Language(language)))).ToArray()),
                 ["DeletedItems"] = new JsonArray(deleted.Select(x => (JsonNode)x).ToArray())
             };
+        }
+
+        /// <summary>
+        /// A work order's jobs carry their task lines twice, as the app reads them: as Tasks and as the job's JobTasks.
+        /// </summary>
+        private static JsonNode WithJobTaskLines(JsonNode item)
+        {
+            foreach (var job in Arr(item, "JobTasks").OfType<JsonObject>())
+                job["JobTasks"] = Arr(job, "Tasks").DeepClone();
+            return item;
         }
 
         /// <summary>

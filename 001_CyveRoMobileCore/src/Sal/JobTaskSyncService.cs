@@ -1,3 +1,5 @@
+using System.Linq;
+using CyveRo.Mobile.Core.Models;
 using DMA.Common.Models;
 
 namespace CyveRo.Mobile.Core.Sal
@@ -25,6 +27,28 @@ namespace CyveRo.Mobile.Core.Sal
             TargetInstance.Description = SourceInstance.Description;
             TargetInstance.Id = SourceInstance.Id;
             TargetInstance.JobTasks = SourceInstance.JobTasks;
+            // A report's job takes the order job's task lines once, when it is made; from then on
+            // they hold the technician's answers.
+            if (TargetInstance is WRJobTask reportJob && reportJob.Tasks == null && SourceInstance.JobTasks != null)
+                reportJob.Tasks = SourceInstance.JobTasks.Select(t => new WRJobTaskTask
+                {
+                    Id = t.Id,
+                    JobId = SourceInstance.Id,
+                    Title = t.Title,
+                    Description = t.Description,
+                    Position = t.Position,
+                    DisplayablePosition = t.DisplayablePosition,
+                    TaskType = t.TaskType,
+                    ChoiceValue = t.ChoiceValue,
+                    Comment = t.Comment,
+                    Duration = t.Duration,
+                    MeasureId = t.MeasureId,
+                    MeasureValue = t.MeasureValue,
+                    MeterId = t.MeterId,
+                    MeterValue = t.MeterValue,
+                    NotFeasible = t.NotFeasible,
+                    ReadingDateTime = t.ReadingDateTime
+                }).ToList();
             return true;
         }
     }

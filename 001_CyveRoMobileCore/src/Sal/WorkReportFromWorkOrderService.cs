@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CyveRo.Mobile.Core.Models;
 
 namespace CyveRo.Mobile.Core.Sal
@@ -35,6 +36,10 @@ namespace CyveRo.Mobile.Core.Sal
 
             workOrderToWorkReportSyncService.SyncBaseProperties(workOrder, report);
             workOrderToWorkReportSyncService.TasksSync(workOrder, report, null);
+            // Jobs read from the database hold their task lines in Tasks only; the sync reads them
+            // as the back office sends them, in JobTasks.
+            foreach (var job in workOrder.JobTasks ?? new List<WOJobTask>())
+                job.JobTasks = job.JobTasks ?? job.Tasks?.ToList<DMA.Common.Models.WorkOrderJobTask>();
             workOrderToWorkReportSyncService.JobTasksSync(workOrder, report, null, new List<WRJobTaskTask>());
             workOrderToWorkReportSyncService.MetersSync(workOrder, report, null);
 
