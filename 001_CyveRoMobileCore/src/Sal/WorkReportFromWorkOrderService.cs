@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 
 namespace CyveRo.Mobile.Core.Sal
@@ -8,16 +9,20 @@ namespace CyveRo.Mobile.Core.Sal
     public class WorkReportFromWorkOrderService : IWorkReportFromWorkOrderService
     {
         private readonly IWorkOrderToWorkReportSyncService workOrderToWorkReportSyncService;
+        private readonly ISyncService<WOPart, WRPart> partSyncService;
+        private readonly ISyncService<WOTechnician, WRTechnician> technicianSyncService;
 
-        public WorkReportFromWorkOrderService(IWorkOrderToWorkReportSyncService workOrderToWorkReportSyncService)
+        public WorkReportFromWorkOrderService(IWorkOrderToWorkReportSyncService workOrderToWorkReportSyncService, ISyncService<WOPart, WRPart> partSyncService, ISyncService<WOTechnician, WRTechnician> technicianSyncService)
         {
             this.workOrderToWorkReportSyncService = workOrderToWorkReportSyncService;
+            this.partSyncService = partSyncService;
+            this.technicianSyncService = technicianSyncService;
         }
 
         /// <summary>
         /// A new report with its own Id, filled from the order as the work-order sync fills an
-        /// existing one: header fields, tasks, job tasks and meters. Parts and technicians start
-        /// empty, since the report only holds what the technician changes; the dates stay unset
+        /// existing one: header fields, tasks, job tasks and meters; each planned part and
+        /// technician gets its report line, with nothing used or spent yet. The dates stay unset
         /// until the report is sent.
         /// </summary>
         public WorkReport CreateWorkReport(WorkOrder workOrder)
@@ -42,6 +47,18 @@ namespace CyveRo.Mobile.Core.Sal
                 job.JobTasks = job.JobTasks ?? job.Tasks?.ToList<DMA.Common.Models.WorkOrderJobTask>();
             workOrderToWorkReportSyncService.JobTasksSync(workOrder, report, null, new List<WRJobTaskTask>());
             workOrderToWorkReportSyncService.MetersSync(workOrder, report, null);
+            foreach (var part in workOrder.Parts ?? new List<WOPart>())
+            {
+                var line = new WRPart();
+                partSyncService.SyncBaseProperties(part, line);
+                report.Parts.Add(line);
+            }
+            foreach (var technician in workOrder.Technicians ?? new List<WOTechnician>())
+            {
+                var line = new WRTechnician();
+                technicianSyncService.SyncBaseProperties(technician, line);
+                report.Technicians.Add(line);
+            }
 
             return report;
         }
