@@ -1,5 +1,3 @@
-using SQLite;
-
 namespace DMA.Common.Models
 {
     /// <summary>
@@ -8,9 +6,8 @@ namespace DMA.Common.Models
     public class BackOfficeInfoMobile
     {
         /// <summary>
-        /// Identifier of the row; primary key of its table.
+        /// Identifier of the row; neither the app nor the back office sets it, so it keys nothing.
         /// </summary>
-        [PrimaryKey]
         public string Id { get; set; }
 
         /// <summary>

@@ -28,6 +28,9 @@ namespace BackOffice
         #region Vars
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         private static readonly string[] QrNames = { "mx", "om", "mm", "mx-oidc" };
+
+        // Lists the app syncs as one page (ResultGetItem) from their plain list URL.
+        private static readonly string[] WholeLists = { "Technician", "Issuer", "Recipient", "AssetFamily", "AssetCriticality", "AssetState", "AssetBrand", "AssetModel" };
         private readonly WebApplication app;
         private readonly OidcProvider oidc;
         private readonly BackOfficeStore store;
@@ -238,7 +241,8 @@ namespace BackOffice
             api.MapGet("translations", (HttpContext c, string flavour) => Call(c, flavour, true, true,
                 (s, l, b) => Envelope(store.Translations(c.Request.Query["lang"].FirstOrDefault() ?? l))));
             api.MapGet("lists/{name}", (HttpContext c, string flavour, string name) => Call(c, flavour, true, true,
-                (s, l, b) => store.List(name, c.Request.Query["lang"].FirstOrDefault() ?? l) is JsonArray list ? Envelope(list) : null));
+                (s, l, b) => store.List(name, c.Request.Query["lang"].FirstOrDefault() ?? l) is JsonArray list
+                    ? Envelope(WholeLists.Contains(name) ? new JsonObject { ["BackOfficeItems"] = list, ["DeletedItems"] = new JsonArray() } : list) : null));
             api.MapGet("paged/{name}", (HttpContext c, string flavour, string name) => Call(c, flavour, true, true,
                 (s, l, b) => store.Page(name, s, Int(c.Request, "start"), Int(c.Request, "count"), QueryDate(c.Request, "since"),
                     QueryDate(c.Request, "from"), QueryDate(c.Request, "to"), c.Request.Query["lang"].FirstOrDefault() ?? l) is JsonObject page ? Envelope(page) : null));

@@ -431,7 +431,7 @@ namespace BackOffice
                 ["AssetCode"] = Str(asset, "Code"),
                 ["DueStartDate"] = Iso(DateTimeOffset.Now),
                 ["UsersInLines"] = new JsonArray(new JsonObject { ["RefUser"] = Str(session.User, "Id") }),
-                ["AuthorizedStates"] = new JsonArray(Arr(Server, "AuthorizedStates").Select(x => (JsonNode)new JsonObject { ["RefState"] = (string)x, ["RefWO"] = id }).ToArray())
+                ["AuthorizedStates"] = new JsonArray(Arr(Server, "AuthorizedStates").Select(x => (JsonNode)new JsonObject { ["Id"] = id + "-" + (string)x, ["RefState"] = (string)x, ["RefWO"] = id }).ToArray())
             };
             foreach (var list in new[] { "Parts", "Technicians", "Files", "RelatedFiles", "Signatures", "JobTasks", "Meters", "Tasks" })
                 workOrder[list] = new JsonArray();

@@ -3,12 +3,16 @@
 // touches one at a time on the UI thread and shows the screen once the app is idle. Used by Program (stdin) and
 // by tests (in-process).
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.Metrics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Android.Host;
 using Android.OS;
 
@@ -21,6 +25,12 @@ namespace Device
     public sealed class DeviceHost : IDisposable
     {
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
+        private static readonly TimeSpan SoonDelay = TimeSpan.FromSeconds(2);
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+        private static readonly Type TimerQueue = typeof(Timer).Assembly.GetType("System.Threading.TimerQueue");
+        private static readonly PropertyInfo TimerQueues = TimerQueue.GetProperty("Instances", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+        private static readonly FieldInfo TaskContinuation = typeof(Task).GetField("m_continuationObject", Private);
+        private static readonly PropertyInfo TimerLock = TimerQueue.GetProperty("SharedLock", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         private static readonly MeterListener HttpRequests = ListenToHttpRequests();
         private static long activeRequests;
 
@@ -32,6 +42,7 @@ namespace Device
         private long lastUiWork;
         private long uiWorkStart;
         private int otherWorkers;
+        private HashSet<string> backgroundDelays = new HashSet<string>();
         private Touches touches;
         private ScreenReader reader;
 
@@ -39,6 +50,12 @@ namespace Device
         /// The folder of the app's data (database, settings, downloaded files).
         /// </summary>
         public string DataFolder { get; private set; }
+
+        /// <summary>
+        /// The package the app is installed under: its manifest's, unless set before Start (e.g. "com.dimomaint.om" for
+        /// the edition of another back-office product).
+        /// </summary>
+        public string PackageName { get; set; }
 
         /// <summary>
         /// Longest wait for the app to become idle after a command.
@@ -68,6 +85,10 @@ namespace Device
             otherWorkers = int.MaxValue;
             for (int i = 0; i < 5; i++, Thread.Sleep(5))
                 otherWorkers = Math.Min(otherWorkers, BusyWorkers());
+            // Delays the process awaits over and over before the app runs (e.g. a test host polling its parent).
+            backgroundDelays = new HashSet<string>();
+            for (int i = 0; i < 25; i++, Thread.Sleep(10))
+                backgroundDelays.UnionWith(DueDelays());
             DataFolder = Path.GetFullPath(dataFolder ?? DefaultDataFolder);
             Directory.CreateDirectory(DataFolder);
             AppHost.DataFolder = DataFolder;
@@ -75,6 +96,8 @@ namespace Device
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
             string resources = Path.Combine(AppContext.BaseDirectory, "AppResources");
+            PackageName = PackageName ?? XDocument.Load(Path.Combine(resources, "AndroidManifest.xml")).Root.Attribute("package").Value;
+            AppHost.PackageName = PackageName;
             ResourceTable.Clear();
             ResourceTable.Load(typeof(CyveRo.Mobile.Droid.Resource), Path.Combine(resources, "app"), Path.Combine(resources, "mvx"));
             reader = new ScreenReader();
@@ -188,7 +211,8 @@ namespace Device
 
         /// <summary>
         /// Waits until, for a while, the UI thread ran nothing, the pool's worker threads ran nothing more than
-        /// before the app started, and no HTTP request was under way.
+        /// before the app started, no HTTP request was under way and no one-shot timer (an awaited delay) was due
+        /// within the next seconds.
         /// </summary>
         private bool WaitIdle()
         {
@@ -199,7 +223,7 @@ namespace Device
                 Thread.Sleep(10);
                 long now = clock.ElapsedTicks;
                 long uiStart = Interlocked.Read(ref uiWorkStart);
-                if (BusyWorkers() > otherWorkers || ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref activeRequests) > 0
+                if (BusyWorkers() > otherWorkers || ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref activeRequests) > 0 || DueDelays().Except(backgroundDelays).Any()
                     || (uiStart != 0 && now - uiStart > Stopwatch.Frequency / 200))
                     quietSince = now;
                 quietSince = Math.Max(quietSince, Interlocked.Read(ref lastUiWork));
@@ -207,6 +231,42 @@ namespace Device
                     return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// The one-shot timers of the process that fire within SoonDelay (e.g. the app awaits Task.Delay before
+        /// showing a dialog), each named by what it resumes; periodic timers and long waits don't count. The runtime
+        /// keeps its timers to itself: the device reads its timer queues.
+        /// </summary>
+        private static List<string> DueDelays()
+        {
+            List<string> due = new List<string>();
+            long now = Environment.TickCount64;
+            foreach (object queue in (Array)TimerQueues.GetValue(null))
+            {
+                lock ((Lock)TimerLock.GetValue(queue))
+                {
+                    foreach (string list in new[] { "_shortTimers", "_longTimers" })
+                    {
+                        for (object timer = TimerQueue.GetField(list, Private).GetValue(queue); timer != null; timer = TimerField("_next").GetValue(timer))
+                        {
+                            if ((uint)TimerField("_period").GetValue(timer) == uint.MaxValue
+                                && (long)TimerField("_startTicks").GetValue(timer) + (uint)TimerField("_dueTime").GetValue(timer) - now <= SoonDelay.TotalMilliseconds)
+                            {
+                                object state = TimerField("_state").GetValue(timer);
+                                object resumes = state is Task ? TaskContinuation.GetValue(state) : TimerField("_timerCallback").GetValue(timer);
+                                due.Add(resumes is Delegate callback ? callback.Method.DeclaringType + "." + callback.Method.Name : resumes?.GetType().ToString());
+                            }
+                        }
+                    }
+                }
+            }
+            return due;
+        }
+
+        private static FieldInfo TimerField(string name)
+        {
+            return TimerQueue.Assembly.GetType("System.Threading.TimerQueueTimer").GetField(name, Private);
         }
 
         /// <summary>

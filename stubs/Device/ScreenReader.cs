@@ -306,6 +306,12 @@ namespace Device
             }
             text.AppendLine();
             PrintView(text, dialog.Window.DecorView, 1, new Dictionary<View, string>(), new Dictionary<object, string>());
+            EditText[] fields = Shown(dialog.Window.DecorView).OfType<EditText>().Where(f => f.Enabled).ToArray();
+            for (int i = 0; i < fields.Length; i++)
+            {
+                if (IdName(fields[i].Id) == null)
+                    text.Append("  field ").Append(i).Append(State(fields[i])).AppendLine();
+            }
         }
 
         private static string MenuItemText(OptionsMenuItem item)

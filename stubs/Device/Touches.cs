@@ -22,7 +22,7 @@ namespace Device
         /// The commands the device understands.
         /// </summary>
         public const string Help = "commands: screen | tap <id> | longtap <id> | type <id> <text> | pick <id> <row> | menu <item-id> | back"
-            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog number <n> | dialog date <yyyy-mm-dd> | scan <text>";
+            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | scan <text>";
 
         private readonly ScreenReader reader;
 
@@ -158,6 +158,14 @@ namespace Device
                     field.RequestFocus();
                     field.Text = answer;
                     return null;
+                case "field":
+                    string[] numberText = answer.Split(new[] { ' ' }, 2);
+                    EditText[] fields = reader.FindAll(dialog).OfType<EditText>().Where(f => f.Enabled).ToArray();
+                    if (!int.TryParse(numberText[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) || n < 0 || n >= fields.Length)
+                        return "dialog field <n> <text>: the dialog has " + fields.Length + " text fields";
+                    fields[n].RequestFocus();
+                    fields[n].Text = numberText.Length > 1 ? numberText[1] : string.Empty;
+                    return null;
                 case "date":
                     if (!(dialog is DatePickerDialog picker))
                         return "the dialog picks no date";
@@ -167,7 +175,7 @@ namespace Device
                     picker.GetButton((int)DialogButtonType.Positive).PerformClick();
                     return null;
                 default:
-                    return "dialog button <positive|negative|neutral|text> | dialog text <text> | dialog number <n> | dialog date <yyyy-mm-dd>";
+                    return "dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd>";
             }
         }
 

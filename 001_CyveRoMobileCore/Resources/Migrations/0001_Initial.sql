@@ -388,7 +388,7 @@ create table "BackOfficeUnit" (
 );
 
 create table "BackOfficeVersion" (
-    "Id" varchar primary key not null,
+    "Id" varchar,
     "BackOfficeVersion" varchar,
     "BackOfficeDatabaseName" varchar,
     "BackOfficeDatabaseType" varchar,

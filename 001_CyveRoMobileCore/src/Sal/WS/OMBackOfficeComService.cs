@@ -154,12 +154,12 @@ namespace CyveRo.Mobile.Core.Sal.WS
             // throwing.
             var tcs = new TaskCompletionSource<LogOnPwdSocietyResult>();
             MessDial.AskLogOnPwdSociety(
-                TranslationService.GetLabel(Label.ConnectionLogOnPasswordTitle),
-                TranslationService.GetLabel(Label.ConnectionLogOnText),
                 TranslationService.GetLabel(Label.EnterLogOn),
                 TranslationService.GetLabel(Label.EnterPassword),
+                TranslationService.GetLabel(Label.FrontOffice_User_Society),
                 TranslationService.GetLabel(Label.Ok),
                 TranslationService.GetLabel(Label.Cancel),
+                TranslationService.GetLabel(Label.ConnectionLogOnPasswordTitle),
                 ( res => tcs.TrySetResult(res)),
                 (() => tcs.TrySetCanceled()));
 
