@@ -430,7 +430,7 @@ namespace BackOffice
                 ["RefAsset"] = Str(asset, "Id"),
                 ["AssetCode"] = Str(asset, "Code"),
                 ["DueStartDate"] = Iso(DateTimeOffset.Now),
-                ["UsersInLines"] = new JsonArray(new JsonObject { ["RefUser"] = Str(session.User, "Id") }),
+                ["UsersInLines"] = new JsonArray(new JsonObject { ["Id"] = id + "-" + Str(session.User, "Id"), ["RefUser"] = Str(session.User, "Id") }),
                 ["AuthorizedStates"] = new JsonArray(Arr(Server, "AuthorizedStates").Select(x => (JsonNode)new JsonObject { ["Id"] = id + "-" + (string)x, ["RefState"] = (string)x, ["RefWO"] = id }).ToArray())
             };
             foreach (var list in new[] { "Parts", "Technicians", "Files", "RelatedFiles", "Signatures", "JobTasks", "Meters", "Tasks" })

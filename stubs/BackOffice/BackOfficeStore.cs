@@ -338,12 +338,16 @@ namespace BackOffice
         }
 
         /// <summary>
-        /// A work order's jobs carry their task lines twice, as the app reads them: as Tasks and as the job's JobTasks.
+        /// A work order's jobs carry their task lines (kept here as the job's Tasks) in the job's JobTasks, from which
+        /// the app makes its own task rows.
         /// </summary>
         private static JsonNode WithJobTaskLines(JsonNode item)
         {
             foreach (var job in Arr(item, "JobTasks").OfType<JsonObject>())
+            {
                 job["JobTasks"] = Arr(job, "Tasks").DeepClone();
+                job.Remove("Tasks");
+            }
             return item;
         }
 

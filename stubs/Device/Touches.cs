@@ -64,6 +64,9 @@ namespace Device
                 case "scan":
                     MobileBarcodeScanner.Present(rest);
                     return null;
+                case "photo":
+                case "sign":
+                    return Captures.Run(command, rest);
                 default:
                     return "unknown command '" + command + "'; " + Help;
             }

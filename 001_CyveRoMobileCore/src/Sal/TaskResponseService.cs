@@ -8,7 +8,8 @@ using CyveRo.Mobile.Core.Models;
 namespace CyveRo.Mobile.Core.Sal
 {
     /// <summary>
-    /// The answers a task of each type offers, in their back-office order.
+    /// The answers a task of each type offers: first "--" (no answer, value 0), then the back office's answers in
+    /// their order, so that an answer's position is its value.
     /// </summary>
     public class TaskResponseService : TemplateService<TaskResponse>, ITaskResponseService
     {
@@ -19,7 +20,7 @@ namespace CyveRo.Mobile.Core.Sal
 
         public async Task<IList<TaskResponse>> GetResponseForTaskType(JobTaskType type)
         {
-            return (await GetItemsAsync()).Where(x => x.TaskType == type).OrderBy(x => x.Order).ToList();
+            return (await GetResponseByTaskType()).TryGetValue(type, out var responses) ? responses : new List<TaskResponse> { NoAnswer(type) };
         }
 
         /// <summary>
@@ -29,7 +30,12 @@ namespace CyveRo.Mobile.Core.Sal
         {
             return (await GetItemsAsync())
                 .GroupBy(x => x.TaskType)
-                .ToDictionary(x => x.Key, x => x.OrderBy(y => y.Order).ToList());
+                .ToDictionary(x => x.Key, x => new[] { NoAnswer(x.Key) }.Concat(x.OrderBy(y => y.Order)).ToList());
+        }
+
+        private static TaskResponse NoAnswer(JobTaskType type)
+        {
+            return new TaskResponse { Id = string.Empty, Label = "--", Order = 0, Value = 0, TaskType = type };
         }
     }
 }

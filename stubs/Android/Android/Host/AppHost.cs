@@ -67,12 +67,14 @@ namespace Android.Host
         public static string InstallerPackageName { get; set; }
 
         /// <summary>
-        /// The other apps on the device; by default a web browser.
+        /// The other apps on the device; by default a web browser and a file viewer (for files another app hands
+        /// it).
         /// </summary>
         public static List<InstalledApp> InstalledApps { get; } = new List<InstalledApp>
         {
             new InstalledApp("com.android.chrome", Intent.ActionView, "http", null),
             new InstalledApp("com.android.chrome", Intent.ActionView, "https", null),
+            new InstalledApp("com.android.documentsui", Intent.ActionView, "content", null),
         };
 
         /// <summary>
