@@ -1,11 +1,19 @@
+using System;
 using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using CyveRo.Mobile.Core.Interfaces;
+using DMA.Common.Enums;
+using MvvmCross;
+using Plugin.LatestVersion;
 using SQLite;
 using Xunit;
 
 namespace CyveRo.Mobile.Tests
 {
     /// <summary>
-    /// Configuring the app with the back office's QR code and signing in, on the device against the back office.
+    /// Configuring the app with the back office's QR code, signing in and out, on the device against the back office.
     /// </summary>
     public class SignInTests
     {
@@ -21,42 +29,110 @@ namespace CyveRo.Mobile.Tests
             if (flavour == null)
                 device.Execute("tap buttonQRCode");
             string screen = flavour == null ? device.Execute("scan {\"Code\":\"X\",\"ProductName\":\"MX\",\"Urls\":[]}") : device.Scan(flavour);
-            foreach (string touch in touches.Split('|', System.StringSplitOptions.RemoveEmptyEntries))
-                screen = device.Execute(touch);
+            screen = Run(device, touches) ?? screen;
 
             if (flavour == null)
             {
-                Assert.Contains("\"The QR code is invalid or has expired.\"", screen);
+                Assert.Contains("\"" + Text(Label.InvalidOrExpireQRCode) + "\"", screen);
                 Assert.Contains("-- BackOfficeFragment", screen);
-                Assert.Equal(0, Count(device, "Config"));
+                Assert.Equal(0, Scalar<int>(device, "select count(*) from Config"));
                 return;
             }
             Assert.Contains("-- HomeFragment", screen);
             Assert.Contains("homeUserCode TextView \"A. M.\"", screen);
-            Assert.Equal(4, Count(device, "WorkPriority"));
-            Assert.Equal(2, Count(device, "WorkOrder"));
+            Assert.Equal(4, Scalar<int>(device, "select count(*) from WorkPriority"));
+            Assert.Equal(2, Scalar<int>(device, "select count(*) from WorkOrder"));
         }
 
         [Fact]
-        public void SigningInAgain_RefusesAWrongPasswordWithTheServersMessageAndSignsInWithTheRightOne()
+        public void SigningInAsAnotherUser_RefusesAWrongPasswordWithTheServersMessageThenReplacesTheData()
         {
             using SignedInDevice device = new SignedInDevice();
             device.Execute("menu home");
-            Assert.Contains("-- UserConnectionFragment", device.Execute("pick menuList 5"));
-            device.Execute("type editPassword Maint-2023");
+            device.Execute("pick menuList 5");
+            device.Execute("type editLogOn dleroy");
+            device.Execute("type editPassword Maint-2024");
 
             Assert.Contains("dialog AlertDialog \"Login or password incorrect.\"", device.Execute("tap buttonConnection"));
             device.Execute("dialog button positive");
-            device.Execute("type editPassword Maint-2024");
+            device.Execute("type editPassword Super-2024");
 
-            Assert.Contains("-- HomeFragment", device.Execute("tap buttonConnection"));
-            Assert.Equal(2, Count(device, "WorkOrder"));
+            string screen = device.Execute("tap buttonConnection");
+            Assert.Contains("homeUserCode TextView \"D. L.\"", screen);
+            Assert.Equal(3, Scalar<int>(device, "select count(*) from WorkOrder"));
         }
 
-        private static int Count(SignedInDevice device, string table)
+        [Fact]
+        public void SigningOut_EndsTheSessionOnTheBackOfficeAndShowsTheSignIn()
+        {
+            using SignedInDevice device = new SignedInDevice();
+            string token = Scalar<string>(device, "select Token from Config");
+            device.Execute("menu home");
+
+            Assert.Contains("editLogOn EditText \"amartin\"", device.Execute("pick menuList 5"));
+            Assert.Equal(string.Empty, Scalar<string>(device, "select Token from Config"));
+            using HttpClient http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            Assert.Equal(HttpStatusCode.Unauthorized, http.GetAsync(device.BackOffice.Url + "mx/api/time").Result.StatusCode);
+        }
+
+        [Fact]
+        public void ResettingTheLocalDatabase_DropsTheSyncedWorkAndKeepsTheUserSignedIn()
+        {
+            using SignedInDevice device = new SignedInDevice();
+            device.Execute("menu home");
+            device.Execute("pick menuList 3");
+            device.Execute("pick menuList 4");
+
+            Assert.Contains("\"Reset local SQLite DB ?\"", device.Execute("tap buttonResetSQLite"));
+            Assert.Contains("-- HomeFragment", device.Execute("dialog button positive"));
+            Assert.Equal(0, Scalar<int>(device, "select count(*) from WorkOrder"));
+            Assert.Equal(4, Scalar<int>(device, "select count(*) from WorkPriority"));
+        }
+
+        [Theory]
+        [InlineData("om", null, null, 0)]
+        [InlineData("mx", "1.14.3.2.0", null, 0)]
+        [InlineData("mx", "1.14.3.2.0", "99.0", 1)]
+        public void ABackOfficeOfAnotherProductOrVersion_IsRefusedAndAnUpdateIsOfferedWhenTheStoreHasOne(string flavour, string version, string storeVersion, int storeOpened)
+        {
+            using SignedInDevice device = new SignedInDevice(null);
+            int opened = StoreVersionCheck.StoreOpenCount;
+            StoreVersionCheck.StoreVersion = storeVersion;
+            try
+            {
+                if (version != null)
+                    device.BackOffice.SetVersion(flavour, version);
+                string screen = device.Scan(flavour);
+
+                Assert.Contains(version == null ? Text(Label.CompatibilityBOMobileApp) : Text(Label.CheckApkVersion), screen);
+                Assert.Contains("-- BackOfficeFragment", device.Execute("dialog button positive"));
+                Assert.Equal(opened + storeOpened, StoreVersionCheck.StoreOpenCount);
+                Assert.Equal(0, Scalar<int>(device, "select count(*) from Config"));
+            }
+            finally
+            {
+                StoreVersionCheck.StoreVersion = null;
+            }
+        }
+
+        private static string Run(SignedInDevice device, string touches)
+        {
+            string screen = null;
+            foreach (string touch in touches.Split('|', StringSplitOptions.RemoveEmptyEntries))
+                screen = device.Execute(touch);
+            return screen;
+        }
+
+        private static string Text(Label label)
+        {
+            return Mvx.IoCProvider.Resolve<ITranslationsService>().GetLabel(label);
+        }
+
+        private static T Scalar<T>(SignedInDevice device, string query)
         {
             using SQLiteConnection db = new SQLiteConnection(Path.Combine(device.Device.DataFolder, "cyveromobiledb.db3"));
-            return db.ExecuteScalar<int>("select count(*) from \"" + table + "\"");
+            return db.ExecuteScalar<T>(query);
         }
     }
 }
