@@ -130,6 +130,25 @@ namespace BackOffice
         }
 
         /// <summary>
+        /// A planner of the back office puts the user of a login on the work order of a code;
+        /// false when either is unknown.
+        /// </summary>
+        public bool AssignWorkOrder(string code, string login)
+        {
+            lock (store.Sync)
+                return store.AssignWorkOrder(code, login);
+        }
+
+        /// <summary>
+        /// The push token the back office keeps for the user of a login, or null.
+        /// </summary>
+        public string PushToken(string login)
+        {
+            lock (store.Sync)
+                return store.PushToken(login);
+        }
+
+        /// <summary>
         /// Serves until the process is told to stop (Ctrl+C, SIGTERM).
         /// </summary>
         public void WaitForShutdown() => app.WaitForShutdown();

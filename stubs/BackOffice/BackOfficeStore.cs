@@ -193,7 +193,7 @@ namespace BackOffice
             var parts = (auth ?? string.Empty).Split(',');
             if (parts.Length < 2 || parts[1] != Str(Flavour(flavour), "Code"))
                 return Envelope(null, Error("Authentication", "AccessDenied", Message(language, "UnknownCode")));
-            return Envelope(new JsonArray(Config(flavour, NewSession(flavour, null, null), root)));
+            return Envelope(Configs(flavour, NewSession(flavour, null, null), root));
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace BackOffice
                 user = UserById(Str(body, "UserId"));
                 if (user == null || Str(user, "_Password") != Str(body, "Passwd"))
                     return Envelope(null, Error("Authentication", "WrongPassword", Message(language, "WrongLogin")));
-                return Envelope(new JsonArray(Config(flavour, NewSession(flavour, user, null), root)));
+                return Envelope(Configs(flavour, NewSession(flavour, user, null), root));
             }
 
             user = FindUser(Str(body, "Login"));
@@ -289,22 +289,21 @@ namespace BackOffice
 
         /// <summary>
         /// A reference list in a language, or null for a name the back office doesn't serve.
-        /// Rights grant the listed controls, and the listed documents on every body and shared, at
-        /// the document's own level where one is given (DocumentLevels), else at DocumentRight.
+        /// Rights grant the listed controls, and the listed documents on every body and shared.
         /// </summary>
         public JsonArray List(string name, string language)
         {
             var rights = db["Rights"];
-            string Level(JsonNode document) => Str(Get(rights, "DocumentLevels"), (string)document) ?? Str(rights, "DocumentRight");
+            var level = Str(rights, "DocumentRight");
             switch (name)
             {
                 case "Rights":
                     return new JsonArray(Arr(rights, "Controls").Select(x => (JsonNode)new JsonObject { ["Id"] = (string)x, ["Visible"] = true, ["ReadOnly"] = false }).ToArray());
                 case "SharedRightsDocument":
-                    return new JsonArray(Arr(rights, "Documents").Select(x => (JsonNode)new JsonObject { ["DocumentName"] = (string)x, ["Value"] = Level(x) }).ToArray());
+                    return new JsonArray(Arr(rights, "Documents").Select(x => (JsonNode)new JsonObject { ["DocumentName"] = (string)x, ["Value"] = level }).ToArray());
                 case "BodyRightsDocument":
                     return new JsonArray(Arr(db["Lists"], "Body").SelectMany(b => Arr(rights, "Documents")
-                        .Select(x => (JsonNode)new JsonObject { ["BodyId"] = Str(b, "Id"), ["DocumentName"] = (string)x, ["Value"] = Level(x) })).ToArray());
+                        .Select(x => (JsonNode)new JsonObject { ["BodyId"] = Str(b, "Id"), ["DocumentName"] = (string)x, ["Value"] = level })).ToArray());
             }
 
             var list = Get(db["Lists"], name);
@@ -447,6 +446,23 @@ namespace BackOffice
             return config;
         }
 
+        /// <summary>
+        /// The Config rows of a session: the server the app reached, then each other server the
+        /// back office names (the same back office under another host name).
+        /// </summary>
+        private JsonArray Configs(string flavour, Session session, Uri root)
+        {
+            var configs = new JsonArray(Config(flavour, session, root));
+            foreach (var other in Arr(Server, "OtherServers"))
+            {
+                var config = Config(flavour, session, new UriBuilder(root) { Host = Str(other, "Host") }.Uri);
+                config["Name"] = Str(other, "Name");
+                config["ConfigOrder"] = configs.Count + 1;
+                configs.Add(config);
+            }
+            return configs;
+        }
+
         private JsonObject Find(string collection, string id)
             => id == null ? null : Collection(collection).OfType<JsonObject>().FirstOrDefault(x => Str(x, "Id") == id);
 
@@ -494,7 +510,7 @@ namespace BackOffice
 
             if (Bool(user, "_MustChangePassword"))
                 return Envelope(null, Error("Auth", "PasswordMustChange", Suffixes["WSAuthenticationRenewSuffix"]));
-            return Envelope(new JsonArray(Config(flavour, NewSession(flavour, user, society), root)));
+            return Envelope(Configs(flavour, NewSession(flavour, user, society), root));
         }
 
         private JsonObject UserById(string id) => Find("Users", id);

@@ -21,7 +21,7 @@ namespace Device
             if (timeout != null)
                 device.IdleTimeout = TimeSpan.FromSeconds(double.Parse(timeout, CultureInfo.InvariantCulture));
             Console.Write(device.Start(Argument(args, "--data")));
-            Console.WriteLine(Touches.Help + " | quit");
+            Console.WriteLine(Touches.Help + " | " + SystemEvents.Help + " | quit");
             string line;
             while ((line = Console.ReadLine()) != null)
             {

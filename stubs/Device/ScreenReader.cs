@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Android.Host;
 using Android.Views;
 using Android.Widget;
@@ -46,6 +47,8 @@ namespace Device
                 Dictionary<View, string> fragments = Fragments(activity).Where(f => f.View != null).ToDictionary(f => f.View, f => f.GetType().Name);
                 Dictionary<object, string> bindings = Bindings(activity);
                 text.AppendLine("== " + activity.GetType().Name + (AppHost.InBackground ? " (in background)" : string.Empty));
+                if (AppHost.InBackground && AppHost.ExternalIntents.Count > 0)
+                    text.AppendLine("in front: " + Opened(AppHost.ExternalIntents.Last()));
                 if (activity is AppCompatActivity compat && !string.IsNullOrEmpty(compat.SupportActionBar?.Title))
                     text.AppendLine("title: " + compat.SupportActionBar.Title);
                 PrintView(text, activity.Window.DecorView, 0, fragments, bindings);
@@ -59,6 +62,15 @@ namespace Device
             for (; toastsSeen < toasts.Count; toastsSeen++)
                 text.AppendLine("toast: " + toasts[toastsSeen]);
             return text.ToString();
+        }
+
+        /// <summary>
+        /// What another app shows for the intent the app handed it: the app that takes it, and its data.
+        /// </summary>
+        private static string Opened(Intent intent)
+        {
+            string app = new PackageManager().QueryIntentActivities(intent, 0).Select(r => r.ActivityInfo?.PackageName).FirstOrDefault();
+            return (app ?? "?") + " " + (intent.DataString ?? intent.Action);
         }
 
         /// <summary>

@@ -64,11 +64,16 @@ namespace Device
                 case "scan":
                     MobileBarcodeScanner.Present(rest);
                     return null;
+                case "push":
+                case "pushtoken":
+                case "notification":
+                case "link":
+                    return SystemEvents.Run(command, rest);
                 case "photo":
                 case "sign":
                     return Captures.Run(command, rest);
                 default:
-                    return "unknown command '" + command + "'; " + Help;
+                    return "unknown command '" + command + "'; " + Help + " | " + SystemEvents.Help;
             }
         }
 
@@ -120,10 +125,6 @@ namespace Device
                         if (row < 0 || row >= recycler.ChildCount)
                             return words[0] + " has no row " + row;
                         return recycler.GetChildAt(row).PerformClick() ? null : "rows of " + words[0] + " do nothing when tapped";
-                    case ViewGroup row2 when row2.ChildCount > 0:
-                        if (row < 0 || row >= row2.ChildCount)
-                            return words[0] + " has no row " + row;
-                        return row2.GetChildAt(row).PerformClick() ? null : "rows of " + words[0] + " do nothing when tapped";
                     default:
                         return words[0] + " is not a list";
                 }

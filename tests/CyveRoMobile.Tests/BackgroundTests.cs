@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using Android.Host;
-using CyveRo.Mobile.Core.Helpers;
-using Device;
+using CyveRo.Mobile.Core.Interfaces;
+using DMA.Common.Enums;
 using Firebase;
 using Firebase.Crashlytics;
 using MvvmCross;
@@ -17,39 +17,44 @@ namespace CyveRo.Mobile.Tests
     public class BackgroundTests
     {
         [Fact]
-        public void Start_SetsUpCrashReportingFromTheSplashScreen()
+        public void Start_SetsUpCrashReportingFromTheSplashScreenForTheSignedInUser()
         {
-            using DeviceHost device = new DeviceHost();
-            device.Start(Path.Combine(Path.GetTempPath(), "cyvero-crash-" + Guid.NewGuid().ToString("N")));
+            using SignedInDevice app = new SignedInDevice();
+            app.Device.Stop();
+            app.Device.Start(app.Device.DataFolder);
 
             Assert.Equal("SplashScreen", FirebaseApp.Instance.Context.GetType().Name);
             Assert.True(FirebaseCrashlytics.Instance.CollectionEnabled);
+            Assert.Equal("U1", FirebaseCrashlytics.Instance.UserId);
         }
 
         [Fact]
-        public void NextLaunchOfANewerApp_RecordsTheMigrationsOfAnOlderDatabaseAndWarnsOnce()
+        public void NextLaunchOfANewerApp_RecordsTheMigrationsOfAnOlderDatabaseAndSaysOnceOnHomeThatItWasUpdated()
         {
-            string data = Path.Combine(Path.GetTempPath(), "cyvero-upgrade-" + Guid.NewGuid().ToString("N"));
-            using (DeviceHost first = new DeviceHost())
-                first.Start(data);
+            using SignedInDevice app = new SignedInDevice();
+            string database = Path.Combine(app.Device.DataFolder, "cyveromobiledb.db3");
+            app.Device.Stop();
             // Tables made before the app recorded its migrations.
-            using (SQLiteConnection db = new SQLiteConnection(Path.Combine(data, "cyveromobiledb.db3")))
+            using (SQLiteConnection db = new SQLiteConnection(database))
                 db.Execute("drop table Migration");
+            string updated = "\"" + Mvx.IoCProvider.Resolve<ITranslationsService>().GetLabel(Label.APP_UPDATE_SUCCEEDED) + "\"";
 
-            using DeviceHost device = new DeviceHost();
             AppHost.VersionName = "1.1";
             try
             {
-                device.Start(data);
+                Assert.Contains(updated, app.Device.Start(app.Device.DataFolder));
+                using (SQLiteConnection db = new SQLiteConnection(database))
+                    Assert.Equal(new[] { "0001_Initial" }, db.QueryScalars<string>("select Id from Migration"));
+                app.Device.Stop();
+
+                string next = app.Device.Start(app.Device.DataFolder);
+                Assert.Contains("-- HomeFragment", next);
+                Assert.DoesNotContain(updated, next);
             }
             finally
             {
                 AppHost.VersionName = "1.0";
             }
-
-            using (SQLiteConnection db = new SQLiteConnection(Path.Combine(data, "cyveromobiledb.db3")))
-                Assert.Equal(new[] { "0001_Initial" }, db.QueryScalars<string>("select Id from Migration"));
-            Assert.True(Mvx.IoCProvider.Resolve<IMainSettings>().MustShowAfterUpgradeWarning);
         }
     }
 }
