@@ -212,18 +212,10 @@ namespace Android.Host
         /// </summary>
         public static Type ResolveActivityType(Intent intent)
         {
-            return intent.ComponentType ?? ResolveActivityTypes(intent).FirstOrDefault();
-        }
-
-        /// <summary>
-        /// Every activity class of the app whose intent filter takes the intent (Android asks the user to choose
-        /// when there are several).
-        /// </summary>
-        public static IReadOnlyList<Type> ResolveActivityTypes(Intent intent)
-        {
-            List<Type> found = new List<Type>();
+            if (intent.ComponentType != null)
+                return intent.ComponentType;
             if (appAssembly == null || intent.Action == null)
-                return found;
+                return null;
             foreach (Type type in appAssembly.GetTypes().Where(t => typeof(Activity).IsAssignableFrom(t) && !t.IsAbstract))
             {
                 foreach (IntentFilterAttribute filter in type.GetCustomAttributes<IntentFilterAttribute>())
@@ -234,11 +226,10 @@ namespace Android.Host
                         continue;
                     if (filter.DataHost != null && !string.Equals(filter.DataHost, intent.Data?.Authority, StringComparison.OrdinalIgnoreCase))
                         continue;
-                    found.Add(type);
-                    break;
+                    return type;
                 }
             }
-            return found;
+            return null;
         }
 
         /// <summary>
