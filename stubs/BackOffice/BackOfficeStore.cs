@@ -289,21 +289,22 @@ namespace BackOffice
 
         /// <summary>
         /// A reference list in a language, or null for a name the back office doesn't serve.
-        /// Rights grant the listed controls, and the listed documents on every body and shared.
+        /// Rights grant the listed controls, and the listed documents on every body and shared, at
+        /// the document's own level where one is given (DocumentLevels), else at DocumentRight.
         /// </summary>
         public JsonArray List(string name, string language)
         {
             var rights = db["Rights"];
-            var level = Str(rights, "DocumentRight");
+            string Level(JsonNode document) => Str(Get(rights, "DocumentLevels"), (string)document) ?? Str(rights, "DocumentRight");
             switch (name)
             {
                 case "Rights":
                     return new JsonArray(Arr(rights, "Controls").Select(x => (JsonNode)new JsonObject { ["Id"] = (string)x, ["Visible"] = true, ["ReadOnly"] = false }).ToArray());
                 case "SharedRightsDocument":
-                    return new JsonArray(Arr(rights, "Documents").Select(x => (JsonNode)new JsonObject { ["DocumentName"] = (string)x, ["Value"] = level }).ToArray());
+                    return new JsonArray(Arr(rights, "Documents").Select(x => (JsonNode)new JsonObject { ["DocumentName"] = (string)x, ["Value"] = Level(x) }).ToArray());
                 case "BodyRightsDocument":
                     return new JsonArray(Arr(db["Lists"], "Body").SelectMany(b => Arr(rights, "Documents")
-                        .Select(x => (JsonNode)new JsonObject { ["BodyId"] = Str(b, "Id"), ["DocumentName"] = (string)x, ["Value"] = level })).ToArray());
+                        .Select(x => (JsonNode)new JsonObject { ["BodyId"] = Str(b, "Id"), ["DocumentName"] = (string)x, ["Value"] = Level(x) })).ToArray());
             }
 
             var list = Get(db["Lists"], name);

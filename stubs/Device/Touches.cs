@@ -125,6 +125,10 @@ namespace Device
                         if (row < 0 || row >= recycler.ChildCount)
                             return words[0] + " has no row " + row;
                         return recycler.GetChildAt(row).PerformClick() ? null : "rows of " + words[0] + " do nothing when tapped";
+                    case ViewGroup row2 when row2.ChildCount > 0:
+                        if (row < 0 || row >= row2.ChildCount)
+                            return words[0] + " has no row " + row;
+                        return row2.GetChildAt(row).PerformClick() ? null : "rows of " + words[0] + " do nothing when tapped";
                     default:
                         return words[0] + " is not a list";
                 }
