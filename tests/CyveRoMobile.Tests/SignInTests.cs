@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -114,6 +115,36 @@ namespace CyveRo.Mobile.Tests
             {
                 StoreVersionCheck.StoreVersion = null;
             }
+        }
+
+        [Fact]
+        public void FederatedSignIn_GoesThroughTheBrowsersOpenIdConnectPageBackToTheApp()
+        {
+            using SignedInDevice device = new SignedInDevice(null);
+            Assert.Contains("== MainActivity (in background)", device.Scan("mx-oidc"));
+            Assert.StartsWith(device.BackOffice.Url + "oidc/authorize?", Android.Host.AppHost.ExternalIntents.Last().DataString);
+            Assert.Contains("Android asks which opens authdimomaintapp://auth", device.Execute("browser"));
+            Assert.Contains("homeUserCode TextView \"A. M.\"", device.Execute("browser OidcOtherCallbackActivity"));
+
+            device.Execute("menu home");
+            device.Execute("pick menuList 5");
+            Assert.StartsWith(device.BackOffice.Url + "oidc/endsession?", Android.Host.AppHost.ExternalIntents.Last().DataString);
+            Assert.Contains("editPassword EditText hint=\"" + Text(Label.FrontOffice_User_Password) + "\" (gone)", device.Execute("browser OidcOtherCallbackActivity"));
+            device.Execute("tap buttonConnection");
+            Assert.Contains("-- HomeFragment", device.Execute("browser OidcOtherCallbackActivity"));
+            Assert.Equal(2, Scalar<int>(device, "select count(*) from WorkOrder"));
+        }
+
+        [Fact]
+        public void AdfsSignIn_ShowsWhyMsalCannotReachTheAdfsServerAndChangesNothing()
+        {
+            using SignedInDevice device = new SignedInDevice(null);
+            string adfs = device.BackOffice.QrText("mx-oidc").Replace("\"oidc\"", "\"adfs\"").Replace("\"Scope\"", "\"ResourceAppId\"")
+                .Replace(device.BackOffice.Url + "oidc", "https://127.0.0.1/adfs/");
+            device.Execute("tap buttonQRCode");
+
+            Assert.Contains("dialog AlertDialog \"" + Text(Label.Error) + "\" \"Adfs failed: ", device.Execute("scan " + adfs));
+            Assert.Equal(0, Scalar<int>(device, "select count(*) from Config"));
         }
 
         private static string Run(SignedInDevice device, string touches)

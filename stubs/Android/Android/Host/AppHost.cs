@@ -212,10 +212,18 @@ namespace Android.Host
         /// </summary>
         public static Type ResolveActivityType(Intent intent)
         {
-            if (intent.ComponentType != null)
-                return intent.ComponentType;
+            return intent.ComponentType ?? ResolveActivityTypes(intent).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Every activity class of the app whose intent filter takes the intent (Android asks the user to choose
+        /// when there are several).
+        /// </summary>
+        public static IReadOnlyList<Type> ResolveActivityTypes(Intent intent)
+        {
+            List<Type> found = new List<Type>();
             if (appAssembly == null || intent.Action == null)
-                return null;
+                return found;
             foreach (Type type in appAssembly.GetTypes().Where(t => typeof(Activity).IsAssignableFrom(t) && !t.IsAbstract))
             {
                 foreach (IntentFilterAttribute filter in type.GetCustomAttributes<IntentFilterAttribute>())
@@ -226,10 +234,11 @@ namespace Android.Host
                         continue;
                     if (filter.DataHost != null && !string.Equals(filter.DataHost, intent.Data?.Authority, StringComparison.OrdinalIgnoreCase))
                         continue;
-                    return type;
+                    found.Add(type);
+                    break;
                 }
             }
-            return null;
+            return found;
         }
 
         /// <summary>
