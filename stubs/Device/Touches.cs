@@ -22,7 +22,7 @@ namespace Device
         /// The commands the device understands.
         /// </summary>
         public const string Help = "commands: screen | tap <id> | longtap <id> | type <id> <text> | pick <id> <row> | menu <item-id> | back"
-            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | scan <text>";
+            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | scan <text> | " + DeviceBrowser.Help;
 
         private readonly ScreenReader reader;
 
@@ -64,6 +64,8 @@ namespace Device
                 case "scan":
                     MobileBarcodeScanner.Present(rest);
                     return null;
+                case "browser":
+                    return DeviceBrowser.Follow(rest);
                 case "push":
                 case "pushtoken":
                 case "notification":
