@@ -54,6 +54,8 @@ namespace Device
                     return TypeText(rest);
                 case "pick":
                     return Pick(rest);
+                case "swipe":
+                    return Swipe(rest);
                 case "menu":
                     return Menu(rest);
                 case "back":
@@ -137,6 +139,22 @@ namespace Device
             });
         }
 
+        private string Swipe(string rest)
+        {
+            string[] words = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 2 || !int.TryParse(words[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int row))
+                return "swipe <id> <row>: the row is the number shown in [ ]";
+            return WithView(words[0], view =>
+            {
+                if (!(view is RecyclerView list) || row < 0 || row >= list.ChildCount)
+                    return words[0] + " has no row " + row;
+                ItemTouchHelper helper = Enumerable.Range(0, list.ItemDecorationCount).Select(list.GetItemDecorationAt).OfType<ItemTouchHelper>().FirstOrDefault();
+                if (helper == null || !helper.Swipe(list.GetChildViewHolder(list.GetChildAt(row)), ItemTouchHelper.Left))
+                    return "rows of " + words[0] + " can't be swiped away";
+                return null;
+            });
+        }
+
         private static string Menu(string name)
         {
             if (AppHost.TopActivity == null)
@@ -180,6 +198,11 @@ namespace Device
                     fields[n].RequestFocus();
                     fields[n].Text = numberText.Length > 1 ? numberText[1] : string.Empty;
                     return null;
+                case "pick":
+                    AdapterView list = reader.FindAll(dialog).OfType<AdapterView>().FirstOrDefault();
+                    if (list == null || !int.TryParse(answer, NumberStyles.Integer, CultureInfo.InvariantCulture, out int row) || row < 0 || row >= list.ChildCount)
+                        return "dialog pick <row>: the dialog's list has no such row";
+                    return list.PerformItemClick(list.GetChildAt(row), row, row) ? null : "rows of the dialog's list do nothing when tapped";
                 case "date":
                     if (!(dialog is DatePickerDialog picker))
                         return "the dialog picks no date";

@@ -51,7 +51,7 @@ namespace CyveRo.Mobile.Droid.Adapters
 			{
 				{ typeof(WOTechnicianVM), Resource.Layout.item_wo_technician },
 				{ typeof(NewTechnicianVM<WorkOrderReportNewLabour>), Resource.Layout.item_new_technician },
-				{ typeof(NewTechnicianVM<AppWorkOrderLabour>), Resource.Layout.item_new_technician },
+				{ typeof(NewTechnicianVM<AppWOTechnician>), Resource.Layout.item_new_technician },
 			};
 		}
 
