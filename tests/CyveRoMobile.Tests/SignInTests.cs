@@ -117,6 +117,22 @@ namespace CyveRo.Mobile.Tests
             }
         }
 
+        [Theory]
+        [InlineData("bsmith", "Maint-2024", "dialog pick 0|dialog pick 1")]
+        [InlineData("cdurand", "Temp-0001", "type currentPassword Temp-0001|type newPassword Blue-Harbor-7391|type confirmNewPassword Blue-Harbor-7391|tap validatePassword")]
+        public void TermsToAcceptOrAPasswordToChange_AreDoneThenTheSignInIsRetried(string login, string password, string touches)
+        {
+            using SignedInDevice device = new SignedInDevice(null);
+            device.Scan("mx");
+            device.Execute("dialog field 0 " + login);
+            device.Execute("dialog field 1 " + password);
+            device.Execute("dialog button positive");
+
+            Assert.Contains("-- HomeFragment", Run(device, touches));
+            if (login == "bsmith")
+                Assert.Contains(Xamarin.Essentials.Browser.Opened, u => u.AbsolutePath.EndsWith(".pdf", StringComparison.Ordinal));
+        }
+
         [Fact]
         public void FederatedSignIn_GoesThroughTheBrowsersOpenIdConnectPageBackToTheApp()
         {
