@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DMA.Common.ModelsAbstractClass;
 
 namespace DMA.Common.Models
@@ -9,11 +10,13 @@ namespace DMA.Common.Models
     public class AppWorkRequestMobile<TRecipient> : AppWorkRequestMobileAbstract<TRecipient>
     {
         /// <summary>
-        /// A work request is created on the device, so it gets its own identifier at once.
+        /// A work request is created on the device, so it gets its own identifier at once, and
+        /// starts with no recipient lines.
         /// </summary>
         public AppWorkRequestMobile()
         {
             Id = Guid.NewGuid().ToString();
+            Recipients = new List<TRecipient>();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using SQLite;
 
 namespace DMA.Common.Models
@@ -7,6 +8,15 @@ namespace DMA.Common.Models
     /// </summary>
     public abstract class FileMobileAbstract
     {
+        /// <summary>
+        /// A file made on the device gets its own identifier at once; a downloaded or stored one takes its own
+        /// when read.
+        /// </summary>
+        protected FileMobileAbstract()
+        {
+            Id = Guid.NewGuid().ToString();
+        }
+
         /// <summary>
         /// Identifier of the file; primary key of the row.
         /// </summary>

@@ -77,7 +77,8 @@ namespace BackOffice
 
         /// <summary>
         /// Records a new work request (AppWorkRequest): it gets an id and a numeric code and is
-        /// listed from then on. Answers AppWorkRequestResponseResult.
+        /// listed from then on; one without a title, or naming a body or an asset code the back
+        /// office does not know, is refused. Answers AppWorkRequestResponseResult.
         /// </summary>
         public JsonObject AddWorkRequest(Session session, JsonNode item, string language)
         {
@@ -86,6 +87,8 @@ namespace BackOffice
             Require(errors, language, Str(item, "Title"), "Title");
             if (!string.IsNullOrEmpty(Str(item, "RefBody")) && !Arr(db["Lists"], "Body").Any(x => Str(x, "Id") == Str(item, "RefBody")))
                 errors.Add(PushError(Message(language, "NotFound", Str(item, "RefBody"))));
+            if (asset == null && !string.IsNullOrEmpty(Str(item, "AssetCode")) && !Collection("Assets").Any(x => Str(x, "Code") == Str(item, "AssetCode")))
+                errors.Add(PushError(Message(language, "NotFound", Str(item, "AssetCode"))));
             if (errors.Count > 0)
                 return Envelope(new JsonObject { ["AppWorkRequestId"] = null, ["AppWorkRequestCode"] = null, ["Errors"] = errors });
 

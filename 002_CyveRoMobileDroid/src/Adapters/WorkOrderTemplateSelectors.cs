@@ -103,6 +103,8 @@ namespace CyveRo.Mobile.Droid.Adapters
 			layoutForType = new Dictionary<LayoutType, int>
 			{
 				{ LayoutType.Default, Resource.Layout.item_workOrder_customField_default },
+				{ LayoutType.Text, Resource.Layout.item_workOrder_customField_default },
+				{ LayoutType.Numeric, Resource.Layout.item_customfield_numeric },
 				{ LayoutType.Choice, Resource.Layout.item_workOrder_customField_choice },
 				{ LayoutType.Gauge, Resource.Layout.item_workOrder_customField_gauge },
 				{ LayoutType.Thermo, Resource.Layout.item_workOrder_customField_thermo },
