@@ -33,8 +33,18 @@ namespace CyveRo.Mobile.Tests
             var device = new SignedInDevice();
             device.Execute("tap homeWorkOrders");
             if (workOrder)
-                device.Execute("pick recyclerView " + (Rows(device.Screen, "recyclerView").Split('\n').ToList().FindIndex(r => r.Contains("OT1001"))));
+                OpenOT1001(device);
             return device;
+        }
+
+        private static string OpenOT1001(SignedInDevice device)
+        {
+            return device.Execute("pick recyclerView " + RowOfOT1001(device.Screen));
+        }
+
+        private static int RowOfOT1001(string screen)
+        {
+            return Rows(screen, "recyclerView").Split('\n').ToList().FindIndex(r => r.Contains("OT1001"));
         }
 
         [Fact]
@@ -85,6 +95,42 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("\"1\"", Line(d.Execute("back"), "wosToSyncCount"));
             Assert.DoesNotContain("\"", Line(d.Execute("tap wosSync"), "wosToSyncCount"));
             Assert.DoesNotContain("anthra_sync", Rows(d.Screen, "recyclerView"));
+            Assert.EndsWith("| 2.00 | 1.00 | [ ] CorrelatedQtyField", Rows(OpenOT1001(d), "part_recycler_view"));
+            Assert.StartsWith("[0] Running hours | 1600 |", Rows(d.Screen, "woMeters").Trim());
+            Assert.DoesNotContain("[1]", Rows(d.Screen, "woMeters"));
+        }
+
+        [Fact]
+        public void ReportTheServerRefusesStaysOnTheItemInError()
+        {
+            using var d = Open(true);
+            d.Execute("pick woReportState 1");
+            d.Execute("type woReportText Bearing replaced");
+            d.Execute("back");
+            d.BackOffice.PutItem("WorkOrders", "{\"Id\": \"WO1\", \"AuthorizedStates\": [{\"Id\": \"WO1-S1\", \"RefState\": \"S1\", \"RefWO\": \"WO1\"}]}");
+            Assert.Contains("anthra_shield", Rows(d.Execute("tap wosSync"), "recyclerView").Split('\n').Single(r => r.Contains("OT1001")));
+            Assert.Contains("OT1001", Rows(d.Execute("tap wosInError"), "recyclerView"));
+        }
+
+        [Fact]
+        public void SwipedLocalReportIsDeletedOnceConfirmed()
+        {
+            using var d = Open(true);
+            d.Execute("type woReportText Bearing replaced");
+            d.Execute("swipe recyclerView " + RowOfOT1001(d.Execute("back")));
+            Assert.DoesNotContain("\"", Line(d.Execute("dialog button positive"), "wosToSyncCount"));
+            Assert.DoesNotContain("anthra_sync", Rows(d.Screen, "recyclerView"));
+        }
+
+        [Fact]
+        public void QuickActionAcceptsAndSends()
+        {
+            using var d = Open(true);
+            d.Execute("type woReportText Bearing replaced");
+            d.Execute("tap woSend");
+            string row = Rows(d.Execute("dialog pick 1"), "recyclerView").Split('\n').Single(r => r.Contains("OT1001"));
+            Assert.Contains("| En cours |", row);
+            Assert.DoesNotContain("anthra_sync", row);
         }
 
         [Fact]

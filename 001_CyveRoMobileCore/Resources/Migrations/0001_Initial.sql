@@ -737,7 +737,7 @@ create table "User" (
 );
 
 create table "UserInWosLine" (
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "RefUser" varchar,
     "RefWO" varchar
 );
@@ -759,7 +759,7 @@ create table "WOFile" (
 
 create table "WOJobTask" (
     "RefWO" varchar,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "Code" varchar,
     "Description" varchar
 );
@@ -778,7 +778,7 @@ create table "WOJobTaskTask" (
     "RefWO" varchar,
     "ReadingDateTimeOffset" bigint,
     "ReadingDateTimeUtc" bigint,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "Title" varchar,
     "Description" varchar,
     "Position" integer,
@@ -799,7 +799,7 @@ create table "WOMeter" (
     "LastUpdateOffset" bigint,
     "LastUpdateUtc" bigint,
     "RefWO" varchar,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "RefAsset" varchar,
     "RefMeter" varchar,
     "Label" varchar,
@@ -813,7 +813,7 @@ create table "WOPart" (
     "RefWO" varchar,
     "DueQuantity" float,
     "RealQuantity" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "PartId" varchar,
     "Code" varchar,
     "StoreId" varchar,
@@ -842,7 +842,7 @@ create table "WOSignature" (
 
 create table "WOTask" (
     "RefWO" varchar,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "Code" varchar,
     "Value" varchar,
     "Order" integer,
@@ -853,7 +853,7 @@ create table "WOTechnician" (
     "RefWO" varchar,
     "DueInterventionTime" float,
     "RealInterventionTime" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "RefTechnician" varchar,
     "Achieved" integer
 );
@@ -868,7 +868,7 @@ create table "WRFile" (
 
 create table "WRJobTask" (
     "RefWR" varchar,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "Code" varchar,
     "Description" varchar
 );
@@ -877,7 +877,7 @@ create table "WRJobTaskTask" (
     "RefWR" varchar,
     "ReadingDateTimeOffset" bigint,
     "ReadingDateTimeUtc" bigint,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "Title" varchar,
     "Description" varchar,
     "Position" integer,
@@ -899,7 +899,7 @@ create table "WRMeter" (
     "LastUpdateUtc" bigint,
     "RefWR" varchar,
     "IsEdited" integer,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "RefAsset" varchar,
     "RefMeter" varchar,
     "Label" varchar,
@@ -937,7 +937,7 @@ create table "WRNewWorkRequestRecipient" (
 create table "WRPart" (
     "RefWR" varchar,
     "DifferenceQuantity" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "PartId" varchar,
     "Code" varchar,
     "StoreId" varchar,
@@ -957,7 +957,7 @@ create table "WRSignature" (
 
 create table "WRTask" (
     "RefWR" varchar,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "Code" varchar,
     "Value" varchar,
     "Order" integer,
@@ -967,7 +967,7 @@ create table "WRTask" (
 create table "WRTechnician" (
     "RefWR" varchar,
     "InterventionTimeDifferenceQuantity" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "RefTechnician" varchar,
     "Achieved" integer
 );
