@@ -2,8 +2,10 @@ using Android.App;
 using Android.OS;
 using Android.Runtime;
 using CyveRo.Mobile.Core;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Sal.Scheduler;
 using MvvmCross;
+using MvvmCross.Plugin.Messenger;
 using MvvmCross.Platforms.Android.Views;
 using System;
 using System.Threading;
@@ -45,6 +47,8 @@ namespace CyveRo.Mobile.Droid
             {
                 // App enters foreground => cancel the task
                 cancellationTokenSource?.Cancel();
+                if (Mvx.IoCProvider.TryResolve<IMvxMessenger>(out var messenger))
+                    messenger.Publish(new WillEnterForegroundChanged(this));
 
                 // App enters foreground => call restart scheduler
                 if (Mvx.IoCProvider.TryResolve<ISchedulerService>(out var schedulerService) && schedulerService.RunningState == SchedulerRunningState.PausedBySystem)
@@ -62,6 +66,8 @@ namespace CyveRo.Mobile.Droid
 
             if (--activityInstances == 0 && !isActivityChangingConfigurations)
             {
+                if (Mvx.IoCProvider.TryResolve<IMvxMessenger>(out var messenger))
+                    messenger.Publish(new DidEnterBackgroundChanged(this));
                 if (Mvx.IoCProvider.TryResolve<ISchedulerService>(out var schedulerService) && schedulerService.RunningState == SchedulerRunningState.Running)
                 {
                     // App enters background => start the task

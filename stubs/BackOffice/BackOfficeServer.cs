@@ -31,7 +31,7 @@ namespace BackOffice
 
         // Lists the app syncs as one page (ResultGetItem) from their plain list URL.
         private static readonly string[] WholeLists = { "Technician", "Issuer", "Recipient", "AssetFamily", "AssetCriticality", "AssetState", "AssetBrand", "AssetModel" };
-        private readonly WebApplication app;
+        private WebApplication app;
         private readonly OidcProvider oidc;
         private readonly BackOfficeStore store;
         #endregion
@@ -73,10 +73,7 @@ namespace BackOffice
         {
             if (!new Uri(url).IsLoopback)
                 throw new ArgumentException("The back office listens on loopback only: " + url, nameof(url));
-            var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { Args = Array.Empty<string>() });
-            builder.WebHost.UseUrls(url);
-            builder.Logging.ClearProviders();
-            var server = new BackOfficeServer(builder.Build(), new BackOfficeStore(dataFolder));
+            var server = new BackOfficeServer(Build(url), new BackOfficeStore(dataFolder));
             server.Map();
             server.app.StartAsync().GetAwaiter().GetResult();
             server.Url = new Uri(server.app.Urls.First().TrimEnd('/') + "/");
@@ -149,6 +146,52 @@ namespace BackOffice
         }
 
         /// <summary>
+        /// A user of the back office adds an item (a JSON object with its Id) to a paginated list
+        /// (Assets, Parts, Stores, StorageLocations, WorkOrders, WorkRequests, ...), or changes the
+        /// given properties of the item of that Id.
+        /// </summary>
+        public void PutItem(string list, string json)
+        {
+            lock (store.Sync)
+                store.PutItem(list, JsonNode.Parse(json).AsObject());
+        }
+
+        /// <summary>
+        /// A user of the back office deletes an item of a paginated list; false when unknown.
+        /// </summary>
+        public bool RemoveItem(string list, string id)
+        {
+            lock (store.Sync)
+                return store.RemoveItem(list, id);
+        }
+
+        /// <summary>
+        /// The back office's clock moves on (e.g. to the next day): its time and the dates of
+        /// what its users change from now on.
+        /// </summary>
+        public void AdvanceClock(TimeSpan time)
+        {
+            lock (store.Sync)
+                store.ClockOffset += time;
+        }
+
+        /// <summary>
+        /// The server goes down: its port closes; its data and sign-ins stay for Restart.
+        /// </summary>
+        public void Stop() => app.StopAsync().GetAwaiter().GetResult();
+
+        /// <summary>
+        /// The stopped server comes back on the same address with the data and sign-ins it had.
+        /// </summary>
+        public void Restart()
+        {
+            app.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            app = Build(Url.AbsoluteUri);
+            Map();
+            app.StartAsync().GetAwaiter().GetResult();
+        }
+
+        /// <summary>
         /// Serves until the process is told to stop (Ctrl+C, SIGTERM).
         /// </summary>
         public void WaitForShutdown() => app.WaitForShutdown();
@@ -165,6 +208,14 @@ namespace BackOffice
         #endregion
 
         #region Private Methods
+        private static WebApplication Build(string url)
+        {
+            var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { Args = Array.Empty<string>() });
+            builder.WebHost.UseUrls(url);
+            builder.Logging.ClearProviders();
+            return builder.Build();
+        }
+
         private static string BearerToken(HttpRequest request)
         {
             var header = request.Headers.Authorization.ToString();
@@ -253,7 +304,7 @@ namespace BackOffice
                 store.SetPushToken(s, Str(b, "Item"));
                 return new JsonObject { ["Error"] = null };
             }));
-            api.MapGet("time", (HttpContext c, string flavour) => Call(c, flavour, true, false, (s, l, b) => Envelope(Iso(DateTimeOffset.Now))));
+            api.MapGet("time", (HttpContext c, string flavour) => Call(c, flavour, true, false, (s, l, b) => Envelope(Iso(store.Now))));
             api.MapGet("version", (HttpContext c, string flavour) => Call(c, flavour, true, false, (s, l, b) => Envelope(new JsonArray(store.Version(flavour)))));
             api.MapGet("users", (HttpContext c, string flavour) => Call(c, flavour, true, false, (s, l, b) => Envelope(store.Users(l))));
             api.MapGet("languages", (HttpContext c, string flavour) => Call(c, flavour, true, false, (s, l, b) => Envelope(store.Languages())));

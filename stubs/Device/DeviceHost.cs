@@ -25,6 +25,7 @@ namespace Device
     public sealed class DeviceHost : IDisposable
     {
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
+        private static readonly TimeSpan TickWork = TimeSpan.FromMilliseconds(100);
         private static readonly TimeSpan SoonDelay = TimeSpan.FromSeconds(2);
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
         private static readonly Type TimerQueue = typeof(Timer).Assembly.GetType("System.Threading.TimerQueue");
@@ -173,7 +174,7 @@ namespace Device
                     ran = 1;
                 }
                 Interlocked.Exchange(ref uiWorkStart, 0);
-                if (ran > 0)
+                if (ran > 0 && !Ticked())
                     Interlocked.Exchange(ref lastUiWork, clock.ElapsedTicks);
                 else
                     Thread.Sleep(2);
@@ -211,8 +212,8 @@ namespace Device
 
         /// <summary>
         /// Waits until, for a while, the UI thread ran nothing, the pool's worker threads ran nothing more than
-        /// before the app started, no HTTP request was under way and no one-shot timer (an awaited delay) was due
-        /// within the next seconds.
+        /// before the app started (but for the short work of a ticking timer), no HTTP request was under way and no
+        /// one-shot timer (an awaited delay) was due within the next seconds.
         /// </summary>
         private bool WaitIdle()
         {
@@ -223,8 +224,8 @@ namespace Device
                 Thread.Sleep(10);
                 long now = clock.ElapsedTicks;
                 long uiStart = Interlocked.Read(ref uiWorkStart);
-                if (BusyWorkers() > otherWorkers || ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref activeRequests) > 0 || DueDelays().Except(backgroundDelays).Any()
-                    || (uiStart != 0 && now - uiStart > Stopwatch.Frequency / 200))
+                if (((BusyWorkers() > otherWorkers || ThreadPool.PendingWorkItemCount > 0 || (uiStart != 0 && now - uiStart > Stopwatch.Frequency / 200)) && !Ticked())
+                    || Interlocked.Read(ref activeRequests) > 0 || DueDelays().Except(backgroundDelays).Any())
                     quietSince = now;
                 quietSince = Math.Max(quietSince, Interlocked.Read(ref lastUiWork));
                 if (now - quietSince >= Quiet.TotalSeconds * Stopwatch.Frequency)
@@ -262,6 +263,31 @@ namespace Device
                 }
             }
             return due;
+        }
+
+        /// <summary>
+        /// True right after a ticking timer of the process fired (one that repeats within a second, e.g. a running
+        /// stopwatch refreshing its label): the short work it causes leaves the app idle.
+        /// </summary>
+        private static bool Ticked()
+        {
+            long now = Environment.TickCount64;
+            foreach (object queue in (Array)TimerQueues.GetValue(null))
+            {
+                lock ((Lock)TimerLock.GetValue(queue))
+                {
+                    foreach (string list in new[] { "_shortTimers", "_longTimers" })
+                    {
+                        for (object timer = TimerQueue.GetField(list, Private).GetValue(queue); timer != null; timer = TimerField("_next").GetValue(timer))
+                        {
+                            uint period = (uint)TimerField("_period").GetValue(timer);
+                            if (period > 0 && period <= 1000 && now - (long)TimerField("_startTicks").GetValue(timer) <= TickWork.TotalMilliseconds)
+                                return true;
+                        }
+                    }
+                }
+            }
+            return false;
         }
 
         private static FieldInfo TimerField(string name)

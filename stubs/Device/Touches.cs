@@ -21,7 +21,7 @@ namespace Device
         /// <summary>
         /// The commands the device understands.
         /// </summary>
-        public const string Help = "commands: screen | tap <id> | longtap <id> | type <id> <text> | pick <id> <row> | menu <item-id> | back"
+        public const string Help = "commands: screen | tap <id> | longtap <id> [<row>] | type <id> <text> | pick <id> <row> | menu <item-id> | back"
             + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | scan <text> | " + DeviceBrowser.Help;
 
         private readonly ScreenReader reader;
@@ -49,6 +49,8 @@ namespace Device
                 case "tap":
                     return WithView(rest, view => view.PerformClick() ? null : rest + " does nothing when tapped");
                 case "longtap":
+                    if (rest.Contains(' '))
+                        return LongPressRow(rest);
                     return WithView(rest, view => view.PerformLongClick() ? null : rest + " does nothing when long-pressed");
                 case "type":
                     return TypeText(rest);
@@ -76,8 +78,12 @@ namespace Device
                 case "photo":
                 case "sign":
                     return Captures.Run(command, rest);
+                case "background":
+                case "foreground":
+                case "wait":
+                    return AppLifecycle.Run(command, rest);
                 default:
-                    return "unknown command '" + command + "'; " + Help + " | " + SystemEvents.Help;
+                    return "unknown command '" + command + "'; " + Help + " | " + SystemEvents.Help + " | " + AppLifecycle.Help;
             }
         }
 
@@ -153,6 +159,16 @@ namespace Device
                     return "rows of " + words[0] + " can't be swiped away";
                 return null;
             });
+        }
+
+        private string LongPressRow(string rest)
+        {
+            string[] words = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (!int.TryParse(words[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int row))
+                return "longtap <id> [<row>]: the row is the number shown in [ ]";
+            return WithView(words[0], view => !(view is ViewGroup list) ? words[0] + " is not a list"
+                : row < 0 || row >= list.ChildCount ? words[0] + " has no row " + row
+                : list.GetChildAt(row).PerformLongClick() ? null : "rows of " + words[0] + " do nothing when long-pressed");
         }
 
         private static string Menu(string name)

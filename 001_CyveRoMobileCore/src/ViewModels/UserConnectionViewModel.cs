@@ -459,7 +459,7 @@ namespace CyveRo.Mobile.Core.ViewModels
         {
             try
             {
-                await globalSyncService.SyncAll(cancellationToken);
+                await globalSyncService.SyncAll(cancellationToken, isSyncWR: true, isSyncWO: true, isDismissProgressDialog: false);
             }
             catch (Exception ex)
             {

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Android.Net.AndroidClientHandler: the HTTP handler on Android's network stack. Here it is
-// .NET's handler; its timeouts fail a request as the Java stack does, with a SocketTimeoutException.
+// .NET's handler; its timeouts and unreachable servers fail a request as the Java stack does, with a
+// SocketTimeoutException or a ConnectException.
 using System;
 using System.Net.Http;
 using System.Threading;
@@ -24,7 +25,7 @@ namespace Xamarin.Android.Net
 
         /// <summary>
         /// Sends the request; when the time runs out, fails with a SocketTimeoutException inside an
-        /// HttpRequestException.
+        /// HttpRequestException; when the server can't be reached, with a ConnectException.
         /// </summary>
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
@@ -38,6 +39,10 @@ namespace Xamarin.Android.Net
                 catch (OperationCanceledException) when (!cancellationToken.IsCancellationRequested)
                 {
                     throw new HttpRequestException("timeout", new Java.Net.SocketTimeoutException("timeout"));
+                }
+                catch (HttpRequestException e) when (e.InnerException is System.Net.Sockets.SocketException)
+                {
+                    throw new Java.Net.ConnectException(e.Message);
                 }
             }
         }

@@ -1,0 +1,56 @@
+// Stand-in for the customer's back office: what its own users change in the paginated lists (items added, changed,
+// deleted), that the app learns of at its next sync.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using static BackOffice.Wire;
+
+namespace BackOffice
+{
+    public sealed partial class BackOfficeStore
+    {
+        #region Properties
+        /// <summary>
+        /// How far the back office's clock is ahead of this machine's.
+        /// </summary>
+        public TimeSpan ClockOffset { get; set; }
+
+        /// <summary>
+        /// The back office's time.
+        /// </summary>
+        public DateTimeOffset Now => DateTimeOffset.Now + ClockOffset;
+        #endregion
+
+        #region Methods
+        /// <summary>
+        /// Adds an item to a list, or sets the given properties of the item of the same Id.
+        /// </summary>
+        public void PutItem(string collection, JsonObject item)
+        {
+            var old = Find(collection, Str(item, "Id"));
+            if (old == null)
+            {
+                Collection(collection).Add(item);
+                return;
+            }
+
+            foreach (var property in item.ToList())
+                old[property.Key] = property.Value?.DeepClone();
+        }
+
+        /// <summary>
+        /// Deletes an item of a list; the pages of a later sync name it among the deleted ones.
+        /// False when the list has no such item.
+        /// </summary>
+        public bool RemoveItem(string collection, string id)
+        {
+            var item = Find(collection, id);
+            if (item == null)
+                return false;
+            Collection(collection).Remove(item);
+            deletions.Add((collection, id, Now));
+            return true;
+        }
+        #endregion
+    }
+}
