@@ -7,7 +7,8 @@ namespace Device
 {
     /// <summary>
     /// Runs the device: "--data folder" (else CYVERO_DATA, else ./data) holds the app's data; "--timeout seconds"
-    /// is the longest wait for the app to become idle after a command.
+    /// is the longest wait for the app to become idle after a command; "--package name" installs the app under
+    /// another edition's package (else the manifest's).
     /// </summary>
     public static class Program
     {
@@ -16,7 +17,7 @@ namespace Device
         /// </summary>
         public static int Main(string[] args)
         {
-            using DeviceHost device = new DeviceHost();
+            using DeviceHost device = new DeviceHost { PackageName = Argument(args, "--package") };
             string timeout = Argument(args, "--timeout");
             if (timeout != null)
                 device.IdleTimeout = TimeSpan.FromSeconds(double.Parse(timeout, CultureInfo.InvariantCulture));
