@@ -128,6 +128,26 @@ namespace CyveRo.Mobile.Tests
             Assert.DoesNotContain("(gone)", Line(screen, "woStarted"));
         }
 
+        [Fact]
+        public void SyncWithTheBackOfficeDown_EndsInANetworkError_KeepsTheData_AndTheNextSyncCatchesUp()
+        {
+            using var d = new SignedInDevice();
+            string[] assets = Query(d, "select Id from BackOfficeAsset order by Id");
+            d.BackOffice.Stop();
+            d.Execute("tap homeCreateWorkRequest");
+            d.Execute("type wrInfoTitle Leak under pump");
+            Assert.Contains("toast: Pas de réseau", d.Execute("tap wrSend"));
+            Assert.Contains("dialog AlertDialog \"Erreur\" \"MSG_COMM_ANALYSE\"", Drawer(d, 0, 1));
+            Assert.Equal(assets, Query(d, "select Id from BackOfficeAsset order by Id"));
+
+            d.BackOffice.Restart();
+            d.Execute("dialog button positive");
+            d.Execute("back");
+            Drawer(d, 0, 1);
+            Assert.Contains("\"0\"", Line(d.Execute("back"), "homeWorkRequestsToSync"));
+            Assert.Contains("Leak under pump", Query(d, "select Title from BackOfficeWorkRequest"));
+        }
+
         /// <summary>
         /// Opens the drawer and taps an entry of a group (0 synchronisation, 1 detailed synchronisation).
         /// </summary>
