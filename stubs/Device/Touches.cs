@@ -22,7 +22,7 @@ namespace Device
         /// The commands the device understands.
         /// </summary>
         public const string Help = "commands: screen | tap <id> | longtap <id> [<row>] | type <id> <text> | pick <id> <row> | menu <item-id> | back"
-            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | scan <text> | " + DeviceBrowser.Help;
+            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | dialog time <hh:mm> | scan <text> | " + DeviceBrowser.Help;
 
         private readonly ScreenReader reader;
 
@@ -227,8 +227,16 @@ namespace Device
                     picker.UpdateDate(date.Year, date.Month - 1, date.Day);
                     picker.GetButton((int)DialogButtonType.Positive).PerformClick();
                     return null;
+                case "time":
+                    if (!(dialog is TimePickerDialog timePicker))
+                        return "the dialog picks no time";
+                    if (!DateTime.TryParseExact(answer, "HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime time))
+                        return "dialog time <hh:mm>";
+                    timePicker.UpdateTime(time.Hour, time.Minute);
+                    timePicker.GetButton((int)DialogButtonType.Positive).PerformClick();
+                    return null;
                 default:
-                    return "dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd>";
+                    return "dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | dialog time <hh:mm>";
             }
         }
 

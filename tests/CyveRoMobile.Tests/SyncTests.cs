@@ -98,17 +98,26 @@ namespace CyveRo.Mobile.Tests
         }
 
         [Fact]
-        public void DiffSync_BecomesCompleteOnceADay()
+        public void DiffSync_BecomesCompleteOnceADay_AfterTheResetTimeOfTheWorkOrderFilter()
         {
             using var d = new SignedInDevice();
+            DateTime today = DateTime.UtcNow.Date;
+            d.Execute("tap homeWorkOrders");
+            d.Execute("tap wosAdvancedFilter");
+            d.Execute("tap woFilterResetTime");
+            d.Execute("dialog time " + today.AddHours(12).ToLocalTime().ToString("HH:mm"));
+            d.Execute("tap woFilterValidate");
+            d.Execute("back");
             // The planner takes the user off WO2 without deleting it: only a complete sync drops it.
             d.BackOffice.PutItem("WorkOrders", "{\"Id\":\"WO2\",\"UsersInLines\":[{\"Id\":\"WO2-U2\",\"RefUser\":\"U2\"}]}");
             Drawer(d, 0, 1);
             Assert.Single(Query(d, "select Id from WorkOrder where Id = 'WO2'"));
 
-            // The next day, late enough to be past the reset time of any time zone.
-            DateTime now = DateTime.UtcNow;
-            d.BackOffice.AdvanceClock(now.Date.AddDays(1).AddHours(23) - now);
+            // The next day, before and after the reset time (12:00 UTC).
+            d.BackOffice.AdvanceClock(today.AddDays(1).AddHours(6) - DateTime.UtcNow);
+            Drawer(d, 0, 1);
+            Assert.Single(Query(d, "select Id from WorkOrder where Id = 'WO2'"));
+            d.BackOffice.AdvanceClock(TimeSpan.FromHours(12));
             Drawer(d, 0, 1);
             Assert.Empty(Query(d, "select Id from WorkOrder where Id = 'WO2'"));
         }
