@@ -129,7 +129,8 @@ namespace BackOffice
 
         /// <summary>
         /// Makes a work order of a work request (WorkRequestToWorkOrderRequest), once, when every
-        /// required custom field has a value; the request then shows the work order's code.
+        /// required custom field has a value (MX: none asked); the request then shows the work
+        /// order's code.
         /// Answers WorkRequestToWorkOrderResponseResult.
         /// </summary>
         public JsonObject ConvertWorkRequest(Session session, JsonNode item, string language)
@@ -141,7 +142,8 @@ namespace BackOffice
             else if (!string.IsNullOrEmpty(Str(request, "WorkOrderCode")))
                 errors.Add(PushError(Message(language, "AlreadyConverted", Str(request, "Code"), Str(request, "WorkOrderCode"))));
             var fields = Localize(Collection("CustomFields"), Language(language)).AsArray();
-            foreach (var field in fields.Where(x => Bool(x, "Required")))
+            // The MX connector converts without custom fields (its app never asks them).
+            foreach (var field in fields.Where(x => Bool(x, "Required") && session.Flavour != "mx"))
                 Require(errors, language, Str(Arr(item, "AppCustomsFields").FirstOrDefault(x => Str(x, "Id") == Str(field, "Id")), "Value"), Str(field, "Title"));
             if (errors.Count > 0)
                 return Envelope(new JsonObject { ["IsValid"] = false, ["WorkOrderCode"] = null, ["WorkOrderTitle"] = null, ["Errors"] = errors });
