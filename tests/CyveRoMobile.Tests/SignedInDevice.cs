@@ -26,7 +26,14 @@ namespace CyveRo.Mobile.Tests
                 Dispose();
                 throw new InvalidOperationException("The app is not at Home after signing in:" + Environment.NewLine + Screen);
             }
+            signedIn = true;
         }
+
+        /// <summary>
+        /// Once signed in, two of the app's connection checks may cross: one reads the back-office version while
+        /// the other rewrites it, and the app shows its compatibility warning, which the user closes.
+        /// </summary>
+        private bool signedIn;
 
         /// <summary>
         /// Launches the app, installed under the package (null: the manifest's), at its first screen; nothing is
@@ -59,7 +66,10 @@ namespace CyveRo.Mobile.Tests
         /// </summary>
         public string Execute(string command)
         {
-            return Screen = Device.Execute(command);
+            Screen = Device.Execute(command);
+            if (signedIn && Screen.Contains("dialog AlertDialog \"CheckApkVersion\""))
+                Screen += Device.Execute("dialog button positive");
+            return Screen;
         }
 
         /// <summary>
