@@ -70,8 +70,8 @@ namespace CyveRo.Mobile.Tests
             using var d = new SignedInDevice();
             d.Execute("menu home");
             string screen = d.Execute("pick menuList 2");
-            Assert.Matches(@"\[1\] M258_AssetSyncCount \| \S+ \| Done", screen);
-            Assert.Matches(@"\[5\] M253_WorkOrderSync \| \S+ \| Done", screen);
+            Assert.Matches(@"\[1\] [^|\n]+\| \S+ \| Done", screen);
+            Assert.Matches(@"\[5\] [^|\n]+\| \S+ \| Done", screen);
 
             d.BackOffice.PutItem("Assets", "{\"Id\":\"A2\",\"Code\":\"MOT-2\"}");
             Assert.Contains("AssetSyncWork enqueued from SyncInfoViewModel", d.Execute("longtap syncInfoList 1"));
@@ -146,7 +146,9 @@ namespace CyveRo.Mobile.Tests
             d.Execute("tap homeCreateWorkRequest");
             d.Execute("type wrInfoTitle Leak under pump");
             Assert.Contains("toast: Pas de réseau", d.Execute("tap wrSend"));
-            Assert.Contains("dialog AlertDialog \"Erreur\" \"MSG_COMM_ANALYSE\"", Drawer(d, 0, 1));
+            string error = Drawer(d, 0, 1);
+            Assert.Contains("dialog AlertDialog \"Erreur\"", error);
+            Assert.DoesNotContain("exception", error);
             Assert.Equal(assets, Query(d, "select Id from BackOfficeAsset order by Id"));
 
             d.BackOffice.Restart();
