@@ -8,6 +8,26 @@ namespace CyveRo.Mobile.Tests
     public class InventoryTests
     {
         [Fact]
+        public void Inventories_SyncDeleteALocalCountAndLeaveWhenTheServerDropsThem()
+        {
+            using var d = new SignedInDevice();
+            d.Execute("tap homeInventories");
+            Assert.Contains("[0] INV-2024-06", d.Execute("tap inventoriesDiffSync"));
+            d.Execute("pick recyclerView 0");
+            d.Execute("pick inventoryParts 0");
+            d.Execute("dialog number 5");
+            d.Execute("dialog button positive");
+            Assert.Contains("| Modified", d.Execute("back"));
+
+            d.Execute("swipe recyclerView 0");
+            string screen = d.Execute("dialog button positive");
+            Assert.Contains("[0] INV-2024-06", screen);
+            Assert.DoesNotContain("Modified", screen);
+            d.BackOffice.RemoveItem("Inventories", "INV1");
+            Assert.DoesNotContain("[0]", d.Execute("tap inventoriesCompleteSync"));
+        }
+
+        [Fact]
         public void CountingAnInventory_SendsTheScannedPartsCountAndState()
         {
             using var d = new SignedInDevice();
