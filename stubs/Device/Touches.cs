@@ -22,7 +22,7 @@ namespace Device
         /// The commands the device understands.
         /// </summary>
         public const string Help = "commands: screen | tap <id> | longtap <id> [<row>] | type <id> <text> | pick <id> <row> | menu <item-id> | back"
-            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | dialog time <hh:mm> | scan <text> | " + DeviceBrowser.Help;
+            + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog pick <row> | dialog number <n> | dialog date <yyyy-mm-dd> | dialog time <hh:mm> | scan <text> | " + DeviceBrowser.Help;
 
         private readonly ScreenReader reader;
 
@@ -236,7 +236,7 @@ namespace Device
                     timePicker.GetButton((int)DialogButtonType.Positive).PerformClick();
                     return null;
                 default:
-                    return "dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog number <n> | dialog date <yyyy-mm-dd> | dialog time <hh:mm>";
+                    return "dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog pick <row> | dialog number <n> | dialog date <yyyy-mm-dd> | dialog time <hh:mm>";
             }
         }
 
