@@ -166,6 +166,16 @@ namespace BackOffice
         }
 
         /// <summary>
+        /// The back office ends every session, as a new process of it knows none: later calls with
+        /// their tokens are refused until the users sign in again.
+        /// </summary>
+        public void EndSessions()
+        {
+            lock (store.Sync)
+                store.EndSessions();
+        }
+
+        /// <summary>
         /// The back office's clock moves on (e.g. to the next day): its time and the dates of
         /// what its users change from now on.
         /// </summary>

@@ -185,6 +185,11 @@ namespace BackOffice
         public void EndSession(Session session) => sessions.Remove(session.Token);
 
         /// <summary>
+        /// Signs every token out.
+        /// </summary>
+        public void EndSessions() => sessions.Clear();
+
+        /// <summary>
         /// MM first step: the device sends "deviceId,QR code,device name" as its token; a known code
         /// gives the device a token to list users and languages with.
         /// </summary>

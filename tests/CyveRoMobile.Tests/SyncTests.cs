@@ -159,6 +159,25 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("Leak under pump", Query(d, "select Title from BackOfficeWorkRequest"));
         }
 
+        [Fact]
+        public void SyncAfterTheBackOfficeEndedTheSession_OpensTheSignInOnce_SigningInAgainKeepsTheDataAndSyncs()
+        {
+            using var d = new SignedInDevice();
+            d.BackOffice.EndSessions();
+
+            string signIn = Drawer(d, 0, 1);
+            Assert.Contains("-- UserConnectionFragment", signIn);
+            Assert.Contains("userConnectionHeaderTitle TextView \"Reconnexion\"", signIn);
+            Assert.DoesNotContain("still busy", signIn);
+            Assert.Contains("\"Maint-2024\"", Line(d.Execute("type editPassword Maint-2024"), "editPassword"));
+            Assert.Contains("-- HomeFragment", d.Execute("tap buttonConnection"));
+            Assert.Equal("2", Query(d, "select count(*) from WorkOrder").Single());
+
+            d.BackOffice.PutItem("Assets", "{\"Id\":\"A2\",\"Code\":\"MOT-2\"}");
+            Drawer(d, 0, 1);
+            Assert.Contains("MOT-2", Query(d, "select Code from BackOfficeAsset"));
+        }
+
         /// <summary>
         /// Opens the drawer and taps an entry of a group (0 synchronisation, 1 detailed synchronisation).
         /// </summary>

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using DMA.Common.Enums;
 using DMA.Common.Errors;
 using CyveRo.Mobile.Core.Exceptions;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels;
@@ -20,9 +21,11 @@ namespace CyveRo.Mobile.Core.Sal
         private readonly ICurrentConfigService currentConfigService;
         private readonly IDBService dbService;
         private readonly IMvxNavigationService navigationService;
+        private readonly IMainSettings settings;
 
-        public CheckAuthService(IDBService dbService, ICurrentConfigService currentConfigService, IMvxNavigationService navigationService)
+        public CheckAuthService(IDBService dbService, ICurrentConfigService currentConfigService, IMvxNavigationService navigationService, IMainSettings settings)
         {
+            this.settings = settings;
             this.dbService = dbService;
             this.currentConfigService = currentConfigService;
             this.navigationService = navigationService;
@@ -59,12 +62,18 @@ namespace CyveRo.Mobile.Core.Sal
         }
 
         /// <summary>
-        /// MX and OM configs hold the session token given at login, so it is blanked on every
-        /// config, as at logout; an MM config keeps the token of its QR code, which its login
-        /// needs.
+        /// The first refusal ends the session: the user is no longer connected, as at logout but
+        /// with the data kept, so the login screen's own connection check does not ask the back
+        /// office again and later refusals open no other login screen. MX and OM configs hold the
+        /// session token given at login, so it is blanked on every config; an MM config keeps the
+        /// token of its QR code, which its login needs.
         /// </summary>
         private async Task ResetAuthentication()
         {
+            if (!settings.UserConnected)
+                return;
+            settings.UserConnected = false;
+
             var configs = await dbService.GetItemsAsync<Config>();
             var sessionConfigs = configs.Where(x => x.ProductName == Product.MX || x.ProductName == Product.OM).ToList();
             if (sessionConfigs.Count > 0)
