@@ -166,6 +166,16 @@ namespace BackOffice
         }
 
         /// <summary>
+        /// The items of a list as the back office keeps them (JSON texts), e.g. the Movements the
+        /// app sent.
+        /// </summary>
+        public string[] Items(string list)
+        {
+            lock (store.Sync)
+                return store.Items(list);
+        }
+
+        /// <summary>
         /// The back office ends every session, as a new process of it knows none: later calls with
         /// their tokens are refused until the users sign in again.
         /// </summary>

@@ -190,6 +190,11 @@ namespace BackOffice
         public void EndSessions() => sessions.Clear();
 
         /// <summary>
+        /// The items of a list, as JSON texts.
+        /// </summary>
+        public string[] Items(string list) => Collection(list).Select(x => x.ToJsonString()).ToArray();
+
+        /// <summary>
         /// MM first step: the device sends "deviceId,QR code,device name" as its token; a known code
         /// gives the device a token to list users and languages with.
         /// </summary>

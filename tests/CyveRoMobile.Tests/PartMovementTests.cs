@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace CyveRo.Mobile.Tests
@@ -7,15 +8,22 @@ namespace CyveRo.Mobile.Tests
     /// </summary>
     public class PartMovementTests
     {
+        /// <summary>
+        /// Signed in as amartin to the OM back office, whose movements have a context, at a new output.
+        /// </summary>
+        private static SignedInDevice NewOutput()
+        {
+            var d = new SignedInDevice("com.dimomaint.om");
+            d.Scan("om");
+            foreach (string touch in new[] { "dialog field 0 amartin", "dialog field 1 Maint-2024", "dialog field 2 ACME", "dialog button positive", "tap homePartMovements", "dialog pick 1" })
+                d.Execute(touch);
+            return d;
+        }
+
         [Fact]
         public void PartOutputForAnAsset_TakesWhatTheStoreHoldsAndSaysHowMuch()
         {
-            using var d = new SignedInDevice("com.dimomaint.om");
-            d.Scan("om");
-            foreach (string touch in new[] { "dialog field 0 amartin", "dialog field 1 Maint-2024", "dialog field 2 ACME", "dialog button positive" })
-                d.Execute(touch);
-            d.Execute("tap homePartMovements");
-            d.Execute("dialog pick 1");
+            using var d = NewOutput();
             d.Execute("tap movementPart");
             d.Execute("pick searchItems 0");
             d.Execute("tap movementStore");
@@ -30,6 +38,19 @@ namespace CyveRo.Mobile.Tests
             string screen = d.Execute("tap movementSend");
             Assert.Contains("-- HomeFragment", screen);
             Assert.Contains("Roulement 6205 (Magasin nord) : 30 demandé(s), 24 mouvementé(s)", screen);
+        }
+
+        [Fact]
+        public void PartOutputForAWorkOrder_IsSentWithTheWorkOrder()
+        {
+            using var d = NewOutput();
+            d.Execute("tap movementWorkOrder");
+            Assert.Contains("movementWorkOrder TextView \"WO1\"", d.Execute("pick searchItems 0"));
+            foreach (string touch in new[] { "tap movementPart", "pick searchItems 0", "tap movementStore", "pick searchItems 0", "tap movementAddQuantity" })
+                d.Execute(touch);
+
+            Assert.Contains("-- HomeFragment", d.Execute("tap movementSend"));
+            Assert.Contains("\"RefWorkOrder\":\"WO1\"", d.BackOffice.Items("Movements").Single());
         }
     }
 }

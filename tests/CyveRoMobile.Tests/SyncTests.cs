@@ -153,9 +153,7 @@ namespace CyveRo.Mobile.Tests
 
             d.BackOffice.Restart();
             d.Execute("dialog button positive");
-            d.Execute("back");
-            Drawer(d, 0, 1);
-            Assert.Contains("\"0\"", Line(d.Execute("back"), "homeWorkRequestsToSync"));
+            Assert.Contains("\"0\"", Line(Drawer(d, 0, 1), "homeWorkRequestsToSync"));
             Assert.Contains("Leak under pump", Query(d, "select Title from BackOfficeWorkRequest"));
         }
 

@@ -81,6 +81,10 @@ namespace CyveRo.Mobile.Tests
             File.WriteAllText(strokes, "1,1 20,20 40,1\n");
             d.Execute("tap woPartPlus");
             d.Execute("tap woTechnicianPlus");
+            d.Execute("tap woPartsAdd");
+            d.Execute("pick searchItems 3");
+            d.Execute("tap woTechniciansAdd");
+            Assert.Contains("[2] Smith Bob", Rows(d.Execute("pick searchItems 3"), "recycler_view"));
             d.Execute("pick woJobTasks 1");
             d.Execute("pick taskEditResponse 2");
             Assert.Contains("Non conforme", Rows(d.Execute("tap taskEditValid"), "woJobTasks"));
@@ -92,10 +96,15 @@ namespace CyveRo.Mobile.Tests
             d.Execute("sign " + strokes);
             d.Execute("tap signingOKButton");
             d.Execute("type woReportText Bearing replaced");
+            d.Execute("back");
+            OpenOT1001(d);
             Assert.Contains("\"1\"", Line(d.Execute("back"), "wosToSyncCount"));
             Assert.DoesNotContain("\"", Line(d.Execute("tap wosSync"), "wosToSyncCount"));
             Assert.DoesNotContain("anthra_sync", Rows(d.Screen, "recyclerView"));
-            Assert.EndsWith("| 2.00 | 1.00 | [ ] CorrelatedQtyField", Rows(OpenOT1001(d), "part_recycler_view"));
+            string[] parts = Rows(OpenOT1001(d), "part_recycler_view").Split('\n');
+            Assert.EndsWith("| 2.00 | 1.00 | [ ] CorrelatedQtyField", parts[0]);
+            Assert.EndsWith("SEAL-35 - Garniture mécanique 35 mm | 0.00 | 1.00 | [x] CorrelatedQtyField", parts.Single(r => r.Contains("SEAL-35")));
+            Assert.EndsWith("Smith Bob | 1.00", Rows(d.Screen, "recycler_view"));
             Assert.StartsWith("[0] Running hours | 1600 |", Rows(d.Screen, "woMeters").Trim());
             Assert.DoesNotContain("[1]", Rows(d.Screen, "woMeters"));
         }

@@ -18,7 +18,7 @@ create table "AppWOFile" (
 create table "AppWOPart" (
     "RefWO" varchar,
     "DifferenceQuantity" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "PartId" varchar,
     "Code" varchar,
     "StoreId" varchar,
@@ -29,7 +29,7 @@ create table "AppWOPart" (
 create table "AppWOTechnician" (
     "RefWO" varchar,
     "InterventionTimeDifferenceQuantity" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "RefTechnician" varchar,
     "Achieved" integer
 );
@@ -912,7 +912,7 @@ create table "WRMeter" (
 create table "WRNewPart" (
     "RefWR" varchar,
     "DifferenceQuantity" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "PartId" varchar,
     "Code" varchar,
     "StoreId" varchar,
@@ -923,7 +923,7 @@ create table "WRNewPart" (
 create table "WRNewTechnician" (
     "RefWR" varchar,
     "InterventionTimeDifferenceQuantity" float,
-    "Id" varchar,
+    "Id" varchar primary key not null,
     "RefTechnician" varchar,
     "Achieved" integer
 );

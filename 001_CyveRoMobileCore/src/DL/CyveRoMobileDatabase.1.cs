@@ -130,7 +130,7 @@ namespace CyveRo.Mobile.Core.DL
                 ISqlQueryHelper helper = sqlQueryHelperFactory.CreateHelper();
                 string query = $" select wo.Id as Id, '{backOfficeWorkOrderTableName}' as ObjectType from {backOfficeWorkOrderTableName} wo ";
                 var conditions = new List<string>();
-                if (bodyIds != null)
+                if (bodyIds != null && bodyIds.Count > 0)
                 {
                     conditions.Add(" wo.RefBody in " + helper.AddInParameters(bodyIds.Cast<object>()));
                 }

@@ -170,7 +170,11 @@ namespace CyveRo.Mobile.Droid.Activities
             }
         }
 
-        private bool CloseDrawer()
+        /// <summary>
+        /// Closes the drawer if it is open; true when it was. The menu calls it before it runs an
+        /// entry.
+        /// </summary>
+        public bool CloseDrawer()
         {
             if (drawLayout.IsDrawerOpen(drawerList))
             {

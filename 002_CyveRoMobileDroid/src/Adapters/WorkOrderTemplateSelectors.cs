@@ -50,7 +50,7 @@ namespace CyveRo.Mobile.Droid.Adapters
 			layoutForType = new Dictionary<Type, int>
 			{
 				{ typeof(WOTechnicianVM), Resource.Layout.item_wo_technician },
-				{ typeof(NewTechnicianVM<WorkOrderReportNewLabour>), Resource.Layout.item_new_technician },
+				{ typeof(NewTechnicianVM<WRNewTechnician>), Resource.Layout.item_new_technician },
 				{ typeof(NewTechnicianVM<AppWOTechnician>), Resource.Layout.item_new_technician },
 			};
 		}

@@ -19,6 +19,7 @@ namespace CyveRo.Mobile.Droid.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var ignored = base.OnCreateView(inflater, container, savedInstanceState);
+            ViewModel.CloseDrawerAction = ((Activities.MainActivity)Activity).CloseDrawer;
 
             // Only the bound layout_menu view is used.
             return this.BindingInflate(Resource.Layout.layout_menu, null);
