@@ -23,6 +23,9 @@ namespace CyveRo.Mobile.Tests
 
             Assert.Contains("[0] 2001 | Water leak under pump 1", screen);
             Assert.DoesNotContain("Workshop lighting out", screen);
+            screen = device.Execute("tap wreqsSearchClose");
+            Assert.Contains("[0] 2002 | Workshop lighting out", screen);
+            Assert.Contains("wreqsSync ImageButton", screen);
         }
 
         [Fact]
