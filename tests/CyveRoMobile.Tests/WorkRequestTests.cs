@@ -98,6 +98,7 @@ namespace CyveRo.Mobile.Tests
 
             Assert.Contains("title: Water leak under pump 1", screen);
             Assert.Contains("wrInfoTitle EditText \"Water leak under pump 1\" (disabled)", screen);
+            Assert.Contains("wrInfoBodyName TextView \"North site\"", screen);
             Assert.Contains("wrSend Button \"POSTSENDWORKREQUEST\" (gone)", screen);
         }
 
