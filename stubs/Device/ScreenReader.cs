@@ -17,6 +17,7 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.DrawerLayout.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
+using AndroidX.ViewPager.Widget;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Bindings;
 using MvvmCross.Platforms.Android.Binding.Views;
@@ -74,7 +75,8 @@ namespace Device
         }
 
         /// <summary>
-        /// The shown view with the id name (the top dialog's first, then the activity's), or null.
+        /// The shown view with the id name (the top dialog's first, then the activity's; one on a pager's current
+        /// page before one on its other pages), or null.
         /// </summary>
         public View Find(string idName)
         {
@@ -82,7 +84,23 @@ namespace Device
             if (dialog != null)
                 return Shown(dialog.Window.DecorView).FirstOrDefault(v => IdName(v.Id) == idName);
             Activity activity = AppHost.TopActivity;
-            return activity == null ? null : Shown(activity.Window.DecorView).FirstOrDefault(v => IdName(v.Id) == idName);
+            View[] views = activity == null ? new View[0] : Shown(activity.Window.DecorView).Where(v => IdName(v.Id) == idName).ToArray();
+            return views.FirstOrDefault(OnCurrentPage) ?? views.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// False when the view lies on a page of a pager other than its current one (a tab the user does not see).
+        /// </summary>
+        private static bool OnCurrentPage(View view)
+        {
+            for (View page = view; page.Parent is View parent; page = parent)
+            {
+                // The pager keeps the objects of its pages to itself; the device reads them to tell the current one.
+                List<Java.Lang.Object> items = FieldOfType<List<Java.Lang.Object>>(parent as ViewPager);
+                if (items != null && parent is ViewPager pager && pager.CurrentItem < items.Count && !pager.Adapter.IsViewFromObject(page, items[pager.CurrentItem]))
+                    return false;
+            }
+            return true;
         }
 
         /// <summary>

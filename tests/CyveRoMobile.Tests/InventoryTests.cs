@@ -43,6 +43,9 @@ namespace CyveRo.Mobile.Tests
             d.Execute("dialog number 2");
             d.Execute("dialog button positive");
             Assert.Contains("[0] SEAL-35 - Garniture mécanique 35 mm | Aisle 1 - shelf B | 2", d.Execute("pick indicator 2"));
+            d.Execute("pick inventoryParts 0");
+            d.Execute("dialog number 3");
+            Assert.Contains("[0] SEAL-35 - Garniture mécanique 35 mm | Aisle 1 - shelf B | 3", d.Execute("dialog button positive"));
             d.Execute("pick inventoryInfoState 1");
 
             screen = d.Execute("tap inventorySend");
