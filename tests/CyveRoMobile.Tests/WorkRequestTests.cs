@@ -23,6 +23,9 @@ namespace CyveRo.Mobile.Tests
 
             Assert.Contains("[0] 2001 | Water leak under pump 1", screen);
             Assert.DoesNotContain("Workshop lighting out", screen);
+            screen = device.Execute("tap wreqsSearchClose");
+            Assert.Contains("[0] 2002 | Workshop lighting out", screen);
+            Assert.Contains("wreqsSync ImageButton", screen);
         }
 
         [Fact]
@@ -95,6 +98,7 @@ namespace CyveRo.Mobile.Tests
 
             Assert.Contains("title: Water leak under pump 1", screen);
             Assert.Contains("wrInfoTitle EditText \"Water leak under pump 1\" (disabled)", screen);
+            Assert.Contains("wrInfoBodyName TextView \"North site\"", screen);
             Assert.Contains("wrSend Button \"POSTSENDWORKREQUEST\" (gone)", screen);
         }
 
