@@ -193,7 +193,7 @@ namespace BackOffice
             var parts = (auth ?? string.Empty).Split(',');
             if (parts.Length < 2 || parts[1] != Str(Flavour(flavour), "Code"))
                 return Envelope(null, Error("Authentication", "AccessDenied", Message(language, "UnknownCode")));
-            return Envelope(Configs(flavour, NewSession(flavour, null, null), root));
+            return Envelope(Configs(flavour, NewSession(flavour, null, null, null), root));
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace BackOffice
                 user = UserById(Str(body, "UserId"));
                 if (user == null || Str(user, "_Password") != Str(body, "Passwd"))
                     return Envelope(null, Error("Authentication", "WrongPassword", Message(language, "WrongLogin")));
-                return Envelope(Configs(flavour, NewSession(flavour, user, null), root));
+                return Envelope(Configs(flavour, NewSession(flavour, user, null, Str(body, "PushToken")), root));
             }
 
             user = FindUser(Str(body, "Login"));
@@ -487,10 +487,15 @@ namespace BackOffice
             return items.ToList();
         }
 
-        private Session NewSession(string flavour, JsonObject user, string society)
+        /// <summary>
+        /// A new session; a push token sent with the sign-in is kept as the push-token call keeps it.
+        /// </summary>
+        private Session NewSession(string flavour, JsonObject user, string society, string pushToken)
         {
             var session = new Session { Token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)), Flavour = flavour, User = user, Society = society };
             sessions[session.Token] = session;
+            if (!string.IsNullOrEmpty(pushToken))
+                SetPushToken(session, pushToken);
             return session;
         }
 
@@ -511,7 +516,7 @@ namespace BackOffice
 
             if (Bool(user, "_MustChangePassword"))
                 return Envelope(null, Error("Auth", "PasswordMustChange", Suffixes["WSAuthenticationRenewSuffix"]));
-            return Envelope(Configs(flavour, NewSession(flavour, user, society), root));
+            return Envelope(Configs(flavour, NewSession(flavour, user, society, Str(body, "PushToken")), root));
         }
 
         private JsonObject UserById(string id) => Find("Users", id);
