@@ -317,7 +317,7 @@ namespace BackOffice
                 (s, l, b) => store.Page(name, s, Int(c.Request, "start"), Int(c.Request, "count"), QueryDate(c.Request, "since"),
                     QueryDate(c.Request, "from"), QueryDate(c.Request, "to"), c.Request.Query["lang"].FirstOrDefault() ?? l) is JsonObject page ? Envelope(page) : null));
             api.MapGet("paged/{name}/count", (HttpContext c, string flavour, string name) => Call(c, flavour, true, true,
-                (s, l, b) => store.Count(name, s, QueryDate(c.Request, "from"), QueryDate(c.Request, "to")) is int count ? Envelope(count) : null));
+                (s, l, b) => store.Count(name, s, QueryDate(c.Request, "since"), QueryDate(c.Request, "from"), QueryDate(c.Request, "to")) is int count ? Envelope(count) : null));
             api.MapGet("assets/{id}/history", (HttpContext c, string flavour, string id) => Call(c, flavour, true, true,
                 (s, l, b) => Envelope(new JsonObject
                 {

@@ -31,11 +31,13 @@ namespace BackOffice
             if (old == null)
             {
                 Collection(collection).Add(item);
+                Touch(item);
                 return;
             }
 
             foreach (var property in item.ToList())
                 old[property.Key] = property.Value?.DeepClone();
+            Touch(old);
         }
 
         /// <summary>
@@ -50,6 +52,25 @@ namespace BackOffice
             Collection(collection).Remove(item);
             deletions.Add((collection, id, Now));
             return true;
+        }
+        #endregion
+
+        #region Private Methods
+        /// <summary>
+        /// Whether an item changed since the date (any item when there is none); an item seeded
+        /// at start counts as changed at the clock's origin.
+        /// </summary>
+        private static bool ChangedSince(JsonNode item, DateTimeOffset? since)
+            => since == null || (Date(item, "_Changed") ?? DateTimeOffset.MinValue) >= since;
+
+        /// <summary>
+        /// Marks an item changed now, by the back office's clock: the next differential sync
+        /// brings it.
+        /// </summary>
+        private void Touch(JsonObject item)
+        {
+            if (item != null)
+                item["_Changed"] = Iso(Now);
         }
         #endregion
     }

@@ -20,7 +20,10 @@ namespace BackOffice
             if (user == null || workOrder == null)
                 return false;
             if (Arr(workOrder, "UsersInLines").All(u => Str(u, "RefUser") != Str(user, "Id")))
+            {
                 workOrder["UsersInLines"].AsArray().Add(new JsonObject { ["Id"] = Str(workOrder, "Id") + "-" + Str(user, "Id"), ["RefUser"] = Str(user, "Id") });
+                Touch(workOrder);
+            }
             return true;
         }
 

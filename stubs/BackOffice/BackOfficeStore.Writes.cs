@@ -65,6 +65,7 @@ namespace BackOffice
                 }
 
                 ApplyWorkReport(workOrder, report);
+                Touch(workOrder);
                 var reportId = "RP" + NextNumber();
                 Collection("WorkReports").Add(new JsonObject { ["Id"] = reportId, ["RefWo"] = Str(workOrder, "Id"), ["_Report"] = report.DeepClone() });
                 if (Bool(report, "WOClosure"))
@@ -109,6 +110,7 @@ namespace BackOffice
                 ["RefWR"] = "DI" + number
             }).ToArray());
             Collection("WorkRequests").Add(request);
+            Touch(request);
             return Envelope(new JsonObject { ["AppWorkRequestId"] = Str(request, "Id"), ["AppWorkRequestCode"] = number, ["Errors"] = new JsonArray() });
         }
 
@@ -155,6 +157,7 @@ namespace BackOffice
             request["WorkOrderCode"] = Str(workOrder, "Code");
             request["WorkOrderRefState"] = Str(workOrder, "RefState");
             request["StateLabel"] = Get(Server, "ConvertedRequestState")?.DeepClone();
+            Touch(request);
             return Envelope(new JsonObject { ["IsValid"] = true, ["WorkOrderCode"] = Str(workOrder, "Code"), ["WorkOrderTitle"] = Str(workOrder, "Title"), ["Errors"] = new JsonArray() });
         }
 
@@ -230,12 +233,17 @@ namespace BackOffice
                     continue;
                 line["ReadingQuantity"] = Num(part, "ReadingQuantity");
                 line["ReadingDate"] = Str(part, "ReadingDate") ?? Iso(DateTimeOffset.Now);
-                var stock = Stock(Find("Parts", Str(line, "RefPart")), Str(inventory, "_StoreId"));
+                var counted = Find("Parts", Str(line, "RefPart"));
+                var stock = Stock(counted, Str(inventory, "_StoreId"));
                 if (stock != null)
+                {
                     stock["Quantity"] = Num(part, "ReadingQuantity");
+                    Touch(counted);
+                }
             }
 
             inventory["RefState"] = Str(item, "RefState") ?? Str(inventory, "RefState");
+            Touch(inventory);
             return Envelope(new JsonObject { ["Errors"] = new JsonArray() });
         }
 
@@ -268,6 +276,7 @@ namespace BackOffice
             if (step == "out")
                 quantity = Math.Min(quantity, available);
             stock["Quantity"] = step == "count" ? quantity : step == "in" ? available + quantity : available - quantity;
+            Touch(part);
             var movement = item.DeepClone().AsObject();
             movement["Id"] = "MV" + NextNumber();
             Collection("Movements").Add(movement);
@@ -294,6 +303,7 @@ namespace BackOffice
             if (owner[list] is not JsonArray entries)
                 owner[list] = entries = new JsonArray();
             entries.Add(new JsonObject { ["Id"] = id, ["Name"] = fileName, ["DownloadUrl"] = "files/" + id, ["_SignedAt"] = signedAt });
+            Touch(owner);
             return new JsonObject { ["Error"] = null, ["FileName"] = id };
         }
         #endregion
@@ -384,7 +394,7 @@ namespace BackOffice
         /// </summary>
         private void Close(JsonObject workOrder)
         {
-            var now = DateTimeOffset.Now;
+            var now = Now;
             workOrder["_Closed"] = true;
             deletions.Add(("WorkOrders", Str(workOrder, "Id"), now));
             Collection("History").Add(new JsonObject
@@ -441,6 +451,7 @@ namespace BackOffice
             foreach (var list in new[] { "Parts", "Technicians", "Files", "RelatedFiles", "Signatures", "JobTasks", "Meters", "Tasks" })
                 workOrder[list] = new JsonArray();
             Collection("WorkOrders").Add(workOrder);
+            Touch(workOrder);
             return workOrder;
         }
 
@@ -477,9 +488,12 @@ namespace BackOffice
         /// </summary>
         private void TakeFromStock(string partId, string storeId, decimal used)
         {
-            var stock = Stock(Find("Parts", partId), storeId);
-            if (stock != null)
-                stock["Quantity"] = Math.Max(0, Num(stock, "Quantity") - used);
+            var part = Find("Parts", partId);
+            var stock = Stock(part, storeId);
+            if (stock == null)
+                return;
+            stock["Quantity"] = Math.Max(0, Num(stock, "Quantity") - used);
+            Touch(part);
         }
         #endregion
     }

@@ -315,28 +315,35 @@ namespace BackOffice
 
         /// <summary>
         /// The number of items a paginated list holds for the session, or null for an unknown
-        /// list.
+        /// list; given the last sync's date, those changed and those deleted since then (the app
+        /// asks no page for none).
         /// </summary>
-        public int? Count(string name, Session session, DateTimeOffset? from, DateTimeOffset? to)
-            => Items(name, session, from, to)?.Count;
+        public int? Count(string name, Session session, DateTimeOffset? since, DateTimeOffset? from, DateTimeOffset? to)
+            => Items(name, session, from, to)?.Count(x => ChangedSince(x, since)) + Deleted(name, since).Count;
 
         /// <summary>
-        /// One page of a paginated list (ResultGetItem: BackOfficeItems, and DeletedItems: the
-        /// ids removed since the last sync), or null for an unknown list.
+        /// One page of a paginated list (ResultGetItem: BackOfficeItems, those changed since the
+        /// last sync when its date is given, and DeletedItems: the ids removed since then), or
+        /// null for an unknown list.
         /// </summary>
         public JsonObject Page(string name, Session session, int start, int count, DateTimeOffset? since, DateTimeOffset? from, DateTimeOffset? to, string language)
         {
-            var items = Items(name, session, from, to);
+            var items = Items(name, session, from, to)?.Where(x => ChangedSince(x, since)).ToList();
             if (items == null)
                 return null;
             var page = items.Skip(Math.Max(start, 0)).Take(Math.Max(count, 0)).ToList();
-            var deleted = since == null ? new List<string>() : deletions.Where(d => d.Collection == name && d.When >= since).Select(d => d.Id).Distinct().ToList();
             return new JsonObject
             {
                 ["BackOfficeItems"] = new JsonArray(page.Select(x => WithJobTaskLines(Localize(x, Language(language)))).ToArray()),
-                ["DeletedItems"] = new JsonArray(deleted.Select(x => (JsonNode)x).ToArray())
+                ["DeletedItems"] = new JsonArray(Deleted(name, since).Select(x => (JsonNode)x).ToArray())
             };
         }
+
+        /// <summary>
+        /// The ids deleted from a list since the last sync (none for a complete sync).
+        /// </summary>
+        private List<string> Deleted(string name, DateTimeOffset? since)
+            => since == null ? new List<string>() : deletions.Where(d => d.Collection == name && d.When >= since).Select(d => d.Id).Distinct().ToList();
 
         /// <summary>
         /// A work order's jobs carry their task lines (kept here as the job's Tasks) in the job's JobTasks, from which

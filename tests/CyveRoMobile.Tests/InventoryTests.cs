@@ -8,7 +8,7 @@ namespace CyveRo.Mobile.Tests
     public class InventoryTests
     {
         [Fact]
-        public void Inventories_SyncDeleteALocalCountAndLeaveWhenTheServerDropsThem()
+        public void Inventories_SyncDeleteALocalCountAndLeaveWithTheDiffSyncWhenTheServerDropsThem()
         {
             using var d = new SignedInDevice();
             d.Execute("tap homeInventories");
@@ -24,7 +24,7 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("[0] INV-2024-06", screen);
             Assert.DoesNotContain("Modified", screen);
             d.BackOffice.RemoveItem("Inventories", "INV1");
-            Assert.DoesNotContain("[0]", d.Execute("tap inventoriesCompleteSync"));
+            Assert.DoesNotContain("[0]", d.Execute("tap inventoriesDiffSync"));
         }
 
         [Fact]

@@ -15,9 +15,12 @@ namespace CyveRo.Mobile.Tests
     public class SyncTests
     {
         [Fact]
-        public void DiffSyncFromTheDrawer_BringsWhatTheBackOfficeAddedChangedAndDeleted()
+        public void DiffSyncFromTheDrawer_BringsOnlyWhatTheBackOfficeAddedChangedAndDeleted()
         {
             using var d = new SignedInDevice();
+            // An unchanged asset gone from the device stays gone: the differential sync does not bring it again.
+            using (SQLiteConnection db = new SQLiteConnection(Path.Combine(d.Device.DataFolder, "cyveromobiledb.db3")))
+                db.Execute("delete from BackOfficeAsset where Code = 'VEH-003'");
             d.BackOffice.PutItem("Assets", "{\"Id\":\"A9\",\"Code\":\"NEW-9\",\"Designation\":\"Hoist\",\"EntityType\":\"Equipment\",\"Bodies\":[{\"Id\":\"A9-B1\",\"AssetId\":\"A9\",\"BodyId\":\"B1\"}]}");
             d.BackOffice.PutItem("Parts", "{\"Id\":\"P1\",\"Code\":\"BRG-6205X\"}");
             d.BackOffice.RemoveItem("StorageLocations", "SL2");
@@ -27,6 +30,7 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("NEW-9", Query(d, "select Code from BackOfficeAsset"));
             Assert.Contains("BRG-6205X", Query(d, "select Code from BackOfficePart"));
             Assert.DoesNotContain("SL2", Query(d, "select Id from BackOfficeStorageLocation"));
+            Assert.DoesNotContain("VEH-003", Query(d, "select Code from BackOfficeAsset"));
         }
 
         [Fact]
