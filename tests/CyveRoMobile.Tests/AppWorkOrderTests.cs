@@ -15,7 +15,7 @@ namespace CyveRo.Mobile.Tests
             using SignedInDevice device = new SignedInDevice();
             Do(device, "tap homeCreateWorkOrder");
             Do(device, "tap appWoActions");
-            Assert.Contains("toast: ProcessingSaveWOSWithNoSyncWanted", Do(device, "dialog pick 0"));
+            Assert.Contains("toast: Enregistré comme brouillon.", Do(device, "dialog pick 0"));
 
             Do(device, "type appWoInfoTitle Pump P-12 leaks");
             Do(device, "tap appWoInfoAssetSearch");
@@ -66,7 +66,7 @@ namespace CyveRo.Mobile.Tests
         private static string Do(SignedInDevice device, string command)
         {
             string screen = device.Execute(command);
-            return screen.Contains("dialog AlertDialog \"CheckApkVersion\"") ? screen + device.Execute("dialog button positive") : screen;
+            return screen.Contains("dialog AlertDialog \"Vérifiez la version de l'application\"") ? screen + device.Execute("dialog button positive") : screen;
         }
     }
 }

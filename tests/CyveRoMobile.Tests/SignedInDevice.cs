@@ -67,7 +67,7 @@ namespace CyveRo.Mobile.Tests
         public string Execute(string command)
         {
             Screen = Device.Execute(command);
-            if (signedIn && Screen.Contains("dialog AlertDialog \"CheckApkVersion\""))
+            if (signedIn && Screen.Contains("dialog AlertDialog \"Vérifiez la version de l'application\""))
                 Screen += Device.Execute("dialog button positive");
             return Screen;
         }

@@ -95,7 +95,7 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("\"1\"", Line(d.Execute("back"), "wosToSyncCount"));
             Assert.DoesNotContain("\"", Line(d.Execute("tap wosSync"), "wosToSyncCount"));
             Assert.DoesNotContain("anthra_sync", Rows(d.Screen, "recyclerView"));
-            Assert.EndsWith("| 2.00 | 1.00 | [ ] CorrelatedQtyField", Rows(OpenOT1001(d), "part_recycler_view"));
+            Assert.EndsWith("| 2.00 | 1.00 | [ ] Réalisé", Rows(OpenOT1001(d), "part_recycler_view"));
             Assert.StartsWith("[0] Running hours | 1600 |", Rows(d.Screen, "woMeters").Trim());
             Assert.DoesNotContain("[1]", Rows(d.Screen, "woMeters"));
         }

@@ -95,7 +95,7 @@ namespace CyveRo.Mobile.Tests
 
             Assert.Contains("title: Water leak under pump 1", screen);
             Assert.Contains("wrInfoTitle EditText \"Water leak under pump 1\" (disabled)", screen);
-            Assert.Contains("wrSend Button \"POSTSENDWORKREQUEST\" (gone)", screen);
+            Assert.Contains("wrSend Button \"ENVOYER\" (gone)", screen);
         }
 
         [Fact]
