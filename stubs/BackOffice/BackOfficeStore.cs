@@ -203,7 +203,7 @@ namespace BackOffice
             var parts = (auth ?? string.Empty).Split(',');
             if (parts.Length < 2 || parts[1] != Str(Flavour(flavour), "Code"))
                 return Envelope(null, Error("Authentication", "AccessDenied", Message(language, "UnknownCode")));
-            return Envelope(Configs(flavour, NewSession(flavour, null, null), root));
+            return Envelope(Configs(flavour, NewSession(flavour, null, null, null), root));
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace BackOffice
                 user = UserById(Str(body, "UserId"));
                 if (user == null || Str(user, "_Password") != Str(body, "Passwd"))
                     return Envelope(null, Error("Authentication", "WrongPassword", Message(language, "WrongLogin")));
-                return Envelope(Configs(flavour, NewSession(flavour, user, null), root));
+                return Envelope(Configs(flavour, NewSession(flavour, user, null, Str(body, "PushToken")), root));
             }
 
             user = FindUser(Str(body, "Login"));
@@ -325,28 +325,35 @@ namespace BackOffice
 
         /// <summary>
         /// The number of items a paginated list holds for the session, or null for an unknown
-        /// list.
+        /// list; given the last sync's date, those changed and those deleted since then (the app
+        /// asks no page for none).
         /// </summary>
-        public int? Count(string name, Session session, DateTimeOffset? from, DateTimeOffset? to)
-            => Items(name, session, from, to)?.Count;
+        public int? Count(string name, Session session, DateTimeOffset? since, DateTimeOffset? from, DateTimeOffset? to)
+            => Items(name, session, from, to)?.Count(x => ChangedSince(x, since)) + Deleted(name, since).Count;
 
         /// <summary>
-        /// One page of a paginated list (ResultGetItem: BackOfficeItems, and DeletedItems: the
-        /// ids removed since the last sync), or null for an unknown list.
+        /// One page of a paginated list (ResultGetItem: BackOfficeItems, those changed since the
+        /// last sync when its date is given, and DeletedItems: the ids removed since then), or
+        /// null for an unknown list.
         /// </summary>
         public JsonObject Page(string name, Session session, int start, int count, DateTimeOffset? since, DateTimeOffset? from, DateTimeOffset? to, string language)
         {
-            var items = Items(name, session, from, to);
+            var items = Items(name, session, from, to)?.Where(x => ChangedSince(x, since)).ToList();
             if (items == null)
                 return null;
             var page = items.Skip(Math.Max(start, 0)).Take(Math.Max(count, 0)).ToList();
-            var deleted = since == null ? new List<string>() : deletions.Where(d => d.Collection == name && d.When >= since).Select(d => d.Id).Distinct().ToList();
             return new JsonObject
             {
                 ["BackOfficeItems"] = new JsonArray(page.Select(x => WithJobTaskLines(Localize(x, Language(language)))).ToArray()),
-                ["DeletedItems"] = new JsonArray(deleted.Select(x => (JsonNode)x).ToArray())
+                ["DeletedItems"] = new JsonArray(Deleted(name, since).Select(x => (JsonNode)x).ToArray())
             };
         }
+
+        /// <summary>
+        /// The ids deleted from a list since the last sync (none for a complete sync).
+        /// </summary>
+        private List<string> Deleted(string name, DateTimeOffset? since)
+            => since == null ? new List<string>() : deletions.Where(d => d.Collection == name && d.When >= since).Select(d => d.Id).Distinct().ToList();
 
         /// <summary>
         /// A work order's jobs carry their task lines (kept here as the job's Tasks) in the job's JobTasks, from which
@@ -497,10 +504,15 @@ namespace BackOffice
             return items.ToList();
         }
 
-        private Session NewSession(string flavour, JsonObject user, string society)
+        /// <summary>
+        /// A new session; a push token sent with the sign-in is kept as the push-token call keeps it.
+        /// </summary>
+        private Session NewSession(string flavour, JsonObject user, string society, string pushToken)
         {
             var session = new Session { Token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)), Flavour = flavour, User = user, Society = society };
             sessions[session.Token] = session;
+            if (!string.IsNullOrEmpty(pushToken))
+                SetPushToken(session, pushToken);
             return session;
         }
 
@@ -521,7 +533,7 @@ namespace BackOffice
 
             if (Bool(user, "_MustChangePassword"))
                 return Envelope(null, Error("Auth", "PasswordMustChange", Suffixes["WSAuthenticationRenewSuffix"]));
-            return Envelope(Configs(flavour, NewSession(flavour, user, society), root));
+            return Envelope(Configs(flavour, NewSession(flavour, user, society, Str(body, "PushToken")), root));
         }
 
         private JsonObject UserById(string id) => Find("Users", id);
