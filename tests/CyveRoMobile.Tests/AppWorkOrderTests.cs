@@ -9,16 +9,19 @@ namespace CyveRo.Mobile.Tests
     /// </summary>
     public class AppWorkOrderTests
     {
+        /// <summary>
+        /// On OM, whose new work order takes the unit's one cost centre as its default.
+        /// </summary>
         [Fact]
         public void ANewWorkOrder_IsRefusedWithoutItsRequiredTitle_AndKeptAsADraftWithWhatTheUserChose()
         {
-            using SignedInDevice device = new SignedInDevice();
+            using SignedInDevice device = SignedInDevice.OnOM();
             Do(device, "tap homeCreateWorkOrder");
             Do(device, "tap appWoActions");
             Assert.Contains("toast: Enregistré comme brouillon.", Do(device, "dialog pick 0"));
 
             Do(device, "type appWoInfoTitle Pump P-12 leaks");
-            Do(device, "tap appWoInfoAssetSearch");
+            Assert.Contains("[1] PMP-001 |", Do(device, "tap appWoInfoAssetSearch"));
             Do(device, "pick searchItems 1");
             Do(device, "pick appWoInfoType 1");
             Do(device, "pick appWoInfoPriority 1");
@@ -26,8 +29,8 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("homeNewWorkOrders TextView \"1\"", Do(device, "back"));
 
             using SQLiteConnection db = new SQLiteConnection(Path.Combine(device.Device.DataFolder, "cyveromobiledb.db3"));
-            Assert.Equal("Pump P-12 leaks|PMP-001|WT1|P1|The seal drips|1", db.ExecuteScalar<string>(
-                "select Title || '|' || AssetCode || '|' || RefType || '|' || RefPriority || '|' || Comment || '|' || SyncWanted from AppWorkOrder"));
+            Assert.Equal("Pump P-12 leaks|SITE-N|PMP-001|WT1|P1|The seal drips|1", db.ExecuteScalar<string>(
+                "select Title || '|' || DefaultCostCenter || '|' || AssetCode || '|' || RefType || '|' || RefPriority || '|' || Comment || '|' || SyncWanted from AppWorkOrder"));
         }
 
         [Fact]

@@ -11,11 +11,14 @@ namespace CyveRo.Mobile.Tests
     /// </summary>
     public class AssetTests
     {
+        /// <summary>
+        /// On OM the list holds the assets and components of the back office's asset kinds.
+        /// </summary>
         [Fact]
         public void AssetList_FindsByTextAndByScannedCode()
         {
-            using var d = new SignedInDevice();
-            d.Execute("tap homeAssets");
+            using var d = SignedInDevice.OnOM();
+            Assert.Contains("PMP-001-MOT", d.Execute("tap homeAssets"));
 
             string screen = d.Execute("type searchText pompe");
             Assert.Contains("[0] PMP-001 | Pompe eau de refroidissement 1", screen);

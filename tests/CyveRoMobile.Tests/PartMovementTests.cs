@@ -13,10 +13,9 @@ namespace CyveRo.Mobile.Tests
         /// </summary>
         private static SignedInDevice NewOutput()
         {
-            var d = new SignedInDevice("com.dimomaint.om");
-            d.Scan("om");
-            foreach (string touch in new[] { "dialog field 0 amartin", "dialog field 1 Maint-2024", "dialog field 2 ACME", "dialog button positive", "tap homePartMovements", "dialog pick 1" })
-                d.Execute(touch);
+            var d = SignedInDevice.OnOM();
+            d.Execute("tap homePartMovements");
+            d.Execute("dialog pick 1");
             return d;
         }
 

@@ -30,6 +30,19 @@ namespace CyveRo.Mobile.Tests
         }
 
         /// <summary>
+        /// Installs the app as the OM edition and signs in as amartin of ACME through the OM QR code.
+        /// </summary>
+        public static SignedInDevice OnOM()
+        {
+            var d = new SignedInDevice("com.dimomaint.om");
+            d.Scan("om");
+            foreach (string touch in new[] { "dialog field 0 amartin", "dialog field 1 Maint-2024", "dialog field 2 ACME", "dialog button positive" })
+                d.Execute(touch);
+            d.signedIn = true;
+            return d;
+        }
+
+        /// <summary>
         /// Once signed in, two of the app's connection checks may cross: one reads the back-office version while
         /// the other rewrites it, and the app shows its compatibility warning, which the user closes.
         /// </summary>

@@ -21,7 +21,7 @@ namespace CyveRo.Mobile.Tests
             // An unchanged asset gone from the device stays gone: the differential sync does not bring it again.
             using (SQLiteConnection db = new SQLiteConnection(Path.Combine(d.Device.DataFolder, "cyveromobiledb.db3")))
                 db.Execute("delete from BackOfficeAsset where Code = 'VEH-003'");
-            d.BackOffice.PutItem("Assets", "{\"Id\":\"A9\",\"Code\":\"NEW-9\",\"Designation\":\"Hoist\",\"EntityType\":\"Equipment\",\"Bodies\":[{\"Id\":\"A9-B1\",\"AssetId\":\"A9\",\"BodyId\":\"B1\"}]}");
+            d.BackOffice.PutItem("Assets", "{\"Id\":\"A9\",\"Code\":\"NEW-9\",\"Designation\":\"Hoist\",\"EntityType\":\"Asset\",\"Bodies\":[{\"Id\":\"A9-B1\",\"AssetId\":\"A9\",\"BodyId\":\"B1\"}]}");
             d.BackOffice.PutItem("Parts", "{\"Id\":\"P1\",\"Code\":\"BRG-6205X\"}");
             d.BackOffice.RemoveItem("StorageLocations", "SL2");
 

@@ -105,12 +105,7 @@ namespace CyveRo.Mobile.Tests
         [Fact]
         public void ConvertingARequest_WithItsCustomFieldsAnswered_ShowsTheNewWorkOrder()
         {
-            using SignedInDevice device = new SignedInDevice("com.dimomaint.om");
-            device.Scan("om");
-            device.Execute("dialog field 0 amartin");
-            device.Execute("dialog field 1 Maint-2024");
-            device.Execute("dialog field 2 ACME");
-            device.Execute("dialog button positive");
+            using SignedInDevice device = SignedInDevice.OnOM();
             device.Execute("tap homeWorkRequests");
 
             Assert.Contains("Faire de la demande 2001 un bon de travail ?", device.Execute("longtap recyclerView 1"));

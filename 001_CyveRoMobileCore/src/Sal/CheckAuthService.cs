@@ -22,6 +22,7 @@ namespace CyveRo.Mobile.Core.Sal
         private readonly IDBService dbService;
         private readonly IMvxNavigationService navigationService;
         private readonly IMainSettings settings;
+        private readonly object signOutLock = new object();
 
         public CheckAuthService(IDBService dbService, ICurrentConfigService currentConfigService, IMvxNavigationService navigationService, IMainSettings settings)
         {
@@ -66,13 +67,17 @@ namespace CyveRo.Mobile.Core.Sal
         /// with the data kept, so the login screen's own connection check does not ask the back
         /// office again and later refusals open no other login screen. MX and OM configs hold the
         /// session token given at login, so it is blanked on every config; an MM config keeps the
-        /// token of its QR code, which its login needs.
+        /// token of its QR code, which its login needs. The check and the sign-out are one step, so
+        /// of refusals that arrive together only the first goes on.
         /// </summary>
         private async Task ResetAuthentication()
         {
-            if (!settings.UserConnected)
-                return;
-            settings.UserConnected = false;
+            lock (signOutLock)
+            {
+                if (!settings.UserConnected)
+                    return;
+                settings.UserConnected = false;
+            }
 
             var configs = await dbService.GetItemsAsync<Config>();
             var sessionConfigs = configs.Where(x => x.ProductName == Product.MX || x.ProductName == Product.OM).ToList();
