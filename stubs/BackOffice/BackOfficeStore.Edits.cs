@@ -57,6 +57,13 @@ namespace BackOffice
 
         #region Private Methods
         /// <summary>
+        /// The date a paginated list is answered from: none for the stores and work-request types, which the app syncs
+        /// in full on every product but OM, whatever last sync date their address carries.
+        /// </summary>
+        private static DateTimeOffset? SyncedSince(string name, Session session, DateTimeOffset? since)
+            => session?.Flavour != "om" && (name == "Stores" || name == "WorkingRequestTypes") ? null : since;
+
+        /// <summary>
         /// Whether an item changed since the date (any item when there is none); an item seeded
         /// at start counts as changed at the clock's origin.
         /// </summary>

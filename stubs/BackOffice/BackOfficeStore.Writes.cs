@@ -24,6 +24,8 @@ namespace BackOffice
                 return Envelope(new JsonObject { ["AppWorkOrderId"] = null, ["AppWorkOrderCode"] = null, ["Errors"] = errors });
 
             var workOrder = NewWorkOrder(session, Str(item, "Title"), Str(item, "Comment"), asset, item);
+            workOrder["CostCenterId"] = Str(item, "CostCenterId");
+            workOrder["CostCenterCode"] = Str(item, "CostCenterCode");
             workOrder["RefState"] = Str(item, "RefState") ?? Str(workOrder, "RefState");
             workOrder["DueStartDate"] = Str(item, "DueStartDate") ?? Str(item, "CreationDate") ?? Str(workOrder, "DueStartDate");
             var issuer = Arr(db["Lists"], "Issuer").FirstOrDefault(x => Str(x, "Id") == Str(item, "RefIssuer"));
@@ -442,8 +444,9 @@ namespace BackOffice
                 ["RefTechnology"] = Str(source, "RefTechnology"),
                 ["RefType"] = Str(source, "RefType"),
                 ["AssetId"] = Str(asset, "Id"),
-                ["RefAsset"] = Str(asset, "Id"),
+                ["RefAsset"] = Str(asset, "Code"),
                 ["AssetCode"] = Str(asset, "Code"),
+                ["AssetTree"] = TreePath(asset),
                 ["DueStartDate"] = Iso(DateTimeOffset.Now),
                 ["UsersInLines"] = new JsonArray(new JsonObject { ["Id"] = id + "-" + Str(session.User, "Id"), ["RefUser"] = Str(session.User, "Id") }),
                 ["AuthorizedStates"] = new JsonArray(Arr(Server, "AuthorizedStates").Select(x => (JsonNode)new JsonObject { ["Id"] = id + "-" + (string)x, ["RefState"] = (string)x, ["RefWO"] = id }).ToArray())
@@ -454,6 +457,13 @@ namespace BackOffice
             Touch(workOrder);
             return workOrder;
         }
+
+        /// <summary>
+        /// The codes from the top of an asset's tree down to the asset, joined by the separator the asset tree screen
+        /// splits on; null for no asset.
+        /// </summary>
+        private string TreePath(JsonObject asset)
+            => asset == null ? null : (Find("Assets", Str(asset, "ParentId")) is JsonObject parent ? TreePath(parent) + "#*#" : string.Empty) + Str(asset, "Code");
 
         private static JsonObject PushError(string message) => Error("Business", "UserInput", message);
 

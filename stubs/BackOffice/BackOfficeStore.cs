@@ -329,7 +329,10 @@ namespace BackOffice
         /// asks no page for none).
         /// </summary>
         public int? Count(string name, Session session, DateTimeOffset? since, DateTimeOffset? from, DateTimeOffset? to)
-            => Items(name, session, from, to)?.Count(x => ChangedSince(x, since)) + Deleted(name, since).Count;
+        {
+            since = SyncedSince(name, session, since);
+            return Items(name, session, from, to)?.Count(x => ChangedSince(x, since)) + Deleted(name, since).Count;
+        }
 
         /// <summary>
         /// One page of a paginated list (ResultGetItem: BackOfficeItems, those changed since the
@@ -338,6 +341,7 @@ namespace BackOffice
         /// </summary>
         public JsonObject Page(string name, Session session, int start, int count, DateTimeOffset? since, DateTimeOffset? from, DateTimeOffset? to, string language)
         {
+            since = SyncedSince(name, session, since);
             var items = Items(name, session, from, to)?.Where(x => ChangedSince(x, since)).ToList();
             if (items == null)
                 return null;
@@ -386,7 +390,7 @@ namespace BackOffice
             if (asset == null)
                 return null;
             var last = Localize(History(assetId).FirstOrDefault(), Language(language));
-            var next = Localize(Items("WorkOrders", session, null, null).Where(x => Str(x, "AssetId") == assetId || Str(x, "RefAsset") == assetId)
+            var next = Localize(Items("WorkOrders", session, null, null).Where(x => Str(x, "AssetId") == assetId || Str(x, "RefAsset") == Str(asset, "Code"))
                 .OrderBy(x => Date(x, "DueStartDate") ?? DateTimeOffset.MaxValue).FirstOrDefault(), Language(language));
             return new JsonObject
             {

@@ -31,6 +31,10 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("BRG-6205X", Query(d, "select Code from BackOfficePart"));
             Assert.DoesNotContain("SL2", Query(d, "select Id from BackOfficeStorageLocation"));
             Assert.DoesNotContain("VEH-003", Query(d, "select Code from BackOfficeAsset"));
+            // MX syncs the stores in full, so those unchanged stay.
+            d.Execute("tap homePartMovements");
+            d.Execute("dialog pick 1");
+            Assert.Contains("[1] MAG-S | Magasin sud", d.Execute("tap movementStore"));
         }
 
         [Fact]
