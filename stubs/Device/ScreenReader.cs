@@ -226,6 +226,12 @@ namespace Device
                 PrintRows(text, (ViewGroup)view, inner);
                 return;
             }
+            if (view is AutoCompleteTextView field && field.IsPopupShowing)
+            {
+                IList suggestions = Items(field.Adapter);
+                for (int i = 0; i < suggestions.Count; i++)
+                    text.Append(' ', inner * 2).AppendLine("[" + i + "] " + suggestions[i]);
+            }
             if (!(view is ViewGroup group))
                 return;
             for (int i = 0; i < group.ChildCount; i++)
@@ -244,7 +250,7 @@ namespace Device
         {
             if (list is AbsSpinner spinner)
             {
-                IList items = SpinnerItems(spinner);
+                IList items = Items(spinner.Adapter);
                 for (int i = 0; i < items.Count; i++)
                     text.Append(' ', depth * 2).AppendLine("[" + i + "] " + items[i] + (i == spinner.SelectedItemPosition ? "  (selected)" : string.Empty));
                 return;
@@ -256,18 +262,21 @@ namespace Device
             }
         }
 
-        private static IList SpinnerItems(AbsSpinner spinner)
+        /// <summary>
+        /// The items of a spinner's or a field's suggestions adapter, as the view model gave them.
+        /// </summary>
+        private static IList Items(IAdapter adapter)
         {
             List<object> items = new List<object>();
-            if (spinner.Adapter is IMvxAdapter mvxAdapter)
+            if (adapter is IMvxAdapter mvxAdapter)
             {
                 for (int i = 0; i < mvxAdapter.Count; i++)
                     items.Add(mvxAdapter.GetRawItem(i));
             }
-            else if (spinner.Adapter != null)
+            else if (adapter != null)
             {
-                for (int i = 0; i < spinner.Adapter.Count; i++)
-                    items.Add(spinner.Adapter.GetItem(i));
+                for (int i = 0; i < adapter.Count; i++)
+                    items.Add(adapter.GetItem(i));
             }
             return items;
         }
@@ -277,7 +286,7 @@ namespace Device
         /// </summary>
         private static string RowText(View row)
         {
-            IEnumerable<string> texts = Shown(row).Select(v => v is CompoundButton box ? (box.Checked ? "[x] " : "[ ] ") + box.Text : (v as TextView)?.Text)
+            IEnumerable<string> texts = Shown(row).Select(v => v is CompoundButton box ? (box.Checked ? "[x] " : "[ ] ") + box.Text : (v as TextView)?.Text ?? Image(v))
                 .Where(t => !string.IsNullOrWhiteSpace(t));
             return string.Join(" | ", texts);
         }
@@ -301,6 +310,9 @@ namespace Device
                 case Toolbar toolbar:
                     state.Append(Quoted(toolbar.Title));
                     break;
+                case ImageView image when Image(image) != null:
+                    state.Append(' ').Append(Image(image));
+                    break;
                 case ProgressBar progress:
                     state.Append(progress.Indeterminate ? " (busy)" : " " + progress.Progress + "/" + progress.Max);
                     break;
@@ -312,6 +324,15 @@ namespace Device
             if (!view.Enabled)
                 state.Append(" (disabled)");
             return state.ToString();
+        }
+
+        /// <summary>
+        /// The app's drawable an image view shows, as &lt;its name&gt; (the user sees the icon), or null.
+        /// </summary>
+        private static string Image(View view)
+        {
+            int id = (view as ImageView)?.Drawable?.ResourceId ?? 0;
+            return id != 0 && ResourceTable.TryGetName(id, out _, out string name) ? "<" + name + ">" : null;
         }
 
         private static string Quoted(string value)

@@ -131,6 +131,12 @@ namespace Device
                         if (row < 0 || row >= list.ChildCount)
                             return words[0] + " has no row " + row;
                         return list.PerformItemClick(list.GetChildAt(row), row, row) ? null : "rows of " + words[0] + " do nothing when tapped";
+                    case AutoCompleteTextView field:
+                        if (!field.IsPopupShowing || row < 0 || row >= field.Adapter.Count)
+                            return words[0] + " suggests no row " + row;
+                        field.ListSelection = row;
+                        field.PerformCompletion();
+                        return null;
                     case RecyclerView recycler:
                         if (row < 0 || row >= recycler.ChildCount)
                             return words[0] + " has no row " + row;
@@ -247,7 +253,7 @@ namespace Device
                 foreach (DialogButtonType type in new[] { DialogButtonType.Positive, DialogButtonType.Negative, DialogButtonType.Neutral })
                 {
                     Button button = alert.GetButton((int)type);
-                    if (button != null && (string.Equals(type.ToString(), which, StringComparison.OrdinalIgnoreCase) || string.Equals(button.Text, which, StringComparison.OrdinalIgnoreCase)))
+                    if (button != null && button.Visibility == ViewStates.Visible && (string.Equals(type.ToString(), which, StringComparison.OrdinalIgnoreCase) || string.Equals(button.Text, which, StringComparison.OrdinalIgnoreCase)))
                         return button;
                 }
             }

@@ -46,7 +46,7 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("assetNextWorkOrderCode TextView \"OT1001\"", screen);
             Assert.Contains("[0] OT0950 | Inspection annuelle", d.Execute("pick indicator 2"));
             d.Execute("pick indicator 1");
-            Assert.Contains("[0] pump-manual.txt | Downloaded", d.Execute("tap fileDownload"));
+            Assert.Contains("[0] pump-manual.txt | <download_arrows>", d.Execute("tap fileDownload"));
             d.Execute("pick assetFiles 0");
             Assert.Equal(Intent.ActionView, AppHost.ExternalIntents.Last().Action);
         }

@@ -15,14 +15,16 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("[0] INV-2024-06", d.Execute("tap inventoriesDiffSync"));
             d.Execute("pick recyclerView 0");
             d.Execute("pick inventoryParts 0");
+            d.Execute("dialog number -3");
+            Assert.Contains("the dialog has no button 'positive'", d.Execute("dialog button positive"));
             d.Execute("dialog number 5");
             d.Execute("dialog button positive");
-            Assert.Contains("| Modified", d.Execute("back"));
+            Assert.Contains("| <anthra_sync>", d.Execute("back"));
 
             d.Execute("swipe recyclerView 0");
             string screen = d.Execute("dialog button positive");
             Assert.Contains("[0] INV-2024-06", screen);
-            Assert.DoesNotContain("Modified", screen);
+            Assert.DoesNotContain("anthra_sync", screen);
             d.BackOffice.RemoveItem("Inventories", "INV1");
             Assert.DoesNotContain("[0]", d.Execute("tap inventoriesDiffSync"));
         }
@@ -51,7 +53,7 @@ namespace CyveRo.Mobile.Tests
             screen = d.Execute("tap inventorySend");
             Assert.Contains("-- BackOfficeInventoriesFragment", screen);
             Assert.Contains("[0] INV-2024-06 | Inventaire magasin nord | Compté", screen);
-            Assert.DoesNotContain("Modified", screen);
+            Assert.DoesNotContain("anthra_sync", screen);
         }
     }
 }

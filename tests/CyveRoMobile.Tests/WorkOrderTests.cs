@@ -91,7 +91,7 @@ namespace CyveRo.Mobile.Tests
             d.Execute("tap woMeterNewValue");
             d.Execute("dialog number 1600");
             d.Execute("dialog button positive");
-            Assert.Contains("Downloaded", Rows(d.Execute("tap woFileDownload"), "woFiles"));
+            Assert.Contains("<download_arrows>", Rows(d.Execute("tap woFileDownload"), "woFiles"));
             d.Execute("tap woTakeSignature");
             d.Execute("sign " + strokes);
             d.Execute("tap signingOKButton");

@@ -97,7 +97,7 @@ namespace CyveRo.Mobile.Tests
             string screen = device.Execute("pick recyclerView 1");
 
             Assert.Contains("title: Water leak under pump 1", screen);
-            Assert.Contains("wrInfoTitle EditText \"Water leak under pump 1\" (disabled)", screen);
+            Assert.Contains("wrInfoTitle GmAutoComplete \"Water leak under pump 1\" (disabled)", screen);
             Assert.Contains("wrInfoBodyName TextView \"North site\"", screen);
             Assert.Contains("wrSend Button \"ENVOYER\" (gone)", screen);
         }

@@ -1,5 +1,5 @@
 // Stand-in for Android.Widget.AutoCompleteTextView: a text field that filters its adapter's items as the user
-// types (from Threshold characters on) and puts a chosen suggestion into the field.
+// types (from Threshold characters on), shows those found and puts a chosen suggestion into the field.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -10,7 +10,7 @@ namespace Android.Widget
     /// <summary>
     /// A text field with suggestions.
     /// </summary>
-    public class AutoCompleteTextView : EditText
+    public class AutoCompleteTextView : EditText, Filter.IFilterListener
     {
         private bool blockCompletion;
 
@@ -62,6 +62,20 @@ namespace Android.Widget
         public int ListSelection { get; set; } = -1;
 
         /// <summary>
+        /// Whether the suggestions are shown: from a filtering that found some until one is chosen or the text is
+        /// too short.
+        /// </summary>
+        public bool IsPopupShowing { get; private set; }
+
+        /// <summary>
+        /// Shows the suggestions when the filtering found some.
+        /// </summary>
+        public void OnFilterComplete(int count)
+        {
+            IsPopupShowing = count > 0 && Text.Length >= Threshold;
+        }
+
+        /// <summary>
         /// Chooses the highlighted suggestion: its text goes into the field and ItemClick is raised.
         /// </summary>
         public void PerformCompletion()
@@ -71,6 +85,7 @@ namespace Android.Widget
             if (adapter == null || position < 0 || position >= adapter.Count)
                 return;
             Java.Lang.Object item = adapter.GetItem(position);
+            IsPopupShowing = false;
             blockCompletion = true;
             try
             {
@@ -86,9 +101,11 @@ namespace Android.Widget
 
         private void OnTextChanged(object sender, Text.TextChangedEventArgs e)
         {
+            if (Text.Length < Threshold)
+                IsPopupShowing = false;
             if (blockCompletion || !(Adapter is IFilterable filterable) || Text.Length < Threshold)
                 return;
-            filterable.Filter?.InvokeFilter(TextFormatted);
+            filterable.Filter?.InvokeFilter(TextFormatted, this);
         }
     }
 }

@@ -16,10 +16,22 @@ namespace Android.Widget
         /// </summary>
         public void InvokeFilter(ICharSequence constraint)
         {
+            InvokeFilter(constraint, null);
+        }
+
+        /// <summary>
+        /// Filters by the text; once the results are published, tells the listener how many were found.
+        /// </summary>
+        public void InvokeFilter(ICharSequence constraint, IFilterListener listener)
+        {
             Task.Run(() =>
             {
                 FilterResults results = PerformFiltering(constraint);
-                new Handler(Looper.MainLooper).Post(() => PublishResults(constraint, results));
+                new Handler(Looper.MainLooper).Post(() =>
+                {
+                    PublishResults(constraint, results);
+                    listener?.OnFilterComplete(results.Count);
+                });
             });
         }
 
@@ -40,6 +52,15 @@ namespace Android.Widget
         /// Shows the results (called on the UI thread).
         /// </summary>
         protected abstract void PublishResults(ICharSequence constraint, FilterResults results);
+
+        /// <summary>
+        /// Told when a filtering is done.
+        /// </summary>
+        public interface IFilterListener
+        {
+            /// <summary>The filtering found count items.</summary>
+            void OnFilterComplete(int count);
+        }
 
         /// <summary>
         /// Results of a filtering.

@@ -11,7 +11,7 @@ namespace MvvmCross.Platforms.Android.Binding
 {
     /// <summary>
     /// Registers Text (TextView, two-way), Click and LongClick (View, command), Visible, Hidden and Visibility
-    /// (View), Checked (CompoundButton, two-way) and SelectedItem (MvxSpinner, two-way), and the
+    /// (View), Checked (CompoundButton, two-way), SelectedItem (MvxSpinner, two-way), DrawableName (ImageView), and the
     /// Color plugin's BackgroundColor (View). Other names bind the
     /// view's property or event of that name.
     /// </summary>
@@ -28,6 +28,7 @@ namespace MvvmCross.Platforms.Android.Binding
             registry.RegisterFactory(new MvxCustomBindingFactory<View>("Hidden", view => new MvxViewVisibilityBinding(view, true)));
             registry.RegisterFactory(new MvxCustomBindingFactory<CompoundButton>("Checked", view => new MvxCompoundButtonCheckedTargetBinding(view)));
             registry.RegisterFactory(new MvxCustomBindingFactory<MvxSpinner>("SelectedItem", view => new MvxSpinnerSelectedItemBinding(view)));
+            registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("DrawableName", view => new MvxImageViewDrawableNameTargetBinding(view)));
             registry.RegisterFactory(new MvxCustomBindingFactory<View>("BackgroundColor", view => new MvxViewBackgroundColorBinding(view)));
         }
     }
