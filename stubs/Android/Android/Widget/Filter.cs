@@ -12,17 +12,10 @@ namespace Android.Widget
     public abstract class Filter : Object
     {
         /// <summary>
-        /// Filters by the text (on a worker thread); the results are then published on the UI thread.
+        /// Filters by the text (on a worker thread); the results are then published on the UI thread, and the
+        /// listener, if any, is told how many were found.
         /// </summary>
-        public void InvokeFilter(ICharSequence constraint)
-        {
-            InvokeFilter(constraint, null);
-        }
-
-        /// <summary>
-        /// Filters by the text; once the results are published, tells the listener how many were found.
-        /// </summary>
-        public void InvokeFilter(ICharSequence constraint, IFilterListener listener)
+        public void InvokeFilter(ICharSequence constraint, IFilterListener listener = null)
         {
             Task.Run(() =>
             {
