@@ -24,8 +24,16 @@ namespace BackOffice
                 return Envelope(new JsonObject { ["AppWorkOrderId"] = null, ["AppWorkOrderCode"] = null, ["Errors"] = errors });
 
             var workOrder = NewWorkOrder(session, Str(item, "Title"), Str(item, "Comment"), asset, item);
-            workOrder["CostCenterId"] = Str(item, "CostCenterId");
-            workOrder["CostCenterCode"] = Str(item, "CostCenterCode");
+            // Without a chosen cost centre, the order takes the default one it was sent with (its code).
+            var costCenter = string.IsNullOrEmpty(Str(item, "CostCenterCode")) ? Collection("Assets").FirstOrDefault(x => Str(x, "Code") == Str(item, "DefaultCostCenter")) : null;
+            workOrder["CostCenterId"] = costCenter == null ? Str(item, "CostCenterId") : Str(costCenter, "Id");
+            workOrder["CostCenterCode"] = costCenter == null ? Str(item, "CostCenterCode") : Str(costCenter, "Code");
+            var component = Find("Assets", Str(item, "ComponentId"));
+            workOrder["ComponentId"] = Str(component, "Id");
+            workOrder["ComponentCode"] = Str(component, "Code");
+            workOrder["RefComponent"] = Str(component, "Code");
+            workOrder["ComponentName"] = Get(component, "Designation")?.DeepClone();
+            workOrder["ComponentTree"] = TreePath(component);
             workOrder["RefState"] = Str(item, "RefState") ?? Str(workOrder, "RefState");
             workOrder["DueStartDate"] = Str(item, "DueStartDate") ?? Str(item, "CreationDate") ?? Str(workOrder, "DueStartDate");
             var issuer = Arr(db["Lists"], "Issuer").FirstOrDefault(x => Str(x, "Id") == Str(item, "RefIssuer"));
@@ -98,7 +106,7 @@ namespace BackOffice
             var number = NextNumber();
             var request = new JsonObject { ["Id"] = "DI" + number, ["Code"] = number };
             foreach (var name in new[] { "Title", "Description", "DueStartDate", "RefBody", "RefPriority", "RefTechnology", "RefType", "RefWReqType",
-                "RefRecipient", "RefCostCenter", "RefComponent", "AssetId", "CostCenterId", "Localisation", "RefAssetOperatingStatus", "RefComponentOperatingStatus" })
+                "RefRecipient", "RefCostCenter", "RefComponent", "ComponentId", "AssetId", "CostCenterId", "Localisation", "RefAssetOperatingStatus", "RefComponentOperatingStatus", "IncidentStartDate" })
                 request[name] = Str(item, name);
             request["CreationDate"] = Str(item, "CreationDate") ?? Iso(DateTimeOffset.Now);
             request["RefRequester"] = Str(item, "RefRequester") ?? Str(session.User, "RefRequester");
@@ -323,7 +331,7 @@ namespace BackOffice
                 ["UnitId"] = Str(part, "UnitId"),
                 ["DueQuantity"] = 0,
                 ["RealQuantity"] = used,
-                ["Achieved"] = true
+                ["Achieved"] = Bool(part, "Achieved")
             });
             TakeFromStock(Str(part, "PartId"), Str(part, "StoreId"), used);
         }

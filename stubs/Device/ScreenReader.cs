@@ -75,17 +75,18 @@ namespace Device
         }
 
         /// <summary>
-        /// The shown view with the id name (the top dialog's first, then the activity's; one on a pager's current
-        /// page before one on its other pages), or null.
+        /// The index-th shown view with the id name (from 0; the top dialog's, else the activity's: those on a pager's
+        /// current page, else those on its other pages), or null.
         /// </summary>
-        public View Find(string idName)
+        public View Find(string idName, int index = 0)
         {
             Dialog dialog = AppHost.Dialogs.LastOrDefault();
             if (dialog != null)
-                return Shown(dialog.Window.DecorView).FirstOrDefault(v => IdName(v.Id) == idName);
+                return Shown(dialog.Window.DecorView).Where(v => IdName(v.Id) == idName).ElementAtOrDefault(index);
             Activity activity = AppHost.TopActivity;
             View[] views = activity == null ? new View[0] : Shown(activity.Window.DecorView).Where(v => IdName(v.Id) == idName).ToArray();
-            return views.FirstOrDefault(OnCurrentPage) ?? views.FirstOrDefault();
+            View[] onPage = views.Where(OnCurrentPage).ToArray();
+            return (onPage.Length > 0 ? onPage : views).ElementAtOrDefault(index);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Device
         /// <summary>
         /// The commands the device understands.
         /// </summary>
-        public const string Help = "commands: screen | tap <id> | longtap <id> [<row>] | type <id> <text> | pick <id> <row> | menu <item-id> | back"
+        public const string Help = "commands: screen | tap <id> [<n>] | longtap <id> [<row>] | type <id> <text> | pick <id> <row> | menu <item-id> | back"
             + " | dialog button <positive|negative|neutral|text> | dialog text <text> | dialog field <n> <text> | dialog pick <row> | dialog number <n> | dialog date <yyyy-mm-dd> | dialog time <hh:mm> | scan <text> | " + DeviceBrowser.Help;
 
         private readonly ScreenReader reader;
@@ -91,7 +91,9 @@ namespace Device
         {
             if (id.Length == 0)
                 return "which view? give its id";
-            View view = reader.Find(id);
+            // "<id> <n>": the n-th shown view with that id (from 0), such as a row's own button.
+            string[] words = id.Split(' ');
+            View view = reader.Find(words[0], words.Length > 1 && int.TryParse(words[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out int n) ? n : 0);
             if (view == null)
                 return "no view '" + id + "' on the screen";
             if (!view.Enabled)

@@ -10,7 +10,7 @@ namespace CyveRo.Mobile.Tests
     public class AppWorkOrderTests
     {
         /// <summary>
-        /// On OM, whose new work order takes the unit's one cost centre as its default.
+        /// On OM, whose new work order takes the unit's one cost centre as its default, and a component's asset.
         /// </summary>
         [Fact]
         public void ANewWorkOrder_IsRefusedWithoutItsRequiredTitle_AndKeptAsADraftWithWhatTheUserChose()
@@ -21,7 +21,8 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("toast: Enregistré comme brouillon.", Do(device, "dialog pick 0"));
 
             Do(device, "type appWoInfoTitle Pump P-12 leaks");
-            Assert.Contains("[1] PMP-001 |", Do(device, "tap appWoInfoAssetSearch"));
+            // Choosing the component first fills its asset in.
+            Assert.Contains("[1] PMP-001-MOT |", Do(device, "tap appWoInfoComponentSearch"));
             Do(device, "pick searchItems 1");
             Do(device, "pick appWoInfoType 1");
             Do(device, "pick appWoInfoPriority 1");
@@ -29,8 +30,8 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("homeNewWorkOrders TextView \"1\"", Do(device, "back"));
 
             using SQLiteConnection db = new SQLiteConnection(Path.Combine(device.Device.DataFolder, "cyveromobiledb.db3"));
-            Assert.Equal("Pump P-12 leaks|SITE-N|PMP-001|WT1|P1|The seal drips|1", db.ExecuteScalar<string>(
-                "select Title || '|' || DefaultCostCenter || '|' || AssetCode || '|' || RefType || '|' || RefPriority || '|' || Comment || '|' || SyncWanted from AppWorkOrder"));
+            Assert.Equal("Pump P-12 leaks|SITE-N|PMP-001|PMP-001-MOT|WT1|P1|The seal drips|1", db.ExecuteScalar<string>(
+                "select Title || '|' || DefaultCostCenter || '|' || AssetCode || '|' || ComponentCode || '|' || RefType || '|' || RefPriority || '|' || Comment || '|' || SyncWanted from AppWorkOrder"));
         }
 
         [Fact]

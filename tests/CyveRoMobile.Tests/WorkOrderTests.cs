@@ -103,7 +103,7 @@ namespace CyveRo.Mobile.Tests
             Assert.DoesNotContain("anthra_sync", Rows(d.Screen, "recyclerView"));
             string[] parts = Rows(OpenOT1001(d), "part_recycler_view").Split('\n');
             Assert.EndsWith("| 2.00 | 1.00 | [ ] Réalisé", parts[0]);
-            Assert.EndsWith("SEAL-35 - Garniture mécanique 35 mm | 0.00 | 1.00 | [x] Réalisé", parts.Single(r => r.Contains("SEAL-35")));
+            Assert.EndsWith("SEAL-35 - Garniture mécanique 35 mm | 0.00 | 1.00 | [ ] Réalisé", parts.Single(r => r.Contains("SEAL-35")));
             Assert.EndsWith("Smith Bob | 1.00", Rows(d.Screen, "recycler_view"));
             Assert.StartsWith("[0] Running hours | 1600 |", Rows(d.Screen, "woMeters").Trim());
             Assert.DoesNotContain("[1]", Rows(d.Screen, "woMeters"));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -47,6 +48,7 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("[0] Leroy David", device.Execute("pick searchItems 1"));
             Assert.Contains("toast: Demande 5001 envoyée : Pump noise", device.Execute("tap wrSend"));
 
+            Assert.Contains("\"IncidentStartDate\":\"", device.BackOffice.Items("WorkRequests").Single(x => x.Contains("Pump noise")));
             Assert.Contains("+33 1 00 00 00 04", PhoneDialer.Dialed);
             Assert.Contains("5001 | Pump noise | Nouvelle | - |", device.Execute("tap homeWorkRequests"));
             Assert.Contains("anthra_dl", device.Screen);
