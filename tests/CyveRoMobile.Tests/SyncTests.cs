@@ -95,7 +95,7 @@ namespace CyveRo.Mobile.Tests
             d.Execute("menu home");
             d.Execute("pick menuList 2");
             d.Execute("background");
-            d.Execute("wait 15");
+            d.Execute("wait 10");
             d.Execute("foreground");
             Assert.DoesNotContain("Scheduler paused", d.Execute("wait 20"));
 

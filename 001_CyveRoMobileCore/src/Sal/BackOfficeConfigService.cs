@@ -40,6 +40,7 @@ namespace CyveRo.Mobile.Core.Sal
         private readonly IMainSettings settings;
         private readonly ITranslationsService translationService;
         private readonly ITemplateService<User> userServices;
+        private readonly SemaphoreSlim oneCheckAtATime = new SemaphoreSlim(1, 1);
         #endregion Field
 
         #region Constructor
@@ -316,9 +317,21 @@ namespace CyveRo.Mobile.Core.Sal
             throw new GMException(err);
         }
 
+        /// <summary>
+        /// One check at a time: screens shown together (home and the menu) check at once, and one would read the
+        /// back office's version while the other replaces it, find none and report the versions as different.
+        /// </summary>
         public async Task<Config> ChooseConfigAutoAsync()
         {
-            return await ChooseConfigAutoAsync(true, true);
+            await oneCheckAtATime.WaitAsync();
+            try
+            {
+                return await ChooseConfigAutoAsync(true, true);
+            }
+            finally
+            {
+                oneCheckAtATime.Release();
+            }
         }
 
         /// <summary>
