@@ -104,6 +104,11 @@ namespace CyveRo.Mobile.Core.DL
                         // An existing list is kept and appended to. A new one is created only when
                         // none is set, so callers always get a non-null list, possibly empty.
                         wo.AuthorizedStates = wo.AuthorizedStates ?? new List<WOAuthorizedState>();
+                        // Rows whose reference is unset or below this work order have no parent here.
+                        while (allowedStatesTable.Current != null && string.CompareOrdinal(allowedStatesTable.Current.RefWO, wo.Id) < 0)
+                        {
+                            allowedStatesTable.MoveNext();
+                        }
                         // Stops at the end of the table (Current null) or at the first row
                         // belonging to a later work order. That row stays current for the next
                         // iteration.
@@ -217,6 +222,11 @@ namespace CyveRo.Mobile.Core.DL
                     foreach (var workReport in result.Where(x => x.WR != null).Select(x => x.WR).OrderBy(x => x.Id))
                     {
                         workReport.NewParts = workReport.NewParts ?? new List<WRNewPart>();
+                        // Rows whose reference is unset or below this report have no collected report.
+                        while (woNewPartsTable.Current != null && string.CompareOrdinal(woNewPartsTable.Current.RefWR, workReport.Id) < 0)
+                        {
+                            woNewPartsTable.MoveNext();
+                        }
                         // Same merge rule as above, keyed on RefWR. Rows stop matching at the
                         // first reference greater than this report's Id.
                         while (woNewPartsTable.Current != null && woNewPartsTable.Current.RefWR == workReport.Id)
