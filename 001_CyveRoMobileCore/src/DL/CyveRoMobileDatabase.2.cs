@@ -39,7 +39,7 @@ namespace CyveRo.Mobile.Core.DL
                     if (meterInputs.Count > 0 || measureInputs.Count > 0)
                     {
                         // Each asset id appears once here even if it has both kinds of input.
-                        var assetIds = meterInputs.Select(x => x.AssetId).Union(measureInputs.Select(x => x.AssetId)).Distinct();
+                        var assetIds = meterInputs.Select(x => x.AssetId).Union(measureInputs.Select(x => x.AssetId)).Distinct().OrderBy(x => x, StringComparer.Ordinal).ToList();
                         var assetIdsCount = assetIds.Count();
 
                         // The walk stops on a null Current, so a table with no input rows is
