@@ -55,8 +55,9 @@ namespace CyveRo.Mobile.Core.DL
                             item.Bodies = item.Bodies ?? new List<BackOfficeAssetCriticalityBody>();
                             // The inner loop consumes every consecutive body whose parent id
                             // equals this item's Id. A body whose parent id sorts before the
-                            // current item, with no matching parent, stops the walk for all later
-                            // items.
+                            // current item has no matching parent and is skipped.
+                            while (itemDetailEnumerator.Current != null && string.CompareOrdinal(itemDetailEnumerator.Current.AssetCriticalityId, item.Id) < 0)
+                                itemDetailEnumerator.MoveNext();
                             for (; itemDetailEnumerator.Current != null && itemDetailEnumerator.Current.AssetCriticalityId == item.Id; itemDetailEnumerator.MoveNext())
                             {
                                 item.Bodies.Add(itemDetailEnumerator.Current);
