@@ -317,9 +317,13 @@ namespace CyveRo.Mobile.Core.DL
             {
                 int toDelete = Math.Min(pageSize, count - page * pageSize);
                 var currentIds = backOfficeInventoryIds.Skip(page * pageSize).Take(toDelete);
-                var currentReportsIds = Database.Table<InventoryReport>()
-                    .Where(x => currentIds.Contains(x.RefBackOfficeInventory))
-                    .Select(x => new ObjectId { Id = x.Id }).ToList();
+                List<ObjectId> currentReportsIds;
+                lock (locker)
+                {
+                    currentReportsIds = Database.Table<InventoryReport>()
+                        .Where(x => currentIds.Contains(x.RefBackOfficeInventory))
+                        .Select(x => new ObjectId { Id = x.Id }).ToList();
+                }
 
                 if (currentReportsIds.Any())
                     reportIds.AddRange(currentReportsIds.Select(x => x.Id));
