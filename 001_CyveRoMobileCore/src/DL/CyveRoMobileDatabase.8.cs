@@ -53,6 +53,7 @@ namespace CyveRo.Mobile.Core.DL
                         // stops when Current is null, which ends the stream. For example, photos
                         // with RefWO A, A, B attach two photos to order A and leave B as Current
                         // for the next order.
+                        while (dbPhotos.Current != null && string.CompareOrdinal(dbPhotos.Current.RefWO, appWorkOrder.Id) < 0) dbPhotos.MoveNext();
                         while (dbPhotos.Current != null && dbPhotos.Current.RefWO == appWorkOrder.Id)
                         {
                             appWorkOrder.Photos.Add(dbPhotos.Current);
@@ -60,6 +61,7 @@ namespace CyveRo.Mobile.Core.DL
                         }
 
                         appWorkOrder.Parts = appWorkOrder.Parts ?? new List<AppWOPart>();
+                        while (dbParts.Current != null && string.CompareOrdinal(dbParts.Current.RefWO, appWorkOrder.Id) < 0) dbParts.MoveNext();
                         while (dbParts.Current != null && dbParts.Current.RefWO == appWorkOrder.Id)
                         {
                             appWorkOrder.Parts.Add(dbParts.Current);
@@ -67,6 +69,7 @@ namespace CyveRo.Mobile.Core.DL
                         }
 
                         appWorkOrder.Technicians = appWorkOrder.Technicians ?? new List<AppWOTechnician>();
+                        while (dbTechnicians.Current != null && string.CompareOrdinal(dbTechnicians.Current.RefWO, appWorkOrder.Id) < 0) dbTechnicians.MoveNext();
                         while (dbTechnicians.Current != null && dbTechnicians.Current.RefWO == appWorkOrder.Id)
                         {
                             appWorkOrder.Technicians.Add(dbTechnicians.Current);
@@ -234,6 +237,8 @@ namespace CyveRo.Mobile.Core.DL
 
                     // The order and its children are written under the same lock and transaction,
                     // so readers holding the lock never see a half-saved order.
+                    try
+                    {
                     Database.InsertOrReplace(wo);
 
                     // Children are inserted with "or replace", so saving the same order again
@@ -242,6 +247,12 @@ namespace CyveRo.Mobile.Core.DL
                     if (wo.Photos != null) Database.InsertAll(wo.Photos, "or replace", true);
                     if (wo.Parts != null) Database.InsertAll(wo.Parts, "or replace", true);
                     if (wo.Technicians != null) Database.InsertAll(wo.Technicians, "or replace", true);
+                    }
+                    catch
+                    {
+                        if (transactionAlreadyExists) Database.Rollback();
+                        throw;
+                    }
 
                     if (transactionAlreadyExists) Database.Commit();
                 }
