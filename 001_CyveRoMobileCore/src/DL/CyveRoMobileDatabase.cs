@@ -419,9 +419,8 @@ namespace CyveRo.Mobile.Core.DL
 
                 var queryString = " select ";
 
-                // With isComponentWithOutAsset, max(asset.Id) gives one Id per group. That only
-                // reduces rows when the group by below is also added, which happens only when
-                // entityType has a value.
+                // With isComponentWithOutAsset, max(asset.Id) gives one Id per group. The group by
+                // below is added whenever isComponentWithOutAsset is set or entityType has a value.
                 if (isComponentWithOutAsset)
                     queryString += $"max(asset.Id) as Id from {backOfficeAssetName} asset ";
                 else
@@ -442,17 +441,16 @@ namespace CyveRo.Mobile.Core.DL
                 // bodies.
                 if (assetDest == AssetDest.IsForMeterList)
                 {
-                    // This join repeats the alias body used by the refBody join above. Combining a
-                    // refBody with the meter-list destination therefore produces two tables named
-                    // body in the same query.
-                    queryString += $" join {backOfficeAssetBodyName} body on asset.Id = body.AssetId ";
+                    // This join uses its own alias, meterBody, so it can be combined with the
+                    // refBody join above without two tables sharing one name.
+                    queryString += $" join {backOfficeAssetBodyName} meterBody on asset.Id = meterBody.AssetId ";
 
                     System.Collections.IList blackList = new List<string>();
                     blackList.Add($"{RightDocumentTypes.No}");
                     blackList.Add($"{RightDocumentTypes.ReservedToArea}");
 
 
-                    var rightDocPerBodyClause = rightDocPerBody ? "body.BodyId = bodyRight.BodyId and " : string.Empty;
+                    var rightDocPerBodyClause = rightDocPerBody ? "meterBody.BodyId = bodyRight.BodyId and " : string.Empty;
 
                     whereSyntaxes.Add(
                         $" exists ( select 1 from {BodyRightDocumentName} bodyRight where {rightDocPerBodyClause} " +
@@ -533,7 +531,7 @@ namespace CyveRo.Mobile.Core.DL
                     queryString += " where " + string.Join("and ", whereSyntaxes);
 
                 // Grouping by upper(Code) returns one row per code regardless of case.
-                if (entityType.HasValue)
+                if (entityType.HasValue || isComponentWithOutAsset)
                     queryString += " group by upper(asset.Code)";
 
                 queryString += " order by upper(asset.Code) ";
@@ -599,14 +597,14 @@ namespace CyveRo.Mobile.Core.DL
                         // AssetId and the assets are ordered by Id, so for each asset the matching
                         // children sit in one contiguous run at the head of each enumerator. If
                         // either ordering changes, children are silently skipped. A child whose
-                        // AssetId matches no asset also stalls its enumerator at that row, so
-                        // every later child in that table is skipped.
+                        // AssetId matches no asset is passed over before the next asset's run.
                         foreach (var backOfficeAsset in assets)
                         {
                             // Existing lists are kept and appended to, and a missing list becomes
                             // an empty one. After this loop every asset has non-null child
                             // collections, even with no matching rows.
                             backOfficeAsset.Bodies = backOfficeAsset.Bodies ?? new List<BackOfficeAssetBody>();
+                            SkipUnmatchedChildren(backOfficeAssetBodyEnumerator, x => x.AssetId, backOfficeAsset.Id);
                             while (backOfficeAssetBodyEnumerator.Current != null &&
                                    backOfficeAssetBodyEnumerator.Current.AssetId == backOfficeAsset.Id)
                             {
@@ -615,6 +613,7 @@ namespace CyveRo.Mobile.Core.DL
                             }
 
                             backOfficeAsset.Files = backOfficeAsset.Files ?? new List<BackOfficeAssetFile>();
+                            SkipUnmatchedChildren(backOfficeAssetFileEnumerator, x => x.AssetId, backOfficeAsset.Id);
                             while (backOfficeAssetFileEnumerator.Current != null &&
                                    backOfficeAssetFileEnumerator.Current.AssetId == backOfficeAsset.Id)
                             {
@@ -623,6 +622,7 @@ namespace CyveRo.Mobile.Core.DL
                             }
 
                             backOfficeAsset.Meters = backOfficeAsset.Meters ?? new List<BackOfficeAssetMeter>();
+                            SkipUnmatchedChildren(backOfficeAssetMeterEnumerator, x => x.AssetId, backOfficeAsset.Id);
                             while (backOfficeAssetMeterEnumerator.Current != null &&
                                    backOfficeAssetMeterEnumerator.Current.AssetId == backOfficeAsset.Id)
                             {
@@ -631,6 +631,7 @@ namespace CyveRo.Mobile.Core.DL
                             }
 
                             backOfficeAsset.Measures = backOfficeAsset.Measures ?? new List<BackOfficeAssetMeasure>();
+                            SkipUnmatchedChildren(backOfficeAssetMeasureEnumerator, x => x.AssetId, backOfficeAsset.Id);
                             while (backOfficeAssetMeasureEnumerator.Current != null &&
                                    backOfficeAssetMeasureEnumerator.Current.AssetId == backOfficeAsset.Id)
                             {
@@ -640,6 +641,7 @@ namespace CyveRo.Mobile.Core.DL
 
                             backOfficeAsset.MeterInputs =
                                 backOfficeAsset.MeterInputs ?? new List<BackOfficeAssetMeterInput>();
+                            SkipUnmatchedChildren(backofficeAssetMeterInputEnumerator, x => x.AssetId, backOfficeAsset.Id);
                             while (backofficeAssetMeterInputEnumerator.Current != null &&
                                    backofficeAssetMeterInputEnumerator.Current.AssetId == backOfficeAsset.Id)
                             {
@@ -652,6 +654,7 @@ namespace CyveRo.Mobile.Core.DL
 
                             backOfficeAsset.MeasureInputs =
                                 backOfficeAsset.MeasureInputs ?? new List<BackOfficeAssetMeasureInput>();
+                            SkipUnmatchedChildren(backOfficeAssetMeasureInputEnumerator, x => x.AssetId, backOfficeAsset.Id);
                             while (backOfficeAssetMeasureInputEnumerator.Current != null &&
                                    backOfficeAssetMeasureInputEnumerator.Current.AssetId == backOfficeAsset.Id)
                             {
@@ -664,6 +667,14 @@ namespace CyveRo.Mobile.Core.DL
                     return assets;
                 }
             });
+        }
+
+        private static void SkipUnmatchedChildren<T>(IEnumerator<T> enumerator, Func<T, string> parentIdOf,
+            string parentId) where T : class
+        {
+            while (enumerator.Current != null &&
+                   string.CompareOrdinal(parentIdOf(enumerator.Current), parentId) < 0)
+                enumerator.MoveNext();
         }
     }
 }
