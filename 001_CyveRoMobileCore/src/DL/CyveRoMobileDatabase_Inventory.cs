@@ -454,18 +454,21 @@ namespace CyveRo.Mobile.Core.DL
                 throw new ArgumentNullException(nameof(id));
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    // Get throws InvalidOperationException when no row exists, and that is turned
-                    // into a null result.
-                    var result = Database.Get<BackOfficeIssuer>(id);
-                    if (result != null)
-                        result.Bodies = Database.Table<BackOfficeIssuerBody>().Where(x => x.RefIssuer == id)?.ToList() ?? new List<BackOfficeIssuerBody>();
-                    return result;
-                }
-                catch (InvalidOperationException)
-                {
-                    return null;
+                    try
+                    {
+                        // Get throws InvalidOperationException when no row exists, and that is turned
+                        // into a null result.
+                        var result = Database.Get<BackOfficeIssuer>(id);
+                        if (result != null)
+                            result.Bodies = Database.Table<BackOfficeIssuerBody>().Where(x => x.RefIssuer == id)?.ToList() ?? new List<BackOfficeIssuerBody>();
+                        return result;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
