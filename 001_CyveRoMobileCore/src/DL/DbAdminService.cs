@@ -27,15 +27,23 @@ namespace CyveRo.Mobile.Core.DL
         {
             // All drops share one transaction and are committed together after the loop.
             Database.BeginTransaction();
+            try
+            {
             string query = @"
                 select tbl_name from sqlite_master
-                where type = 'table'
+                where type = 'table' and tbl_name not like 'sqlite_%'
                 order by tbl_name " ;
 
             var tableList = Database.QueryScalars<string>(query);
             foreach (var tableName in tableList)
                 Database.Execute($"drop table \"{tableName.Replace("\"", "\"\"")}\"");
             Database.Commit();
+            }
+            catch
+            {
+                Database.Rollback();
+                throw;
+            }
         }
 
         public async Task DropAllTablesAsync()
@@ -108,10 +116,17 @@ namespace CyveRo.Mobile.Core.DL
 
         public async Task RunInTransactionAsync(Func<Task> asyncAction) 
         {
-            await Task.Run(() =>
+            StartTransaction();
+            try
             {
-                RunInTransaction(async () => await asyncAction());
-            });
+                await asyncAction();
+                Commit();
+            }
+            catch
+            {
+                RollBack();
+                throw;
+            }
         }
     }
 }
