@@ -999,13 +999,15 @@ namespace CyveRo.Mobile.Core.Helpers
         }
 
         /// <summary>
-        /// Only the store is cleared. Values already cached in fields are still returned until each
-        /// property is next set, or until a getter that always checks the store, such as the
-        /// nullable day limits, is read.
+        /// Clears the store and every cached field, so the next get of each property rereads the
+        /// store and returns its default.
         /// </summary>
         public void ClearAllSettings()
         {
             AppSettings.Clear();
+            foreach (var fi in typeof(MainSettings).GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                .Where(x => x.Name.StartsWith("_") && x.Name != "_AppSettings"))
+                fi.SetValue(this, null);
         }
 
         public bool WOsSearchFilterHighPriorityFirst
