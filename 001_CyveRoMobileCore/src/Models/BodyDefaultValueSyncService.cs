@@ -13,8 +13,8 @@ namespace CyveRo.Mobile.Core.Models
 
             if (BackOfficeInstance != null && CurrentInstance != null)
             {
-                // ValueType takes part in the comparison but is not copied by the sync service, so
-                // the target keeps its own ValueType.
+                // ValueType takes part in the comparison and is copied by the sync service, so
+                // the target takes the back office ValueType.
                 return StringHelper.StringAreBackOfficeEqual(CurrentInstance.ValueType, BackOfficeInstance.ValueType) &&
                        StringHelper.StringAreBackOfficeEqual(CurrentInstance.RefBody, BackOfficeInstance.RefBody) &&
                        StringHelper.StringAreBackOfficeEqual(CurrentInstance.RefValue, BackOfficeInstance.RefValue);
@@ -37,6 +37,7 @@ namespace CyveRo.Mobile.Core.Models
                 // empty, and RefValue keeps nulls.
                 TargetInstance.RefBody = SourceInstance.RefBody ?? string.Empty;
                 TargetInstance.RefValue = SourceInstance.RefValue;
+                TargetInstance.ValueType = SourceInstance.ValueType;
                 return true;
             }
             return false;
