@@ -27,12 +27,12 @@ namespace CyveRo.Mobile.Core.Models
             {
                 return false;
             }
-            return this.Id.Equals(tmp.Id);
+            return Object.Equals(this.Id, tmp.Id);
         }
 
         public override Int32 GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         public override String ToString()
