@@ -125,8 +125,8 @@ namespace CyveRo.Mobile.Core.Sal
         public List<WorkType> WorkTypes => workTypes ?? new List<WorkType>();
 
         /// <summary>
-        /// The photo is named after the current second. Two photos taken in the same second get the
-        /// same path, and the second one overwrites the first file. Any failure is swallowed, so
+        /// The photo is named after the current second plus a unique suffix, so two photos taken in
+        /// the same second get different paths. Any failure is swallowed, so
         /// the caller cannot tell whether the photo was added.
         /// </summary>
         public async Task AddJpegAsync(AppWorkOrder wOrder, byte[] dataImg)
@@ -135,7 +135,7 @@ namespace CyveRo.Mobile.Core.Sal
             {
                 try
                 {
-                    string name = DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".jpeg";
+                    string name = DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_" + Guid.NewGuid().ToString("N") + ".jpeg";
                     string path = Path.Combine(this.appGMPath.BackOfficeFilePath, name);
                     // The file is written before the database row is saved, so a row never points
                     // to a file that was not written. A failure after the write leaves the file
