@@ -699,7 +699,8 @@ namespace CyveRo.Mobile.Core.Sal
             // again in the new list. For example, if the current config had order 2, the new
             // config with order 2 becomes the chosen one. If no new config has that order, none is
             // marked chosen and the null check below throws.
-            int currentConfigConfigOrder = CurrentConfig.ConfigOrder;
+            // With no current config, the order of the first new config is used.
+            int currentConfigConfigOrder = CurrentConfig?.ConfigOrder ?? newList[0].ConfigOrder;
             // All stored configs are deleted before the new list is saved, so stale entries from
             // an earlier server do not stay in the table.
             await dbService.DeleteAllAsync<Config>();
