@@ -453,8 +453,10 @@ namespace CyveRo.Mobile.Core.Sal
                 await SyncBackOfficeInventoriesCompleteAsync(cancellationToken);
             }
 
-            backOfficeInventoryDeltaSyncService.LastSyncDate = startSync;
-            settings.FirstBackOfficeInventorySyncDone = true;
+            if (!cancellationToken.IsCancellationRequested) {
+                backOfficeInventoryDeltaSyncService.LastSyncDate = startSync;
+                settings.FirstBackOfficeInventorySyncDone = true;
+            }
             messenger.Publish(new BackOfficeInventorySyncEnd(this));
         }
 
