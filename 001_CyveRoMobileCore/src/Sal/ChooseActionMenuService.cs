@@ -101,6 +101,10 @@ namespace CyveRo.Mobile.Core.Sal
                             InvisibleActionsOrder.Add(item.Order);
                         }
                     }
+                    else
+                    {
+                        InvisibleActionsOrder.Add(item.Order);
+                    }
             }
 
             var choice = await messageDialog.ChooseAsync(transService.GetLabel(Label.ACTION), string.Empty, actions);
@@ -150,8 +154,9 @@ namespace CyveRo.Mobile.Core.Sal
             // used as is.
             if (invisibleActionsOrder.Any() && invisibleActionsOrder.Any(o => o <= choice))
             {
-                var newChoice = choice + 1;
-                while (invisibleActionsOrder.Contains(newChoice)) newChoice++;
+                var newChoice = choice;
+                foreach (var o in invisibleActionsOrder.OrderBy(x => x))
+                    if (o <= newChoice) newChoice++;
 
                 return newChoice;
             }
