@@ -27,10 +27,10 @@ namespace CyveRo.Mobile.Core.Sal
             }
 
             var resourceNames = assembly.GetManifestResourceNames();
-            // Only an exact name match is accepted, despite the wording of the error message
-            // below.
+            // Any name ending with the given file name is accepted, as the error message
+            // below states.
             var fileCollection = resourceNames
-                .Where(x => x == resourceFileName);
+                .Where(x => x.EndsWith(resourceFileName, System.StringComparison.Ordinal));
 
             if (!fileCollection.Any())
             {
