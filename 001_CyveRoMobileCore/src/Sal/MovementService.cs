@@ -101,7 +101,7 @@ namespace CyveRo.Mobile.Core.Sal
                 Quantity = 0,
                 CreationDateTime = cultureAndGlobalizationService.GetDateTimeOffsetNow()
             };
-            if (HasSingleStore || SingleStore != null)
+            if (HasSingleStore && SingleStore != null)
                 appMovement.StoreId = SingleStore.Id;
             return appMovement;
         }
@@ -236,7 +236,8 @@ namespace CyveRo.Mobile.Core.Sal
             PrincipalBodyId = principalBody?.Id ?? string.Empty;
 
             // A single store visible through the authorized bodies marks HasSingleStore.
-            // SingleStore is the default or last used store, which CreateMovement pre-fills.
+            // SingleStore is the default or last used store, which CreateMovement pre-fills when
+            // HasSingleStore is set.
             var storeIds = (await storeService.GetStoreLightWhere(string.Empty, BodiesIdForPartMovement)).Select(x => x.Id).ToList();
             HasSingleStore = storeIds.Count == 1;
             SingleStore = await storeService.GetDefaultOrLastUsedStore(BodiesIdForPartMovement);
