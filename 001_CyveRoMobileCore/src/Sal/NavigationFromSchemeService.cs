@@ -37,6 +37,10 @@ namespace CyveRo.Mobile.Core.Sal
         /// </summary>
         private readonly SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
         /// <summary>
+        /// Token of the call that currently holds the permit; null once a handler has released it.
+        /// </summary>
+        private object permitOwner;
+        /// <summary>
         /// Holds the pending link between RequestNavigation and CheckIfRequestNavigation; null or
         /// empty means nothing pending.
         /// </summary>
@@ -62,9 +66,11 @@ namespace CyveRo.Mobile.Core.Sal
 
         public async Task CheckIfRequestNavigation()
         {
+            var owner = new object();
             try
             {
                 await this.semaphore.WaitAsync();
+                this.permitOwner = owner;
                 this.mvxLog.Debug("DMA_LOG : CheckIfRequestNavigation");
 
                 if (!this.CheckDeepLinkingEnabled())
@@ -100,9 +106,10 @@ namespace CyveRo.Mobile.Core.Sal
             finally
             {
                 // A handler that reached navigation has already released the semaphore itself, so
-                // Release here runs only when the count is still 0, keeping the count at most 1.
-                if (this.semaphore.CurrentCount == 0)
+                // Release here runs only while this call still owns the permit.
+                if (this.permitOwner == owner)
                 {
+                    this.permitOwner = null;
                     this.semaphore.Release();
                 }
             }
@@ -110,9 +117,11 @@ namespace CyveRo.Mobile.Core.Sal
 
         public async Task RequestNavigation(string requestedObjectType, string requestedObjectId)
         {
+            var owner = new object();
             try
             {
                 await this.semaphore.WaitAsync();
+                this.permitOwner = owner;
                 this.mvxLog.Debug("DMA_LOG : RequestNavigation");
 
                 if (!this.CheckDeepLinkingEnabled())
@@ -147,8 +156,9 @@ namespace CyveRo.Mobile.Core.Sal
             }
             finally
             {
-                if (this.semaphore.CurrentCount == 0)
+                if (this.permitOwner == owner)
                 {
+                    this.permitOwner = null;
                     this.semaphore.Release();
                 }
             }
@@ -251,8 +261,9 @@ namespace CyveRo.Mobile.Core.Sal
             this.ClearRequestObjects();
             // The semaphore is released before navigating so that a scheme request arriving while
             // the target screen opens is not blocked; the finally blocks in the public methods
-            // then see CurrentCount 1 and skip a second Release, which would otherwise throw
-            // SemaphoreFullException.
+            // then see that the permit is no longer theirs and skip a second Release, which would
+            // otherwise throw SemaphoreFullException.
+            this.permitOwner = null;
             this.semaphore.Release();
             await this.navigationService.Navigate<AssetViewModel, string, bool>(asset.Id);
         }
@@ -303,6 +314,7 @@ namespace CyveRo.Mobile.Core.Sal
             }
 
             this.ClearRequestObjects();
+            this.permitOwner = null;
             this.semaphore.Release();
             await this.navigationService.Navigate<AppWorkOrderViewModel, WorkOrderViewModelParameters, bool>(new WorkOrderViewModelParameters() { WorkOrderId = string.Empty, AssetCode = asset.Code, AssetId = asset.Id, BodieId = selectedBody.Id });
         }
@@ -351,6 +363,7 @@ namespace CyveRo.Mobile.Core.Sal
             }
 
             this.ClearRequestObjects();
+            this.permitOwner = null;
             this.semaphore.Release();
             await this.navigationService.Navigate<WorkRequestViewModel, WorkRequestViewModelParameters, bool>(new WorkRequestViewModelParameters() { Parameter = string.Empty, AssetId = asset.Id, BodieId = selectedBody.Id});
         }
@@ -395,6 +408,7 @@ namespace CyveRo.Mobile.Core.Sal
             // Unlike the other handlers, the full asset is loaded after the semaphore is released,
             // so another request may already be entering while it loads.
             this.ClearRequestObjects();
+            this.permitOwner = null;
             this.semaphore.Release();
             var asset = await this.assetsService.GetAssetWithChilds(assetLight.Id);
             await this.navigationService.Navigate<MetersInputViewModel, BackOfficeAsset>(asset);
@@ -406,6 +420,7 @@ namespace CyveRo.Mobile.Core.Sal
         /// </summary>
         private async Task TreatRequest()
         {
+            var owner = this.permitOwner;
             try
             {
                 if (this.requestedObjectType.Equals(SchemeForNavigation.AssetScreen.ToString(), StringComparison.InvariantCultureIgnoreCase))
@@ -429,7 +444,10 @@ namespace CyveRo.Mobile.Core.Sal
             {
                 // Clearing sets the fields to null, which IsRequestValid rejects, so a later
                 // CheckIfRequestNavigation does nothing until a new request is recorded.
-                this.ClearRequestObjects();
+                if (this.permitOwner == owner)
+                {
+                    this.ClearRequestObjects();
+                }
             }
         }
 
