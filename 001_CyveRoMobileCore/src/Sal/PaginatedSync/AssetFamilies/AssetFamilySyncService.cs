@@ -8,7 +8,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetFamilies
 	public class AssetFamilySyncService : SyncWithChildsService<BackOfficeAssetFamily, AssetFamilySyncItemResult>
 	{
 		/// <summary>
-		/// Copies id and name, then merges bodies, filling syncResult.ToDeleteBodies. Returns true
+		/// Copies id, name and code, then merges bodies, filling syncResult.ToDeleteBodies. Returns true
 		/// whenever a source exists, whatever the body merge reports.
 		/// </summary>
 		public override bool SyncBaseProperties(BackOfficeAssetFamily sourceInstance, BackOfficeAssetFamily targetInstance, AssetFamilySyncItemResult syncResult)
@@ -20,6 +20,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetFamilies
 			{
 				TargetInstance.Id = SourceInstance.Id ?? string.Empty;
 				TargetInstance.Name = SourceInstance.Name ?? string.Empty;
+				TargetInstance.Code = SourceInstance.Code;
 
 				SyncAssetFamilyBodies(syncResult.ToDeleteBodies);
 
