@@ -145,14 +145,14 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
             bool originalMetersFound = true;
             foreach (BackOfficeAssetFile originalFile in CurrentInstance.Files)
             {
-                // Files are matched by exact DownloadUrl here, so AssetFileBackOfficeEqual is not
-                // needed for the match.
+                // Files are matched by exact DownloadUrl here, then compared with
+                // AssetFileBackOfficeEqual.
                 BackOfficeAssetFile backOfficeMeasure = BackOfficeInstance.Files
                     .FirstOrDefault(x =>
                         x.DownloadUrl == originalFile.DownloadUrl
                             );
 
-                if (backOfficeMeasure == null)
+                if (backOfficeMeasure == null || !AssetFileBackOfficeEqual(originalFile, backOfficeMeasure))
                 {
                     originalMetersFound = false;
                     break;

@@ -187,6 +187,11 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
                             reSync = true;
                             TargetInstance.Files.Add(newBody);
                         }
+                        else if(!comparator.Name.StringAreBackOfficeEqual(newBody.Name))
+                        {
+                            reSync = true;
+                            comparator.Name = newBody.Name;
+                        }
                     }
 
                     //check for deleted ones
