@@ -281,15 +281,15 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
                         }
                     }
 
-                    // Each removed measure takes only its first matching input; other inputs with
-                    // the same MeasureId stay in the target.
+                    // Each removed measure takes every input with the same MeasureId from the
+                    // target.
                     foreach(var measure in measureToDel)
                     {
                         TargetInstance.Measures.Remove(measure);
                         // MeasureInputs is not normalised here, so it must be non-null whenever a
                         // measure is removed.
-                        var input = TargetInstance.MeasureInputs.FirstOrDefault(x => x.MeasureId == measure.Id);
-                        if(input != null)
+                        var inputs = TargetInstance.MeasureInputs.Where(x => x.MeasureId == measure.Id).ToList();
+                        foreach(var input in inputs)
                         {
                             inputToDel.Add(input);
                             TargetInstance.MeasureInputs.Remove(input);
@@ -371,13 +371,13 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
                         }
                     }
 
-                    // Only the first input per removed meter is collected; MeterInputs must be
+                    // Every input of each removed meter is collected; MeterInputs must be
                     // non-null here.
                     foreach(var meter in meterToDel)
                     {
                         TargetInstance.Meters.Remove(meter);
-                        var input = TargetInstance.MeterInputs.FirstOrDefault(x => x.MeterId == meter.Id);
-                        if(input != null)
+                        var inputs = TargetInstance.MeterInputs.Where(x => x.MeterId == meter.Id).ToList();
+                        foreach(var input in inputs)
                         {
                             inputToDel.Add(input);
                             TargetInstance.MeterInputs.Remove(input);
