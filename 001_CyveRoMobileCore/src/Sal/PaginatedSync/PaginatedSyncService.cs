@@ -359,7 +359,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync
                         MvxLog.Debug("Paginated service in pause.");
                         // While paused, no page is requested and the loop checks the flag again
                         // every half second. Restart resumes from the same page.
-                        await Task.Delay(TimeSpan.FromSeconds(0.5));
+                        await Task.Delay(TimeSpan.FromSeconds(0.5), cancellationToken);
                     }
                 }
 
