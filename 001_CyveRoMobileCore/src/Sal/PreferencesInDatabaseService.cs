@@ -42,8 +42,8 @@ namespace CyveRo.Mobile.Core.Sal
         }
 
         /// <summary>
-        /// Values are added as new rows with fresh ids; rows already under the key are not removed
-        /// here. A null or empty set deletes the key instead.
+        /// Rows already under the key are removed, then values are added as new rows with fresh ids.
+        /// A null or empty set deletes the key instead.
         /// </summary>
         public async Task Set(string key, HashSet<string> values)
         {
@@ -60,6 +60,7 @@ namespace CyveRo.Mobile.Core.Sal
                     });
                 }
 
+                await _DBService.DeleteSettingsAsync(key);
                 await _DBService.SaveSettingsAsync(settings);
             }
             else
