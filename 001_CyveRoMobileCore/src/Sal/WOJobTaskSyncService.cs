@@ -81,7 +81,8 @@ namespace CyveRo.Mobile.Core.Sal
                         if (toDel != null)
                         {
                             foreach (var bt in toDel)
-                                TargetInstance.Files.Remove(bt);
+                                if (TargetInstance.Files.Remove(bt))
+                                    res = true;
                         }
                     }
                     else
@@ -95,14 +96,14 @@ namespace CyveRo.Mobile.Core.Sal
                 }
                 else
                 {
-                    // An empty or null source list empties the target; res stays false even though
-                    // files were removed.
+                    // An empty or null source list empties the target.
                     if (TargetInstance.Files != null && TargetInstance.Files.Count > 0)
                     {
                         if (toDel != null)
                             toDel.AddRange(TargetInstance.Files);
 
                         TargetInstance.Files.Clear();
+                        res = true;
                     }
                 }
             }
