@@ -578,7 +578,7 @@ namespace CyveRo.Mobile.Core.Sal.WS
             {
                 List<WRJobTaskTask> tasks = new List<WRJobTaskTask>();
 
-                foreach (var task in job.Tasks)
+                foreach (var task in job.Tasks ?? new List<WRJobTaskTask>())
                 {
                     tasks.Add(new WRJobTaskTask
                     {
@@ -616,7 +616,7 @@ namespace CyveRo.Mobile.Core.Sal.WS
             // WRJobTask objects as jobTasks. Tasks removed later also disappear from the entries
             // already selected here. Example: a job with 3 tasks where 1 changed is kept here and
             // is sent with only that 1 task.
-            wo.WR.JobTasksToSend = jobTasks.Where(job => !jobTaskComparisonService.IsEqual(wo.JobTasks.Where(x => x.Id == job.Id).FirstOrDefault(), job)).ToList();
+            wo.WR.JobTasksToSend = jobTasks.Where(job => !jobTaskComparisonService.IsEqual(wo.JobTasks?.Where(x => x.Id == job.Id).FirstOrDefault(), job)).ToList();
 
 
             // Strips every task that is equal to its stored work order counterpart, so only
@@ -630,7 +630,7 @@ namespace CyveRo.Mobile.Core.Sal.WS
                     {
                         // Looks the task up by its JobId first, then by task Id. A task whose job
                         // or id has no stored match stays in the list and is sent.
-                        var woTask = wo.JobTasks.Where(j => j.Id == task.JobId).FirstOrDefault()?.Tasks.Where(t => t.Id == task.Id).FirstOrDefault();
+                        var woTask = wo.JobTasks?.Where(j => j.Id == task.JobId).FirstOrDefault()?.Tasks.Where(t => t.Id == task.Id).FirstOrDefault();
 
                         if (woTask != null
                             && jobTaskTaskComparisonService.IsEqual(woTask, task))
