@@ -158,7 +158,7 @@ namespace CyveRo.Mobile.Core.Sal
                 // Their is no Task for the JobTasks of the WorkOrder
                 return true;
             }
-            else if (workReport.JobTasks.All(x => x.Tasks.All(y => (y.TaskType == DMA.Common.Models.JobTaskType.Meter && y.MeasureValue != null) || (y.TaskType != DMA.Common.Models.JobTaskType.Meter && y.ChoiceValue.GetValueOrDefault(0) != 0))))
+            else if (workReport.JobTasks.All(x => x.Tasks == null || x.Tasks.All(y => (y.TaskType == DMA.Common.Models.JobTaskType.Meter && y.MeasureValue != null) || (y.TaskType != DMA.Common.Models.JobTaskType.Meter && y.ChoiceValue.GetValueOrDefault(0) != 0))))
             {
                 // Meter tasks have a measure, all other tasks have a choice value
                 return true;
