@@ -635,21 +635,21 @@ namespace CyveRo.Mobile.Core.Sal
                 // Work order tasks are reconciled before job tasks, and job tasks before meters.
                 // Each work order step is followed by the matching report step.
                 this.TasksSync(sourceInstance, targetInstance, syncResult.TasksToDel);
-                // The source's WR only decides whether the report step runs. The step is passed
+                // The target's WR decides whether the report step runs. The step is passed
                 // the target's WR, which is the one being updated.
-                if (sourceInstance.WR != null)
+                if (targetInstance.WR != null)
                 {
                     this.workOrderToWorkReportSyncService.TasksSync(sourceInstance, targetInstance.WR, syncResult.RTasksToDel);
                 }
 
                 this.JobTasksSync(sourceInstance, targetInstance, syncResult.JobTasksToDel, syncResult.JobTaskTasksToDel, syncResult.JobTaskFilesToDel);
-                if (sourceInstance.WR != null)
+                if (targetInstance.WR != null)
                 {
                     this.workOrderToWorkReportSyncService.JobTasksSync(sourceInstance, targetInstance.WR, syncResult.RJobTasksToDel, syncResult.RJobTaskTasksToDel);
                 }
 
                 this.MetersSync(sourceInstance, targetInstance, syncResult.WoMeterToDel);
-                if (sourceInstance.WR != null)
+                if (targetInstance.WR != null)
                 {
                     this.workOrderToWorkReportSyncService.MetersSync(sourceInstance, targetInstance.WR, syncResult.WrMeterToDel);
                 }
