@@ -56,7 +56,7 @@ namespace CyveRo.Mobile.Core.Sal
         {
             if (model != null)
             {
-                TimeSpan fromTimerresult = GetDateTimeNow() - CurrentState.Begin;
+                TimeSpan fromTimerresult = CurrentState.Begin == default ? TimeSpan.Zero : GetDateTimeNow() - CurrentState.Begin;
                 // Rebuilds the span from TotalSeconds; precision finer than a millisecond is lost.
                 var fromTimer = TimeSpan.FromSeconds(fromTimerresult.TotalSeconds);
 
