@@ -632,7 +632,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppMovements
 
     public bool ComponentCodeRequired
     {
-      get { return string.IsNullOrEmpty(ComponentName) && NewControlService.IsRequired(ControlIdentifier.ComponentCode); }
+      get { return string.IsNullOrEmpty(ComponentName) && NewControlService.IsRequired(ControlIdentifier.ComponentCode) && AppMvt.MovementType != AppMovementType.StockOutput; }
     }
 
     public bool CostCenterCodeRequired
