@@ -141,7 +141,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
         /// </summary>
         public bool ComponentCodeRequired => String.IsNullOrEmpty(ComponentName) && NewControlService.IsRequired(ControlIdentifier.ComponentCode) && displayComponent;
 
-        public bool ComponentOperatingStatusRequired => ComponentOperatingStatus == EmptyOperatingStatus && NewControlService.IsRequired(ControlIdentifier.ComponentOperatingStatus);
+        public bool ComponentOperatingStatusRequired => ComponentOperatingStatus == EmptyOperatingStatus && NewControlService.IsRequired(ControlIdentifier.ComponentOperatingStatus) && displayComponent;
 
         public bool CostCenterCodeRequired => String.IsNullOrEmpty(CostCenterName) && NewControlService.IsRequired(ControlIdentifier.CostCenterCode);
 
@@ -376,6 +376,8 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
                     // instance, which is stored back into CurrentEditingDocument under its Id.
                     Task.Run(async () =>
                     {
+                        try
+                        {
                         AppWorkOrder workOrder = await appWorkOrderService.VerifyWorkOrderOnBodyChange(WOrder, value);
                         CurrentEditingDocument.AppWorkOrders[workOrder.Id] = workOrder;
                         // The asset is reloaded from the verified order because the body change
@@ -395,6 +397,11 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
                         // already reconciled with the new body.
                         await ParentViewModel.RaiseBodyChange();
                         SetSyncWanted();
+                        }
+                        catch (Exception ex)
+                        {
+                            MvxLog.Error(ex.Message);
+                        }
                     });
                 }
             }
@@ -647,9 +654,8 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
             {
                 if (WOrder == null || string.IsNullOrEmpty(WOrder.RefTechnology))
                     return EmptyTechno;
-                // Unlike the other lookups this uses no ?. operator, so Technos must be loaded
-                // whenever a technology reference is set.
-                WorkTechno techno = appWorkOrderService.Technos.FirstOrDefault(x => x.Id == WOrder.RefTechnology);
+                // A missing Technos list shows as the empty entry, like the other lookups.
+                WorkTechno techno = appWorkOrderService.Technos?.FirstOrDefault(x => x.Id == WOrder.RefTechnology);
                 return techno ?? EmptyTechno;
             }
             set
@@ -1008,7 +1014,11 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
             if (displayComponent)
             {
                 await assetsService.GetRefComponentsFromAsset(asset?.Id, WOrder.RefBody);
+                string previousComponentId = WOrder.ComponentId;
+                string previousComponentCode = ComponentName;
                 ComponentName = await assetsService.GetComponentInComponents(ComponentName);
+                if (!string.IsNullOrEmpty(ComponentName) && ComponentName == previousComponentCode)
+                    WOrder.ComponentId = previousComponentId;
                 RaiseComponentChange();
             }
         }
