@@ -289,7 +289,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
             if (part != null)
             {
                 //verification du bon magasin
-                if (!currentBodyId.Equals(WOrder.RefBody))
+                if (!String.Equals(currentBodyId, WOrder.RefBody))
                 {
                     await GetStores();
                 }
