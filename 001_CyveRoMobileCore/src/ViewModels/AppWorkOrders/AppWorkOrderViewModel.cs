@@ -504,6 +504,9 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
                 else if (!string.IsNullOrEmpty( sendRes.MessageToDisplay ))
                     MessageDialog.SendLightMessage( sendRes.MessageToDisplay );
 
+                if (sendRes == null)
+                    ProgressView.HideAllProgressViews();
+
                 if (sendRes != null)
                 {
                     // A network error is handled like an accepted send. The local copy is dropped
