@@ -70,7 +70,7 @@ namespace CyveRo.Mobile.Core.ViewModels.Assets
         public override void ParentViewDisappearing()
         {
             base.ParentViewDisappearing();
-            refreshCommand.Cancel();
+            refreshCommand?.Cancel();
         }
 
         /// <summary>
