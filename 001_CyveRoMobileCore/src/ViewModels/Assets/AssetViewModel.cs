@@ -53,13 +53,13 @@ namespace CyveRo.Mobile.Core.ViewModels.Assets
 
         /// <summary>
         /// Reads through the shared dictionary on every access; if the id is missing,
-        /// FirstOrDefault yields a default pair and reading Value throws.
+        /// FirstOrDefault yields a default pair and the asset is null.
         /// </summary>
         private BackOfficeAsset Asset
         {
             get
             {
-                return currentEditingDocument.Assets.FirstOrDefault(o => o.Key == assetId).Value.BackOfficeAsset;
+                return currentEditingDocument.Assets.FirstOrDefault(o => o.Key == assetId).Value?.BackOfficeAsset;
             }
         }
 
