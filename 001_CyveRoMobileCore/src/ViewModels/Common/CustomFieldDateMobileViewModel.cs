@@ -87,9 +87,10 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
 				{
 					if (!utcDateTime.Equals(DateTime.MinValue))
 						{
-							// Only LocalDate is updated here, not ValueDate, so DateLabel,
-							// TimeLabel and Required read the stored ValueDate.
+							// LocalDate and ValueDate are both updated here, so DateLabel,
+							// TimeLabel and Required read the chosen date.
 							LocalDate = cultureAndGlobalizationService.FromUtcAndLocalTimezone(utcDateTime);
+							ValueDate = LocalDate.DateTime;
 
 							RaisePropertyChanged(() => DateLabel);
 							RaisePropertyChanged(() => TimeLabel);
