@@ -371,9 +371,9 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
         /// <inheritdoc />
         public override void ViewDestroy(bool viewFinishing)
         {
-            // Disposing here makes a search still running skip its queue cleanup and rerun,
-            // because it finds the semaphore null.
-            if (_cancellableSearch != null)
+            // When the view finishes, disposing here makes a search still running skip its queue
+            // cleanup and rerun, because it finds the semaphore null.
+            if (viewFinishing && _cancellableSearch != null)
             {
                 _cancellableSearch.Dispose();
                 _cancellableSearch = null;
