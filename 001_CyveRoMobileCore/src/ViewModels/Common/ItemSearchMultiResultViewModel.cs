@@ -76,10 +76,10 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
 
         protected override async Task ExecuteValid()
         {
-            // Only cells currently in Items are returned, so a preselected id whose cell was never
-            // loaded is not part of the result. Items load one at a time in list order and the
+            // Every id in the id set is returned, including a preselected id whose cell was never
+            // loaded. Items load one at a time in list order and the
             // screen closes only after the last one.
-            var selectedItems = Items.Where(c => c.IsSelected).Select(c => c.Id);
+            var selectedItems = preselectedItems.ToList();
             var r = new ItemSearchViewModelMultiResult<TItem>();
             foreach (var item in selectedItems)
             {
