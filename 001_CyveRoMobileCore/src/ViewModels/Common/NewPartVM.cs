@@ -195,14 +195,14 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
         }
 
         /// <summary>
-        /// Quantity never goes below zero from this button: at 0.5 it steps to -0.5 only if above
-        /// zero, so values between 0 and 1 can still drop negative.
+        /// Quantity never goes below zero from this button: at 0.5 it steps down to zero rather
+        /// than to -0.5.
         /// </summary>
         protected override void ExecuteMinusOne()
         {
             if (this.ResourcePart.DifferenceQuantity > decimal.Zero)
             {
-                this.ResourcePart.DifferenceQuantity -= decimal.One;
+                this.ResourcePart.DifferenceQuantity = Math.Max(decimal.Zero, this.ResourcePart.DifferenceQuantity - decimal.One);
                 this.RaisePropertyChanged(() => this.DifferenceQuantity);
                 this.RaisePropertyChanged(() => this.RealQuantity);
                 this.PartsChanged();
