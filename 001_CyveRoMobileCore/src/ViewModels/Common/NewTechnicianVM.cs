@@ -103,14 +103,13 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
         }
 
         /// <summary>
-        /// Hours stay at zero or above from this button, but a value below one can still become
-        /// negative.
+        /// Hours stay at zero or above from this button; a value below one drops to zero.
         /// </summary>
         protected override void ExecuteMinusOne()
         {
             if (this.technician.InterventionTimeDifferenceQuantity > decimal.Zero)
             {
-                this.technician.InterventionTimeDifferenceQuantity -= decimal.One;
+                this.technician.InterventionTimeDifferenceQuantity = Math.Max(decimal.Zero, this.technician.InterventionTimeDifferenceQuantity - decimal.One);
                 this.TechniciansChanged();
             }
         }
