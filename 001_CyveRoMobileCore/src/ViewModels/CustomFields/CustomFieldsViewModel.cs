@@ -344,8 +344,9 @@ namespace CyveRo.Mobile.Core.ViewModels.CustomFields
 
                     // The asset's parent becomes the chosen cost center. RefreshCostCenter then
                     // removes an asset that belongs to a different cost center.
-                    Asset.RefParent = costCenter
-                        ?.Id;
+                    if (Asset != null)
+                        Asset.RefParent = costCenter
+                            ?.Id;
 
                     await RefreshCostCenter();
 
@@ -370,13 +371,14 @@ namespace CyveRo.Mobile.Core.ViewModels.CustomFields
                 case EntityType.Component:
 
                     if (Component != null && Asset != null && CostCenter != null)
+                    {
                         component =
                             await assetsService.GetAssetLight(Component
                                 .ObjectId);
 
-                    // This runs even when the guard above skipped loading, so this.component may
-                    // still hold an earlier value.
-                    await RefreshAssetFromComponent(customFieldAsset);
+                        // This runs only when the guard above has loaded the component.
+                        await RefreshAssetFromComponent(customFieldAsset);
+                    }
                     break;
             }
         }
@@ -387,7 +389,8 @@ namespace CyveRo.Mobile.Core.ViewModels.CustomFields
         /// </summary>
         private async Task ClearAsset()
         {
-            Asset.ItemName = string.Empty;
+            if (Asset != null)
+                Asset.ItemName = string.Empty;
             asset = null;
             if (Component != null)
             {
@@ -412,7 +415,8 @@ namespace CyveRo.Mobile.Core.ViewModels.CustomFields
             CostCenter.ItemName = string.Empty;
             costCenter = null;
 
-            Asset.RefParent = string.Empty;
+            if (Asset != null)
+                Asset.RefParent = string.Empty;
             await RefreshCostCenter();
         }
 
@@ -423,7 +427,7 @@ namespace CyveRo.Mobile.Core.ViewModels.CustomFields
         private async Task RefreshAssetFromComponent(CustomFieldAssetMobileViewModel component)
         {
             if (string.IsNullOrEmpty(Asset.ItemName))
-                if (!string.IsNullOrEmpty(this.component.RefIdentifie))
+                if (!string.IsNullOrEmpty(this.component?.RefIdentifie))
                 {
                     asset = await assetsService.GetAssetLightByCode(this.component.RefIdentifie,
                         Asset.RefBody, EntityType.Asset);
@@ -432,8 +436,11 @@ namespace CyveRo.Mobile.Core.ViewModels.CustomFields
 
                     // After the asset, its parent cost center is loaded, so picking a component
                     // fills both levels above it.
-                    costCenter = await assetsService.GetAssetLight(asset.ParentId);
-                    CostCenter.ItemName = costCenter?.Code ?? CostCenter.ItemName;
+                    if (asset != null)
+                    {
+                        costCenter = await assetsService.GetAssetLight(asset.ParentId);
+                        CostCenter.ItemName = costCenter?.Code ?? CostCenter.ItemName;
+                    }
 
                     // Cost center and asset are checked again, and the asset is cleared if they do
                     // not match.
