@@ -531,9 +531,14 @@ namespace CyveRo.Mobile.Core.ViewModels
 
         public override void ViewDestroy(bool viewFinishing)
         {
-            // Unsubscribing before the base teardown stops handlers from firing on a view model
-            // whose view is being destroyed.
-            this.UnsubscribeMessages();
+            // When the view is finishing, unsubscribing before the base teardown stops handlers
+            // from firing on a view model whose view is being destroyed. A view destroyed without
+            // finishing keeps the subscriptions, since the view model is reattached without
+            // Initialize running again.
+            if (viewFinishing)
+            {
+                this.UnsubscribeMessages();
+            }
             base.ViewDestroy(viewFinishing);
         }
 
