@@ -113,12 +113,13 @@ namespace CyveRo.Mobile.Core.ViewModels
         }
 
         /// <summary>
-        /// Unsubscribes before the base teardown so no sync message reaches this screen after its
-        /// view is gone.
+        /// Unsubscribes before the base teardown when the view is finishing, so no sync message
+        /// reaches this screen after it is closed; a recreated view keeps receiving updates.
         /// </summary>
         public override void ViewDestroy(bool viewFinishing)
         {
-            UnsubscribeMessages();
+            if (viewFinishing)
+                UnsubscribeMessages();
             base.ViewDestroy(viewFinishing);
         }
 
