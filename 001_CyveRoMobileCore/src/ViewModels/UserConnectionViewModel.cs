@@ -395,19 +395,19 @@ namespace CyveRo.Mobile.Core.ViewModels
                 return;
             }
 
-            // Comparison ignores case and surrounding spaces, e.g. " acme" equals "ACME". An empty
-            // company never triggers a clear. Local data is cleared before authenticating, so a
-            // failed sign-in after this point still leaves the local data wiped.
-            if (backOfficeParametersService.GetAuthenticationParameters().DisplaySociety &&
-                !string.IsNullOrEmpty(society) &&
-                society.ToUpper().Trim() != settings.LastSocietyLogOn.ToUpper().Trim())
-            {
-                // Changement de la société => reset data app.
-                await clearService.ClearDataForChangeSocietyAsync();
-            }
-
             try
             {
+                // Comparison ignores case and surrounding spaces, e.g. " acme" equals "ACME". An empty
+                // company never triggers a clear. Local data is cleared before authenticating, so a
+                // failed sign-in after this point still leaves the local data wiped.
+                if (backOfficeParametersService.GetAuthenticationParameters().DisplaySociety &&
+                    !string.IsNullOrEmpty(society) &&
+                    society.ToUpper().Trim() != (settings.LastSocietyLogOn ?? string.Empty).ToUpper().Trim())
+                {
+                    // Changement de la société => reset data app.
+                    await clearService.ClearDataForChangeSocietyAsync();
+                }
+
                 ProgressView.ShowProgressView(TranslationsService.GetLabel(Label.FrontOffice_AuthenticatingUser));
 
                 // The config is re-chosen before authenticating, because in log-on mode
