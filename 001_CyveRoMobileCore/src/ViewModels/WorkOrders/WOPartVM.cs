@@ -190,11 +190,11 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
 
         protected override void ExecuteMinusOne()
         {
-            // Minus one is applied only while the adjusted total is above zero, so a total of 0.5
-            // can still drop to -0.5.
+            // Minus one is applied only while the adjusted total is above zero, and the result is
+            // kept at Minimum or above, so a total of 0.5 drops to 0.
             if (OriginResourcePart.RealQuantity + ResourcePart.DifferenceQuantity > 0)
             {
-                ResourcePart.DifferenceQuantity -= 1;
+                ResourcePart.DifferenceQuantity = Math.Max(ResourcePart.DifferenceQuantity - 1, Minimum);
                 RaisePropertyChanged(() => DifferenceQuantity);
                 RaisePropertyChanged(() => RealQuantity);
                 PartsChanged();
