@@ -103,11 +103,11 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
 
         protected override void ExecuteMinusOne()
         {
-            // Decrements only while actual hours are positive; from 0.5 one step reaches -0.5, so
-            // the Minimum bound can be passed by this button.
+            // Decrements only while actual hours are positive; from 0.5 one step stops at the
+            // Minimum bound, giving 0.
             if (woTechnician.RealInterventionTime + wrTechnician.InterventionTimeDifferenceQuantity > decimal.Zero)
             {
-                wrTechnician.InterventionTimeDifferenceQuantity -= decimal.One;
+                wrTechnician.InterventionTimeDifferenceQuantity = Math.Max(Minimum, wrTechnician.InterventionTimeDifferenceQuantity - decimal.One);
                 TechniciansChanged();
             }
         }
