@@ -219,9 +219,9 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
         /// nothing valid is selected, so "required" is only reported while the field is still
         /// unset.
         /// </summary>
-        public bool CauseRequired => Cause == emptyCause && NewControlService.IsRequired(ControlIdentifier.wPin00wrCause, WReport.RefState);
-        public bool EffectRequired => Effect == emptyEffect && NewControlService.IsRequired(ControlIdentifier.wPin02wrEffect, WReport.RefState);
-        public bool RemedyRequired => Remedy == emptyRemedy && NewControlService.IsRequired(ControlIdentifier.wPin02wrRemedy, WReport.RefState);
+        public bool CauseRequired => Cause == emptyCause && WReport != null && NewControlService.IsRequired(ControlIdentifier.wPin00wrCause, WReport.RefState);
+        public bool EffectRequired => Effect == emptyEffect && WReport != null && NewControlService.IsRequired(ControlIdentifier.wPin02wrEffect, WReport.RefState);
+        public bool RemedyRequired => Remedy == emptyRemedy && WReport != null && NewControlService.IsRequired(ControlIdentifier.wPin02wrRemedy, WReport.RefState);
 
         /// <summary>
         /// True while any required field is still unset, e.g. a required cause left empty makes the
