@@ -538,6 +538,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
             {
                 RaisePropertyChanged(() => SpentTimeStarted);
                 RaisePropertyChanged(() => SyncEnabled);
+                RaisePropertyChanged(() => ClosureEnabled);
                 RaisePropertyChanged(() => StartVisible);
                 RaisePropertyChanged(() => StartButtonsEnabled);
             }
@@ -549,6 +550,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
             {
                 RaisePropertyChanged(() => SpentTimeStarted);
                 RaisePropertyChanged(() => SyncEnabled);
+                RaisePropertyChanged(() => ClosureEnabled);
                 RaisePropertyChanged(() => Hours);
                 RaisePropertyChanged(() => Minutes);
                 RaisePropertyChanged(() => BeginDateLabel);
