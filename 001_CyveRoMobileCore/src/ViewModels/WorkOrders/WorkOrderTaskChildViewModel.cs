@@ -585,10 +585,9 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
                         await ManageMeter();
                         break;
                     case JobTaskType.Counter:
-                        // A Counter value loads into the meter fields, but the input is bound to
-                        // the measure text, so the loaded value is not shown there.
-                        readingMeterValue = ((BaseJobTask)parameter.WorkOrderJobTask).MeterValue;
-                        readingMeterValueString = ((BaseJobTask)parameter.WorkOrderJobTask).MeterValue?.
+                        // A Counter value loads into the measure fields, which the input is bound to.
+                        readingMeasureValue = ((BaseJobTask)parameter.WorkOrderJobTask).MeasureValue;
+                        measureValueString = ((BaseJobTask)parameter.WorkOrderJobTask).MeasureValue?.
                             ToString(CultureInfo.CurrentCulture) ?? string.Empty;
                         break;
                     default:
@@ -809,9 +808,10 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
                 if (!String.IsNullOrEmpty(durationString))
                 {
                     uint duration;
-                    // uint rejects negative numbers; Convert.ToInt32 throws OverflowException
-                    // above Int32.MaxValue, e.g. for "3000000000".
-                    if (uint.TryParse(durationString, NumberStyles.Integer, CultureInfo.CurrentCulture, out duration))
+                    // uint rejects negative numbers; values above Int32.MaxValue, e.g.
+                    // "3000000000", are rejected as well.
+                    if (uint.TryParse(durationString, NumberStyles.Integer, CultureInfo.CurrentCulture, out duration) &&
+                        duration <= int.MaxValue)
                     {
                         val = Convert.ToInt32(duration);
                         return true;
