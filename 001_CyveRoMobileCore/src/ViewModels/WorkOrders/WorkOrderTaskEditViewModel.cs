@@ -498,10 +498,10 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
             {
                 if (!string.IsNullOrEmpty(durationString))
                 {
-                    if (uint.TryParse(durationString, NumberStyles.Integer, CultureInfo.CurrentCulture, out uint duration))
+                    if (uint.TryParse(durationString, NumberStyles.Integer, CultureInfo.CurrentCulture, out uint duration) && duration <= int.MaxValue)
                     {
-                        // uint.TryParse accepts values up to uint.MaxValue, and Convert.ToInt32
-                        // throws OverflowException for anything above int.MaxValue. For example,
+                        // uint.TryParse accepts values up to uint.MaxValue, so values above
+                        // int.MaxValue are rejected before Convert.ToInt32. For example,
                         // "3000000000" parses as a uint but does not fit in an int.
                         durationParam = Convert.ToInt32(duration);
                     }
@@ -769,8 +769,8 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
                         break;
 
                     case JobTaskType.CountMeasure:
-                        meterValue = Parameter.WorkOrderJobTask.MeterValue;
-                        meterValueString = Parameter.WorkOrderJobTask.MeterValue?.ToString(CultureInfo.CurrentCulture) ?? string.Empty;
+                        measureValue = Parameter.WorkOrderJobTask.MeasureValue;
+                        measureValueString = Parameter.WorkOrderJobTask.MeasureValue?.ToString(CultureInfo.CurrentCulture) ?? string.Empty;
                         break;
                 }
             }
