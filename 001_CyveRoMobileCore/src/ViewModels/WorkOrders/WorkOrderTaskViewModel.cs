@@ -25,8 +25,8 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
         private readonly ITranslationsService _translationsService;
 
         /// <summary>
-        /// Children are matched to tasks by position, so this list and Childs must stay in the same
-        /// order and have the same length.
+        /// Children are matched to the WOJobTaskVM lines of this list by position, so those lines and
+        /// Childs must stay in the same order and have the same length.
         /// </summary>
         IList<IBaseVMLine> GetJobTasks() => Parameter.Job.JobTasks;
 
@@ -105,7 +105,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
             // The child's index in Childs picks its task. This works only because CreateChilds
             // adds one child per WOJobTaskVM, in list order.
             var index = Childs.IndexOf(child);
-            var task = GetJobTasks()[index] as WOJobTaskVM;
+            var task = GetJobTasks().OfType<WOJobTaskVM>().ElementAt(index);
 
             // Certains champs doivent restés couplés à la famille de tâche pour ne pas risquer les pertes d'informations 
             // L'information sera re-triée au moment du retour dans le parent. 
@@ -170,7 +170,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
                         // read back.
                         child.ExecuteValid();
                         var index = Childs.IndexOf(child);
-                        var task = GetJobTasks()[index] as WOJobTaskVM;
+                        var task = GetJobTasks().OfType<WOJobTaskVM>().ElementAt(index);
                         // Only the fields a user can enter are copied back. Identity, position and
                         // type stay as they were on the task.
                         task.task.Duration = child.WorkOrderJobTask.Duration;
@@ -205,7 +205,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
                 {
                     if (child is WOJobTaskVM)
                     {
-                        // Only WOJobTaskVM lines get a child. Other line types would break the
+                        // Only WOJobTaskVM lines get a child. Other line types are skipped by the
                         // index pairing used later.
                         childViewModelRequests.Add(new Tuple<Type>(typeof(WorkOrderTaskEditViewModel)));
                     }
