@@ -72,6 +72,9 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
         {
             get
             {
+                if (WOrder == null)
+                    return technicians = new List<TechnicianVM>();
+
                 ControlInfo ciInterventionTime = NewControlService.GetControlInfoForBody(ControlIdentifier.INTERVENTION_TIME, WOrder.RefBody);
 
                 ControlInfo ciRealInterv = NewControlService.GetControlInfoForBody(ControlIdentifier.SITES_REAL_INTERVENTION_TIME, WOrder.RefBody);
