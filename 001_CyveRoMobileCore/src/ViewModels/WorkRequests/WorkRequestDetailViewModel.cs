@@ -71,7 +71,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                 // An empty reference, or one no longer found in the synced list, both come back as
                 // the sentinel, so a stale Id reads as "not set".
                 if (WRequest == null || String.IsNullOrEmpty(WRequest.RefPriority)) return EmptyPriority;
-                var value = wreqSyncService.Priorities.FirstOrDefault(x => x.Id == WRequest.RefPriority);
+                var value = wreqSyncService.Priorities?.FirstOrDefault(x => x.Id == WRequest.RefPriority);
                 return value != null ? value : EmptyPriority;
             }
             set
@@ -100,7 +100,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
             get
             {
                 if (WRequest == null || String.IsNullOrEmpty(WRequest.RefRecipient)) return EmptyRecipient;
-                var value = wreqSyncService.Recipients.FirstOrDefault(x => x.Id == WRequest.RefRecipient);
+                var value = wreqSyncService.Recipients?.FirstOrDefault(x => x.Id == WRequest.RefRecipient);
                 return value != null ? value : EmptyRecipient;
             }
             set
@@ -134,7 +134,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
             get
             {
                 if (WRequest == null || String.IsNullOrEmpty(WRequest.RefRequester)) return EmptyRequester;
-                var value = wreqSyncService.Requesters.FirstOrDefault(x => x.Id == WRequest.RefRequester);
+                var value = wreqSyncService.Requesters?.FirstOrDefault(x => x.Id == WRequest.RefRequester);
                 return value != null ? value : EmptyRequester;
             }
             set
@@ -172,7 +172,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
             get
             {
                 if (WRequest == null || String.IsNullOrEmpty(WRequest.RefTechnology)) return EmptyTechno;
-                var value = wreqSyncService.Technos.FirstOrDefault(x => x.Id == WRequest.RefTechnology);
+                var value = wreqSyncService.Technos?.FirstOrDefault(x => x.Id == WRequest.RefTechnology);
                 return value != null ? value : EmptyTechno;
             }
             set
@@ -240,7 +240,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                 // Same rule as the other getters: a missing or unknown RefType reads as the
                 // sentinel.
                 if (WRequest == null || String.IsNullOrEmpty(WRequest.RefType)) return EmptyType;
-                var value = wreqSyncService.Types.FirstOrDefault(x => x.Id == WRequest.RefType);
+                var value = wreqSyncService.Types?.FirstOrDefault(x => x.Id == WRequest.RefType);
                 return value != null ? value : EmptyType;
             }
             set
@@ -264,7 +264,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
             get
             {
                 if (WRequest == null || String.IsNullOrEmpty(WRequest.RefWReqType)) return EmptyWReqType;
-                var value = wreqSyncService.WorkingRequestTypes.FirstOrDefault(x => x.Id == WRequest.RefWReqType);
+                var value = wreqSyncService.WorkingRequestTypes?.FirstOrDefault(x => x.Id == WRequest.RefWReqType);
                 return value != null ? value : EmptyWReqType;
             }
             set
