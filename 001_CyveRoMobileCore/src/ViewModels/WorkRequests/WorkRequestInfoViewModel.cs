@@ -443,23 +443,38 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                 // CurrentEditingDocument.WorkRequests. The asset is then reloaded from the
                 // replaced request, and the parent view model is told last, once asset state is up
                 // to date.
-                Task.Run(async () => {
-                    AppWorkRequest workrequest = await this.wreqSyncService.VerifyWorkOrderOnBodyChange(this.AppWRequest, value);
-                    CurrentEditingDocument.WorkRequests[WorkRequestId] = workrequest;
-                    if (!string.IsNullOrEmpty(WRequest.AssetId))
+                Func<Task> changeBody = async () => {
+                    try
                     {
-                        BackOfficeAsset ret = await assetsService.GetAssetLight(WRequest.AssetId);
-                        AffectBackOfficeAsset(ret, EntityType.Asset);
+                        AppWorkRequest workrequest = await this.wreqSyncService.VerifyWorkOrderOnBodyChange(this.AppWRequest, value);
+                        CurrentEditingDocument.WorkRequests[WorkRequestId] = workrequest;
+                        if (!string.IsNullOrEmpty(WRequest.AssetId))
+                        {
+                            BackOfficeAsset ret = await assetsService.GetAssetLight(WRequest.AssetId);
+                            AffectBackOfficeAsset(ret, EntityType.Asset);
+                        }
+                        else
+                        {
+                            asset = null;
+                            RaiseAssetChange();
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        asset = null;
-                        RaiseAssetChange();
+                        this.MvxLog.Trace($"{ex}");
                     }
-                    // This is awaited after the asset refresh so that the parent reads the new
-                    // asset state.
-                    await ParentViewModel.RaiseBodyChange();
-                });
+                    try
+                    {
+                        // This is awaited after the asset refresh so that the parent reads the new
+                        // asset state.
+                        await ParentViewModel.RaiseBodyChange();
+                    }
+                    catch (Exception ex)
+                    {
+                        this.MvxLog.Trace($"{ex}");
+                    }
+                };
+                _ = changeBody();
             }
         }
         
@@ -860,9 +875,9 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
         {
             get
             {
-                // Unlike the component code, this is not gated on displayComponent. It can
-                // therefore count towards Required while the field is hidden.
-                return (this.ComponentOperatingStatus == WorkRequestInfoViewModel.EmptyOperatingStatus) && this.NewControlService.IsRequired(ControlIdentifier.Status_Component);
+                // Like the component code, this is gated on displayComponent, so it does not
+                // count towards Required while the field is hidden.
+                return (this.ComponentOperatingStatus == WorkRequestInfoViewModel.EmptyOperatingStatus) && this.NewControlService.IsRequired(ControlIdentifier.Status_Component) && this.displayComponent;
             }
         }
         
@@ -1254,10 +1269,24 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
         public async Task RefreshCostCenterComponent(ItemSearchViewModelResult<BackOfficeAsset> asset, string ParentId, EntityType entityType)
         {
             // A fake result is free text typed in the search screen, with no matching back-office
-            // item. It is kept as a bare asset code with no asset id. The switch below still runs
-            // for the requested entity type.
+            // item. It is kept as a bare code with no id in the searched field. The switch below
+            // still runs for the requested entity type.
             if (!asset.IsFake)
                 AffectBackOfficeAsset(asset.Item, entityType);
+            else if (entityType == EntityType.CostCenter)
+            {
+                this.costCenter = null;
+                WRequest.CostCenterId = string.Empty;
+                WRequest.RefCostCenter = asset?.Item?.Code ?? string.Empty;
+                RaiseCostCenterChange();
+            }
+            else if (entityType == EntityType.Component)
+            {
+                this.component = null;
+                WRequest.ComponentId = string.Empty;
+                WRequest.RefComponent = asset?.Item?.Code ?? string.Empty;
+                RaiseComponentChange();
+            }
             else
             {
                 this.asset = null;
