@@ -53,7 +53,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                     NewControlService.GetControlInfoForBody(ControlIdentifier.NewValueOfMeter, WRequest.RefBody)
                         .Visible;
                 var viewMeter = new List<WorkRequestMeterViewModel>();
-                if (BOWRequest != null && GetMetersByBackOffice() != null && WReport != null &&
+                if (BOWRequest != null && WReport != null && GetMetersByBackOffice() != null &&
                     WReport.Meters != null)
                 {
                     // Alternates per displayed row, starting true; it flips only when a row is
