@@ -48,7 +48,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
         /// True only when nothing is chosen and the form marks the recipients control as required;
         /// adding one recipient clears it.
         /// </summary>
-        public bool RecipientsRequired { get { return WRequest.Recipients.Count == 0 && NewControlService.IsRequired(ControlIdentifier.Recipients); } }
+        public bool RecipientsRequired { get { return (WRequest.Recipients == null || WRequest.Recipients.Count == 0) && NewControlService.IsRequired(ControlIdentifier.Recipients); } }
 
         public override bool Required => RecipientsRequired;
 
@@ -189,9 +189,8 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                 param.RefBody = WRequest.RefBody;
                 param.IsVerifyItemExist = true;
                 // Excludes recipients already on the request so the search list cannot offer a
-                // duplicate; this dereferences Recipients without a null check, so it assumes the
-                // list exists.
-                param.NotIn = WRequest.Recipients.Select(x => x.Id).ToList();
+                // duplicate; a missing list is treated as empty.
+                param.NotIn = (WRequest.Recipients ?? new List<WRNewWorkRequestRecipient>()).Select(x => x.Id).ToList();
                 var ret = await navigationservice.Navigate<RecipientSearchViewModel, ItemSearchViewModelParameters, ItemSearchViewModelResult<BackOfficeRecipient>>(param);
                 // A null result or item means the user left the search without choosing, so
                 // nothing is added.
