@@ -69,9 +69,13 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
 
         protected override async Task<IList<ObjectId>> GetObjectIds(string searchText, List<string> notIn)
         {
-            // Returns the same ids as the single-argument overload for this search text.
-            var result = await GetObjectIds(searchText);
-            return result;
+            // Returns the same ids as the single-argument overload, minus the excluded state ids.
+            if (notIn == null || notIn.Count == 0)
+            {
+                var result = await GetObjectIds(searchText);
+                return result;
+            }
+            return string.IsNullOrEmpty(searchText) ? await tdp.GetItemsIdWhere<string>(p => !p.IsArchived && !notIn.Contains(p.Id), p => p.Value) : await tdp.GetItemsIdWhere<string>(p => p.Value.ToUpper().Contains(searchText.ToUpper()) && !p.IsArchived && !notIn.Contains(p.Id), p => p.Value);
         }
     }
 }
