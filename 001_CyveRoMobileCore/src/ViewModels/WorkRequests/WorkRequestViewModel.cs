@@ -241,10 +241,11 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
 
         public override void ViewDestroy(bool viewFinishing)
         {
-            UnsubscribeMessages();
-            if (wRequest != null)
+            if (viewFinishing)
+                UnsubscribeMessages();
+            if (viewFinishing && wRequest != null)
             {
-                // A request with unsaved changes is kept as a draft when the screen is destroyed;
+                // A request with unsaved changes is kept as a draft when the screen is finally closed;
                 // an unchanged one is deleted, so opening and leaving a request without edits
                 // leaves no draft behind. Both calls finish before the editing document is cleared
                 // below.
@@ -367,7 +368,9 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
             byte[] bytes = await addPhotoService.AddPhotoAsync();
             await wreqSyncService.AddJpegAsync(appWorkRequest, bytes);
 
-            await Childs[2].RaiseAllPropertiesChanged();
+            WorkRequestFilesViewModel filesChild = Childs.OfType<WorkRequestFilesViewModel>().FirstOrDefault();
+            if (filesChild != null)
+                await filesChild.RaiseAllPropertiesChanged();
         }
 
         private async Task ExecuteSendWorkRequestAsync(CancellationToken cancellationToken)
