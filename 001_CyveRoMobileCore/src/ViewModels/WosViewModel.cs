@@ -139,6 +139,7 @@ namespace CyveRo.Mobile.Core.ViewModels
             {
                 cancellationTokenSource.Cancel();
                 cancellationTokenSource.Dispose();
+                cancellationTokenSource = null;
             }
             // When the view is finishing, a caller still awaiting the close is released by
             // cancelling, not left waiting.
