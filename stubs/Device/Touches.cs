@@ -183,9 +183,7 @@ namespace Device
         {
             if (AppHost.TopActivity == null)
                 return "no activity is shown";
-            int id = ResourceTable.GetId("id", name);
-            if (id == 0 && name == "home")
-                id = Android.Resource.Id.Home;
+            int id = name == "home" ? Android.Resource.Id.Home : ResourceTable.GetId("id", name);
             if (id == 0 && !int.TryParse(name, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
                 return "no menu item '" + name + "'";
             return AppHost.SelectOptionsItem(id) ? null : "menu item " + name + " does nothing here";

@@ -91,7 +91,7 @@ namespace CyveRo.Mobile.Droid.Activities
         /// </summary>
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            if (item.ItemId == Resource.Id.home &&
+            if (item.ItemId == global::Android.Resource.Id.Home &&
                 drawLayout != null)
             {
                 if (drawLayout.IsDrawerOpen(drawerList))
