@@ -87,6 +87,11 @@ namespace CyveRo.Mobile.Droid.CustomControls
                     {
                         // Get old selected item's position
                         var oldItemPosition = SelectedItemPosition;
+                        if (oldItemPosition < 0)
+                        {
+                            base.ItemsSource = value;
+                            return;
+                        }
                         // ElementAt walks the old enumerable, so the cost grows with the selected
                         // index.
                         var oldItem = toBeSelected.ElementAt(oldItemPosition);
