@@ -261,9 +261,10 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
 
         public override void SendLightMessage(string message)
         {
-            // Uses the application context, so the toast does not depend on a current activity or
-            // the UI thread.
-            Toast.MakeText(mvxAndroidGlobals.ApplicationContext, message, ToastLength.Long).Show();
+            // Uses the application context, so the toast does not depend on a current activity. It
+            // is shown on the main thread.
+            mvxMainThreadAsyncDispatcher.ExecuteOnMainThreadAsync(() =>
+                Toast.MakeText(mvxAndroidGlobals.ApplicationContext, message, ToastLength.Long).Show());
         }
 
         public override void SendMessage(string message, string title)
@@ -331,9 +332,8 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
 
             private void PickerDate_CancelEvent(object sender, EventArgs e)
             {
-                // There is no null check, unlike okAction. A null cancelAction throws when the
-                // picker is cancelled.
-                CancelAction();
+                // As with okAction, a null cancelAction is skipped when the picker is cancelled.
+                CancelAction?.Invoke();
             }
         }
 
@@ -364,7 +364,7 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
 
             private void TimePicker_CancelEvent(object sender, EventArgs e)
             {
-                CancelAction();
+                CancelAction?.Invoke();
             }
         }
         #endregion
