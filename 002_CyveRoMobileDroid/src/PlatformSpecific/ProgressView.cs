@@ -134,6 +134,11 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
             HideAllProgressViews();
 
             Activity activity = GetTopActivity();
+            if (activity == null)
+            {
+                logger.LogTrace("ShowProgressView => no top activity");
+                return;
+            }
             logger.LogTrace("ShowProgressView => " + activity.GetType().Name);
             mvxMainThreadAsyncDispatcher.ExecuteOnMainThreadAsync(() =>
             {
