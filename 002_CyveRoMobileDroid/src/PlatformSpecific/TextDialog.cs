@@ -193,6 +193,7 @@ namespace CyveRo.Mobile.Droid.PlatformSpecific
         private void OnTimedEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
             timer.Dispose();
+            timer = null;
             // Set before Dismiss, so OnDismiss does not also report a cancel.
             eventDone = true;
             chooseAction.Invoke(_editText.Text);
