@@ -223,6 +223,8 @@ namespace CyveRo.Mobile.Core.DL
                                     workRelatedFiles.MoveNext();
                                 }
                                 workOrder.JobTasks = workOrder.JobTasks ?? new List<WOJobTask>();
+                                SkipUnmatchedChildren(workOrderJobTaskTasks, x => x.RefWO, workOrder.Id);
+                                SkipUnmatchedChildren(workOrderJobTaskFiles, x => x.RefWO, workOrder.Id);
                                 while (workOrdersJobTasks.Current != null && workOrdersJobTasks.Current.RefWO == workOrder.Id)
                                 {
                                     var jobTask = workOrdersJobTasks.Current;
@@ -230,6 +232,7 @@ namespace CyveRo.Mobile.Core.DL
                                     // Task rows must match both the order and the job task. The
                                     // check on RefWO stops a job id that repeats across orders
                                     // from taking rows of another order.
+                                    while (workOrderJobTaskTasks.Current != null && workOrderJobTaskTasks.Current.RefWO == workOrder.Id && string.CompareOrdinal(workOrderJobTaskTasks.Current.JobId, jobTask.Id) < 0) workOrderJobTaskTasks.MoveNext();
                                     while (workOrderJobTaskTasks.Current != null && workOrderJobTaskTasks.Current.RefWO == workOrder.Id && workOrderJobTaskTasks.Current.JobId == jobTask.Id)
                                     {
                                         workOrderJobTaskTasks.Current.FromDB(cultureAndGlobalizationService);
@@ -239,6 +242,7 @@ namespace CyveRo.Mobile.Core.DL
                                     jobTask.Files = jobTask.Files ?? new List<WOJobTaskFile>();
                                     // Files follow the same two-key rule, using RefJobTask as the
                                     // job task key.
+                                    while (workOrderJobTaskFiles.Current != null && workOrderJobTaskFiles.Current.RefWO == workOrder.Id && string.CompareOrdinal(workOrderJobTaskFiles.Current.RefJobTask, jobTask.Id) < 0) workOrderJobTaskFiles.MoveNext();
                                     while (workOrderJobTaskFiles.Current != null && workOrderJobTaskFiles.Current.RefWO == workOrder.Id && workOrderJobTaskFiles.Current.RefJobTask == jobTask.Id)
                                     {
                                         jobTask.Files.Add(workOrderJobTaskFiles.Current);

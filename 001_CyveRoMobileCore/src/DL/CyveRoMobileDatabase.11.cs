@@ -37,9 +37,8 @@ namespace CyveRo.Mobile.Core.DL
                         .OrderBy(x => x.Id);
                     IList<WorkOrder> result = new List<WorkOrder>();
                     // Each child table becomes a forward-only cursor ordered by its work order
-                    // reference. A cursor only advances while its current row's RefWO equals the
-                    // work order being filled. A row whose reference is never reached as a parent
-                    // stays current and holds back the rows after it.
+                    // reference. Rows whose reference sorts before the work order being filled match
+                    // no parent and are skipped; the cursor then takes the rows equal to that one.
                     var allowedStatesTable = Database.Table<WOAuthorizedState>().OrderBy(x => x.RefWO).GetEnumerator();
                     var otherUsersTable = Database.Table<WOMeter>().OrderBy(x => x.RefWO).GetEnumerator();
                     var woFilesTable = Database.Table<WOFile>().OrderBy(x => x.RefWO).GetEnumerator();
@@ -105,10 +104,7 @@ namespace CyveRo.Mobile.Core.DL
                         // none is set, so callers always get a non-null list, possibly empty.
                         wo.AuthorizedStates = wo.AuthorizedStates ?? new List<WOAuthorizedState>();
                         // Rows whose reference is unset or below this work order have no parent here.
-                        while (allowedStatesTable.Current != null && string.CompareOrdinal(allowedStatesTable.Current.RefWO, wo.Id) < 0)
-                        {
-                            allowedStatesTable.MoveNext();
-                        }
+                        SkipUnmatchedChildren(allowedStatesTable, x => x.RefWO, wo.Id);
                         // Stops at the end of the table (Current null) or at the first row
                         // belonging to a later work order. That row stays current for the next
                         // iteration.
@@ -118,6 +114,7 @@ namespace CyveRo.Mobile.Core.DL
                             allowedStatesTable.MoveNext();
                         }
                         wo.Meters = wo.Meters ?? new List<WOMeter>();
+                        SkipUnmatchedChildren(otherUsersTable, x => x.RefWO, wo.Id);
                         while (otherUsersTable.Current != null && otherUsersTable.Current.RefWO == wo.Id)
                         {
                             // Rows are converted through the culture service before being
@@ -127,18 +124,21 @@ namespace CyveRo.Mobile.Core.DL
                             otherUsersTable.MoveNext();
                         }
                         wo.UsersInLines = wo.UsersInLines ?? new List<UserInWosLine>();
+                        SkipUnmatchedChildren(usersInWOsTable, x => x.RefWO, wo.Id);
                         while (usersInWOsTable.Current != null && usersInWOsTable.Current.RefWO == wo.Id)
                         {
                             wo.UsersInLines.Add(usersInWOsTable.Current);
                             usersInWOsTable.MoveNext();
                         }
                         wo.Files = wo.Files ?? new List<WOFile>();
+                        SkipUnmatchedChildren(woFilesTable, x => x.RefWO, wo.Id);
                         while (woFilesTable.Current != null && woFilesTable.Current.RefWO == wo.Id)
                         {
                             wo.Files.Add(woFilesTable.Current);
                             woFilesTable.MoveNext();
                         }
                         wo.RelatedFiles = wo.RelatedFiles ?? new List<WORelatedFile>();
+                        SkipUnmatchedChildren(woRelatedFilesTable, x => x.RefWO, wo.Id);
                         while (woRelatedFilesTable.Current != null && woRelatedFilesTable.Current.RefWO == wo.Id)
                         {
                             wo.RelatedFiles.Add(woRelatedFilesTable.Current);
@@ -146,6 +146,9 @@ namespace CyveRo.Mobile.Core.DL
                         }
                         wo.JobTasks = wo.JobTasks ?? new List<WOJobTask>();
                         // The cast reaches RefWO as declared on the abstract base type.
+                        SkipUnmatchedChildren(woJobTasksTable, x => (x as BackOfficeWorkOrderJobTasksMobileAbstract<WOJobTaskTask, WOJobTaskFile>).RefWO, wo.Id);
+                        SkipUnmatchedChildren(woJobTasksTasksTable, x => x.RefWO, wo.Id);
+                        SkipUnmatchedChildren(woJobTaskFilesTable, x => x.RefWO, wo.Id);
                         while (woJobTasksTable.Current != null && (woJobTasksTable.Current as BackOfficeWorkOrderJobTasksMobileAbstract<WOJobTaskTask, WOJobTaskFile>).RefWO == wo.Id)
                         {
                             var jobTask = woJobTasksTable.Current;
@@ -153,6 +156,7 @@ namespace CyveRo.Mobile.Core.DL
                             // Inner rows must match both the work order and this job task. Because
                             // of the RefWO, JobId sort, rows for job 1 of work order 5 come before
                             // job 2 of work order 5, which come before anything of work order 6.
+                            while (woJobTasksTasksTable.Current != null && woJobTasksTasksTable.Current.RefWO == wo.Id && string.CompareOrdinal((woJobTasksTasksTable.Current as BaseJobTask).JobId, jobTask.Id) < 0) woJobTasksTasksTable.MoveNext();
                             while (woJobTasksTasksTable.Current != null && woJobTasksTasksTable.Current.RefWO == wo.Id && (woJobTasksTasksTable.Current as BaseJobTask).JobId == jobTask.Id)
                             {
                                 woJobTasksTasksTable.Current.FromDB(cultureAndGlobalizationService);
@@ -162,6 +166,7 @@ namespace CyveRo.Mobile.Core.DL
                             jobTask.Files = jobTask.Files ?? new List<WOJobTaskFile>();
                             // Files follow the same two-key rule, ordered by RefWO and then
                             // RefJobTask.
+                            while (woJobTaskFilesTable.Current != null && woJobTaskFilesTable.Current.RefWO == wo.Id && string.CompareOrdinal((woJobTaskFilesTable.Current as BackOfficeWorkOrderJobTaskFileMobileAbstract).RefJobTask, jobTask.Id) < 0) woJobTaskFilesTable.MoveNext();
                             while (woJobTaskFilesTable.Current != null && woJobTaskFilesTable.Current.RefWO == wo.Id && (woJobTaskFilesTable.Current as BackOfficeWorkOrderJobTaskFileMobileAbstract).RefJobTask == jobTask.Id)
                             {
                                 jobTask.Files.Add(woJobTaskFilesTable.Current);
@@ -172,24 +177,28 @@ namespace CyveRo.Mobile.Core.DL
                             woJobTasksTable.MoveNext();
                         }
                         wo.Tasks = wo.Tasks ?? new List<WOTask>();
+                        SkipUnmatchedChildren(woTasksTable, x => (x as BackOfficeWorkOrderTaskMobileAbstract).RefWO, wo.Id);
                         while (woTasksTable.Current != null && (woTasksTable.Current as BackOfficeWorkOrderTaskMobileAbstract).RefWO == wo.Id)
                         {
                             wo.Tasks.Add(woTasksTable.Current);
                             woTasksTable.MoveNext();
                         }
                         wo.Parts = wo.Parts ?? new List<WOPart>();
+                        SkipUnmatchedChildren(woPartsTable, x => x.RefWO, wo.Id);
                         while (woPartsTable.Current != null && woPartsTable.Current.RefWO == wo.Id)
                         {
                             wo.Parts.Add(woPartsTable.Current);
                             woPartsTable.MoveNext();
                         }
                         wo.Signatures = wo.Signatures ?? new List<WOSignature>();
+                        SkipUnmatchedChildren(woSignaturesTable, x => x.RefWO, wo.Id);
                         while (woSignaturesTable.Current != null && woSignaturesTable.Current.RefWO == wo.Id)
                         {
                             wo.Signatures.Add(woSignaturesTable.Current);
                             woSignaturesTable.MoveNext();
                         }
                         wo.TakenSignatures = wo.TakenSignatures ?? new List<WRSignature>();
+                        SkipUnmatchedChildren(woTakenSignsTable, x => x.RefWO, wo.Id);
                         while (woTakenSignsTable.Current != null && woTakenSignsTable.Current.RefWO == wo.Id)
                         {
                             woTakenSignsTable.Current.FromDB(cultureAndGlobalizationService);
@@ -199,6 +208,7 @@ namespace CyveRo.Mobile.Core.DL
 
                         // One report per work order is expected. If several match, wo.WR ends up
                         // holding the last one read.
+                        SkipUnmatchedChildren(woWorkReportsTable, x => x.RefWo, wo.Id);
                         while (woWorkReportsTable.Current != null && woWorkReportsTable.Current.RefWo == wo.Id)
                         {
                             wo.WR = woWorkReportsTable.Current;
@@ -206,6 +216,7 @@ namespace CyveRo.Mobile.Core.DL
                             woWorkReportsTable.MoveNext();
                         }
                         wo.Technicians = wo.Technicians ?? new List<WOTechnician>();
+                        SkipUnmatchedChildren(woTechsTable, x => x.RefWO, wo.Id);
                         while (woTechsTable.Current != null && woTechsTable.Current.RefWO == wo.Id)
                         {
                             wo.Technicians.Add(woTechsTable.Current);
@@ -219,14 +230,11 @@ namespace CyveRo.Mobile.Core.DL
                     // order of the report child cursors. It needs every report to be known first,
                     // which is why it cannot run inside the work order loop. Work orders without a
                     // report are skipped.
-                    foreach (var workReport in result.Where(x => x.WR != null).Select(x => x.WR).OrderBy(x => x.Id))
+                    foreach (var workReport in result.Where(x => x.WR != null).Select(x => x.WR).OrderBy(x => x.Id, StringComparer.Ordinal))
                     {
                         workReport.NewParts = workReport.NewParts ?? new List<WRNewPart>();
                         // Rows whose reference is unset or below this report have no collected report.
-                        while (woNewPartsTable.Current != null && string.CompareOrdinal(woNewPartsTable.Current.RefWR, workReport.Id) < 0)
-                        {
-                            woNewPartsTable.MoveNext();
-                        }
+                        SkipUnmatchedChildren(woNewPartsTable, x => x.RefWR, workReport.Id);
                         // Same merge rule as above, keyed on RefWR. Rows stop matching at the
                         // first reference greater than this report's Id.
                         while (woNewPartsTable.Current != null && woNewPartsTable.Current.RefWR == workReport.Id)
@@ -235,6 +243,7 @@ namespace CyveRo.Mobile.Core.DL
                             woNewPartsTable.MoveNext();
                         }
                         workReport.Files = workReport.Files ?? new List<WRFile>();
+                        SkipUnmatchedChildren(woWrFilesTable, x => x.RefWR, workReport.Id);
                         while (woWrFilesTable.Current != null && woWrFilesTable.Current.RefWR == workReport.Id)
                         {
                             woWrFilesTable.Current.FromDB(cultureAndGlobalizationService);
@@ -242,6 +251,7 @@ namespace CyveRo.Mobile.Core.DL
                             woWrFilesTable.MoveNext();
                         }
                         workReport.Meters = workReport.Meters ?? new List<WRMeter>();
+                        SkipUnmatchedChildren(wrMetersTable, x => x.RefWR, workReport.Id);
                         while (wrMetersTable.Current != null && wrMetersTable.Current.RefWR == workReport.Id)
                         {
                             wrMetersTable.Current.FromDB(cultureAndGlobalizationService);
@@ -252,11 +262,14 @@ namespace CyveRo.Mobile.Core.DL
                         // The cast reaches RefWR as declared on the abstract base type. Job tasks
                         // are sorted by RefWR then Id, matching the RefWR, JobId order of their
                         // tasks.
+                        SkipUnmatchedChildren(wrJobTasks, x => (x as AppWorkReportJobTasksMobileAbstract<WRJobTaskTask>).RefWR, workReport.Id);
+                        SkipUnmatchedChildren(wrjobTaskTasks, x => x.RefWR, workReport.Id);
                         while (wrJobTasks.Current != null && (wrJobTasks.Current as AppWorkReportJobTasksMobileAbstract<WRJobTaskTask>).RefWR == workReport.Id)
                         {
                             var awo = wrJobTasks.Current;
                             awo.Tasks = awo.Tasks ?? new List<WRJobTaskTask>();
                             // Tasks must belong both to this report and to this job task.
+                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && string.CompareOrdinal((wrjobTaskTasks.Current as BaseJobTask).JobId, awo.Id) < 0) wrjobTaskTasks.MoveNext();
                             while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && (wrjobTaskTasks.Current as BaseJobTask).JobId == awo.Id)
                             {
                                 wrjobTaskTasks.Current.FromDB(cultureAndGlobalizationService);
@@ -267,24 +280,28 @@ namespace CyveRo.Mobile.Core.DL
                             wrJobTasks.MoveNext();
                         }
                         workReport.Tasks = workReport.Tasks ?? new List<WRTask>();
+                        SkipUnmatchedChildren(wrTasks, x => (x as AppWorkReportTaskMobileAbstract).RefWR, workReport.Id);
                         while (wrTasks.Current != null && (wrTasks.Current as AppWorkReportTaskMobileAbstract).RefWR == workReport.Id)
                         {
                             workReport.Tasks.Add(wrTasks.Current);
                             wrTasks.MoveNext();
                         }
                         workReport.Parts = workReport.Parts ?? new List<WRPart>();
+                        SkipUnmatchedChildren(wrParts, x => x.RefWR, workReport.Id);
                         while (wrParts.Current != null && wrParts.Current.RefWR == workReport.Id)
                         {
                             workReport.Parts.Add(wrParts.Current);
                             wrParts.MoveNext();
                         }
                         workReport.NewTechnicians = workReport.NewTechnicians ?? new List<WRNewTechnician>();
+                        SkipUnmatchedChildren(wrNewTechs, x => x.RefWR, workReport.Id);
                         while (wrNewTechs.Current != null && wrNewTechs.Current.RefWR == workReport.Id)
                         {
                             workReport.NewTechnicians.Add(wrNewTechs.Current);
                             wrNewTechs.MoveNext();
                         }
                         workReport.Technicians = workReport.Technicians ?? new List<WRTechnician>();
+                        SkipUnmatchedChildren(wrTechs, x => x.RefWR, workReport.Id);
                         while (wrTechs.Current != null && wrTechs.Current.RefWR == workReport.Id)
                         {
                             workReport.Technicians.Add(wrTechs.Current);

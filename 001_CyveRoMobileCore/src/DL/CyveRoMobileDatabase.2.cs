@@ -115,6 +115,7 @@ namespace CyveRo.Mobile.Core.DL
                                     }
 
                                     asset.MeterInputs = asset.MeterInputs ?? new List<BackOfficeAssetMeterInput>();
+                                    while (meterInputsEnumerator.Current != null && string.CompareOrdinal(meterInputsEnumerator.Current.AssetId, asset.Id) < 0) meterInputsEnumerator.MoveNext();
                                     while (meterInputsEnumerator.Current != null && meterInputsEnumerator.Current.AssetId == asset.Id)
                                     {
                                         // Input rows are converted with the culture service before
@@ -133,6 +134,7 @@ namespace CyveRo.Mobile.Core.DL
                                     }
 
                                     asset.MeasureInputs = asset.MeasureInputs ?? new List<BackOfficeAssetMeasureInput>();
+                                    while (measureInputsEnumerator.Current != null && string.CompareOrdinal(measureInputsEnumerator.Current.AssetId, asset.Id) < 0) measureInputsEnumerator.MoveNext();
                                     while (measureInputsEnumerator.Current != null && measureInputsEnumerator.Current.AssetId == asset.Id)
                                     {
                                         measureInputsEnumerator.Current.FromDB(cultureAndGlobalizationService);
@@ -349,8 +351,9 @@ namespace CyveRo.Mobile.Core.DL
                         {
                             assetBrand.Bodies = assetBrand.Bodies ?? new List<BackOfficeAssetBrandBody>();
 
-                            // A body whose AssetBrandId sorts before the current brand is never
-                            // consumed, and every body after it stays unread as well.
+                            // A body whose AssetBrandId sorts before the current brand has no
+                            // brand and is skipped.
+                            SkipUnmatchedChildren(bodiesEnumerator, x => x.AssetBrandId, assetBrand.Id);
                             while (bodiesEnumerator.Current != null && bodiesEnumerator.Current.AssetBrandId == assetBrand.Id)
                             {
                                 assetBrand.Bodies.Add(bodiesEnumerator.Current);

@@ -56,8 +56,7 @@ namespace CyveRo.Mobile.Core.DL
                             // The inner loop consumes every consecutive body whose parent id
                             // equals this item's Id. A body whose parent id sorts before the
                             // current item has no matching parent and is skipped.
-                            while (itemDetailEnumerator.Current != null && string.CompareOrdinal(itemDetailEnumerator.Current.AssetCriticalityId, item.Id) < 0)
-                                itemDetailEnumerator.MoveNext();
+                            SkipUnmatchedChildren(itemDetailEnumerator, x => x.AssetCriticalityId, item.Id);
                             for (; itemDetailEnumerator.Current != null && itemDetailEnumerator.Current.AssetCriticalityId == item.Id; itemDetailEnumerator.MoveNext())
                             {
                                 item.Bodies.Add(itemDetailEnumerator.Current);
@@ -182,6 +181,7 @@ namespace CyveRo.Mobile.Core.DL
                         foreach (var item in result)
                         {
                             item.Bodies = item.Bodies ?? new List<BackOfficeAssetFamilyBody>();
+                            SkipUnmatchedChildren(itemDetailEnumerator, x => x.AssetFamilyId, item.Id);
                             for (; itemDetailEnumerator.Current != null && itemDetailEnumerator.Current.AssetFamilyId == item.Id; itemDetailEnumerator.MoveNext())
                             {
                                 item.Bodies.Add(itemDetailEnumerator.Current);
@@ -286,6 +286,7 @@ namespace CyveRo.Mobile.Core.DL
                         foreach (var item in result)
                         {
                             item.Bodies = item.Bodies ?? new List<BackOfficeAssetModelBody>();
+                            SkipUnmatchedChildren(itemDetailEnumerator, x => x.AssetModelId, item.Id);
                             for (; itemDetailEnumerator.Current != null && itemDetailEnumerator.Current.AssetModelId == item.Id; itemDetailEnumerator.MoveNext())
                             {
                                 item.Bodies.Add(itemDetailEnumerator.Current);
@@ -390,6 +391,7 @@ namespace CyveRo.Mobile.Core.DL
                         foreach (var item in result)
                         {
                             item.Bodies = item.Bodies ?? new List<BackOfficeAssetStateBody>();
+                            SkipUnmatchedChildren(itemDetailEnumerator, x => x.AssetStateId, item.Id);
                             for (; itemDetailEnumerator.Current != null && itemDetailEnumerator.Current.AssetStateId == item.Id; itemDetailEnumerator.MoveNext())
                             {
                                 item.Bodies.Add(itemDetailEnumerator.Current);

@@ -537,6 +537,7 @@ namespace CyveRo.Mobile.Core.DL
                         invResource.Parts = invResource.Parts ?? new List<BackOfficeInventoryPart>();
 
                         // a backofficeinventory can have 0 parts
+                        SkipUnmatchedChildren(backofficeInventoriesPartsEnum, x => x.RefBackOfficeInventory, inv.Id);
                         while (backofficeInventoriesPartsEnum.Current != null && backofficeInventoriesPartsEnum.Current.RefBackOfficeInventory == inv.Id)
                         {
                             backofficeInventoriesPartsEnum.Current.FromDB(cultureAndGlobalizationService);
@@ -545,6 +546,7 @@ namespace CyveRo.Mobile.Core.DL
                         }
 
                         // a backofficeinventory can have 0 reports
+                        SkipUnmatchedChildren(backofficeInventoriesReportEnum, x => x.RefBackOfficeInventory, inv.Id);
                         while (backofficeInventoriesReportEnum.Current != null && backofficeInventoriesReportEnum.Current.RefBackOfficeInventory == inv.Id)
                         {
                             inv.Report = backofficeInventoriesReportEnum.Current;
@@ -556,10 +558,11 @@ namespace CyveRo.Mobile.Core.DL
                     }
 
                     // a backofficeinventory report can have 0 parts
-                    foreach (var report in backofficeInventories.Where(x => x.Report != null).Select(x => x.Report).OrderBy(x => x.Id))
+                    foreach (var report in backofficeInventories.Where(x => x.Report != null).Select(x => x.Report).OrderBy(x => x.Id, StringComparer.Ordinal))
                     {
                         var reportResource = (ResourceInventoryMobile<InventoryReportPart>)report;
                         reportResource.Parts = reportResource.Parts ?? new List<InventoryReportPart>();
+                        SkipUnmatchedChildren(reportPartsEnum, x => x.RefInventoryReport, report.Id);
                         while (reportPartsEnum.Current != null && reportPartsEnum.Current.RefInventoryReport == report.Id)
                         {
                             reportPartsEnum.Current.FromDB(cultureAndGlobalizationService);

@@ -437,8 +437,7 @@ namespace CyveRo.Mobile.Core.DL
 
                     // Merge join: stores and bodies are both read in StoreId/Id order, and a
                     // single enumerator walks the bodies once. This relies on both orderings
-                    // agreeing; bodies whose StoreId matches no store are skipped only if they
-                    // sort between stores, otherwise they stall the walk.
+                    // agreeing; bodies whose StoreId matches no store are skipped.
                     if (result.Count > 0)
                     {
                         var bodies = Database.Table<BackOfficeStoreBody>()
@@ -452,6 +451,7 @@ namespace CyveRo.Mobile.Core.DL
                             // Every returned store gets a non-null Bodies list, even one with no
                             // sites.
                             Store.Bodies = Store.Bodies ?? new List<BackOfficeStoreBody>(); ;
+                            SkipUnmatchedChildren(bodies, x => x.StoreId, Store.Id);
                             while (bodies.Current != null && bodies.Current.StoreId == Store.Id)
                             {
                                 Store.Bodies.Add(bodies.Current);

@@ -27,8 +27,7 @@ namespace CyveRo.Mobile.Core.DL
                     {
                         var bodiesEnumerator = Database.Table<BackOfficeTechnicianBody>().OrderBy(x => x.RefTechnician).GetEnumerator();
                         // The merge below relies on both sequences sorted by technician id; a body
-                        // whose RefTechnician matches no technician, or sorts out of step, stops
-                        // the cursor and every later body is left unattached.
+                        // whose RefTechnician matches no technician is skipped.
                         bodiesEnumerator.MoveNext();
 
                         foreach (var tech in technicians)
@@ -36,6 +35,7 @@ namespace CyveRo.Mobile.Core.DL
                             tech.Bodies = tech.Bodies ?? new List<BackOfficeTechnicianBody>();
                             // Current is null both before the first MoveNext and after the end, so
                             // this guard also covers an empty body table.
+                            SkipUnmatchedChildren(bodiesEnumerator, x => x.RefTechnician, tech.Id);
                             while (bodiesEnumerator.Current != null && bodiesEnumerator.Current.RefTechnician == tech.Id)
                             {
                                 tech.Bodies.Add(bodiesEnumerator.Current);
@@ -274,7 +274,7 @@ namespace CyveRo.Mobile.Core.DL
                 lock (locker)
                 {
                     // Same ordered merge as for technicians: types by Id and bodies by
-                    // RefWorkingRequestType must sort in step, or later bodies are dropped.
+                    // RefWorkingRequestType must sort in step; bodies with no type are skipped.
                     var WorkingRequestTypes = Database.Table<BackOfficeWorkingRequestType>().OrderBy(x => x.Id).ToList();
 
                     if (WorkingRequestTypes.Count > 0)
@@ -285,6 +285,7 @@ namespace CyveRo.Mobile.Core.DL
                         foreach (var WorkingRequestType in WorkingRequestTypes)
                         {
                             WorkingRequestType.Bodies = WorkingRequestType.Bodies ?? new List<BackOfficeWorkingRequestTypeBody>();
+                            SkipUnmatchedChildren(bodiesEnumerator, x => x.RefWorkingRequestType, WorkingRequestType.Id);
                             while (bodiesEnumerator.Current != null && bodiesEnumerator.Current.RefWorkingRequestType == WorkingRequestType.Id)
                             {
                                 WorkingRequestType.Bodies.Add(bodiesEnumerator.Current);

@@ -425,8 +425,7 @@ namespace CyveRo.Mobile.Core.DL
                         // in RefIssuer order while the issuers are walked in Id order, so each
                         // issuer takes the run of bodies that matches it. This only lines up if
                         // both orderings compare ids the same way. A body whose RefIssuer has no
-                        // issuer, and sorts before a later issuer, stops the cursor, and no body
-                        // after it is attached.
+                        // issuer is skipped.
                         var bodiesResult = Database.Table<BackOfficeIssuerBody>().OrderBy(x => x.RefIssuer).GetEnumerator();
                         // Moves onto the first body. When the table is empty, Current stays null,
                         // so the while loop below never runs and every issuer gets an empty list.
@@ -436,6 +435,7 @@ namespace CyveRo.Mobile.Core.DL
                             issuer.Bodies = issuer.Bodies ?? new List<BackOfficeIssuerBody>();
                             // The null check ends the walk once the enumerator runs past the last
                             // body.
+                            SkipUnmatchedChildren(bodiesResult, x => x.RefIssuer, issuer.Id);
                             while (bodiesResult.Current != null && bodiesResult.Current.RefIssuer == issuer.Id)
                             {
                                 issuer.Bodies.Add(bodiesResult.Current);
