@@ -453,10 +453,18 @@ namespace CyveRo.Mobile.Core.DL
                         hasToCommit = true;
                     }
 
+                    try
+                    {
                     Database.Table<AppWOPart>().Delete(x => x.RefWO == wOrderId);
                     Database.Table<AppWOFile>().Delete(x => x.RefWO == wOrderId);
                     Database.Table<AppWOTechnician>().Delete(x => x.RefWO == wOrderId);
                     Database.Table<AppWorkOrder>().Delete(x => x.Id == wOrderId);
+                    }
+                    catch
+                    {
+                        if (hasToCommit) Database.Rollback();
+                        throw;
+                    }
 
                     if (hasToCommit)
                         Database.Commit();

@@ -33,7 +33,11 @@ namespace CyveRo.Mobile.Core.DL
 
                 // Ids are sent one page at a time, which keeps each IN list the query builds
                 // bounded by the page size.
-                var currentWorkReportsIds = Database.Table<WorkReport>().Where(x => currentIds.Contains(x.RefWo)).Select(x => new ObjectId { Id = x.Id }).ToList();
+                List<ObjectId> currentWorkReportsIds;
+                lock (locker)
+                {
+                    currentWorkReportsIds = Database.Table<WorkReport>().Where(x => currentIds.Contains(x.RefWo)).Select(x => new ObjectId { Id = x.Id }).ToList();
+                }
 
                 if (currentWorkReportsIds.Any())
                     wReportIds.AddRange(currentWorkReportsIds.Select(x => x.Id));
