@@ -113,15 +113,17 @@ namespace CyveRo.Mobile.Core.ViewModels
         {
             base.ViewDestroy(viewFinishing);
 
-            // Guarded so that a repeated ViewDestroy does not unsubscribe twice.
-            if (msnToken != null)
+            // Only a finishing view unsubscribes; the null check keeps a repeated ViewDestroy
+            // from unsubscribing twice.
+            if (viewFinishing && msnToken != null)
             {
                 messenger.Unsubscribe<UserConnectedMessage>(msnToken);
                 msnToken.Dispose();
                 msnToken = null;
             }
 
-            UnsubscribeOnReceivePaginatedSyncEndMessage();
+            if (viewFinishing)
+                UnsubscribeOnReceivePaginatedSyncEndMessage();
         }
 
         public List<MenuItem> Menu

@@ -260,9 +260,10 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
 
         public override void ViewDestroy( bool viewFinishing = true )
         {
-            // The subscriptions are removed first, so scheduler messages arriving during teardown
-            // do not touch the cleared order.
-            UnsubscribeMessage();
+            // The subscriptions of a finishing view are removed first, so scheduler messages
+            // arriving during teardown do not touch the cleared order.
+            if (viewFinishing)
+                UnsubscribeMessage();
             ClearCurrentEditingDocument();
 
             base.ViewDestroy( viewFinishing );

@@ -140,7 +140,8 @@ namespace CyveRo.Mobile.Core.ViewModels.Assets
         /// </summary>
         public override void ViewDestroy(bool viewFinishing = true)
         {
-            UnsubscribeMessages();
+            if (viewFinishing)
+                UnsubscribeMessages();
 
             if (cancellationTokenSource != null)
             {

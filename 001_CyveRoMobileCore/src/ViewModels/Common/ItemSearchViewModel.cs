@@ -126,8 +126,8 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
 
         public override void ViewDestroy(bool viewFinishing)
         {
-            // make sure the SemaphoreSlim is disposed.
-            if (searchLock != null)
+            // make sure the SemaphoreSlim is disposed once the view finishes.
+            if (viewFinishing && searchLock != null)
             {
                 // Setting the field to null lets a search still finishing its finally block skip
                 // the lock instead of using a disposed one.

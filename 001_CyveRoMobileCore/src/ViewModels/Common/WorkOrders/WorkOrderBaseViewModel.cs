@@ -83,10 +83,11 @@ namespace CyveRo.Mobile.Core.ViewModels.Common.WorkOrders
 
         public override void ViewDestroy(bool viewFinishing)
         {
-            // Message subscriptions and the timer are released before base teardown; timer is
-            // nulled so StartTimer and StopTimer skip it afterwards.
-            this.UnsubscribeMessages();
-            if (timer != null)
+            // Once the view finishes, message subscriptions and the timer are released before base
+            // teardown; timer is nulled so StartTimer and StopTimer skip it afterwards.
+            if (viewFinishing)
+                this.UnsubscribeMessages();
+            if (viewFinishing && timer != null)
             {
                 timer.Dispose();
                 timer = null;
