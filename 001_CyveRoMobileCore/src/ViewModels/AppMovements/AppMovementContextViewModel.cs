@@ -581,8 +581,12 @@ namespace CyveRo.Mobile.Core.ViewModels.AppMovements
     {
       await assetsService.GetRefComponentsFromAsset(AssetName, AppMvt.BodyId);
       // ComponentName is replaced by whatever the service resolves. Its setter drops ComponentId,
-      // just as typing would.
+      // which is put back when the same component stays.
+      string previousComponentId = AppMvt.ComponentId;
+      string previousComponentCode = ComponentName;
       ComponentName = await assetsService.GetComponentInComponents(ComponentName);
+      if (!string.IsNullOrEmpty(ComponentName) && ComponentName == previousComponentCode)
+        AppMvt.ComponentId = previousComponentId;
       await RaisePropertyChanged(() => ComponentCodeRequired);
     }   
 
