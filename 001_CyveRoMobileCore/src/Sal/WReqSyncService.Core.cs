@@ -108,10 +108,9 @@ namespace CyveRo.Mobile.Core.Sal
                 try
                 {
                     var now = cultureAndGlobalizationService.GetDateTimeOffsetNow();
-                    // The name has a one-second resolution, so two photos taken in the same second
-                    // get the same file name. The second save then writes to the same path as the
-                    // first.
-                    string fileName = now.ToString("yyyyMMdd_HHmmss") + ".jpeg";
+                    // The name has a one-second resolution plus a unique suffix, so two photos taken
+                    // in the same second get different file names.
+                    string fileName = now.ToString("yyyyMMdd_HHmmss") + "_" + Guid.NewGuid().ToString("N") + ".jpeg";
                     var fileNamePath = Path.Combine(appGmPath.BackOfficeFilePath, fileName);
 
                     // The file is written to disk before the database row exists. If the row save

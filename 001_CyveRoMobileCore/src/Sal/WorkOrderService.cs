@@ -89,8 +89,9 @@ namespace CyveRo.Mobile.Core.Sal
                 {
                     DateTimeOffset now = this.cultureAndGlobalization.GetDateTimeOffsetNow();
 
-                    // Time goes to the second, so 21:05:07 gives a name ending in _210507.jpeg.
-                    string name = now.ToString("yyyyMMdd_HHmmss") + ".jpeg";
+                    // Time goes to the second, so 21:05:07 gives a name holding _210507, and a unique
+                    // suffix keeps two photos of the same second apart.
+                    string name = now.ToString("yyyyMMdd_HHmmss") + "_" + Guid.NewGuid().ToString("N") + ".jpeg";
 
                     string path = System.IO.Path.Combine(this.appGmPath.BackOfficeFilePath, name);
                     await this.loadAndSaveFile.SaveFileAsync(path, dataImg);
@@ -121,7 +122,7 @@ namespace CyveRo.Mobile.Core.Sal
                 {
                     DateTimeOffset now = this.cultureAndGlobalization.GetDateTimeOffsetNow();
 
-                    string name = now.ToString("yyyyMMdd_HHmmss") + ".jpeg";
+                    string name = now.ToString("yyyyMMdd_HHmmss") + "_" + Guid.NewGuid().ToString("N") + ".jpeg";
 
                     string path = System.IO.Path.Combine(this.appGmPath.BackOfficeFilePath, name);
                     await this.loadAndSaveFile.SaveFileAsync(path, dataImg);
