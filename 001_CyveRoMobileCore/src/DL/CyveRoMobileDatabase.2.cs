@@ -164,41 +164,44 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                BackOfficeAsset asset;
-                try
+                lock (locker)
                 {
-                    // SQLite-net Get throws InvalidOperationException when no row has this key.
-                    // The catch below turns that into a null result.
-                    asset = Database.Get<BackOfficeAsset>(id);
-                    if (asset != null)
+                    BackOfficeAsset asset;
+                    try
                     {
-                        asset.Bodies = Database.Table<BackOfficeAssetBody>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetBody>();
-                        asset.Files = Database.Table<BackOfficeAssetFile>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetFile>();
-                        asset.Meters = Database.Table<BackOfficeAssetMeter>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeter>();
-                        asset.Measures = Database.Table<BackOfficeAssetMeasure>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeasure>();
-
-                        asset.MeterInputs = Database.Table<BackOfficeAssetMeterInput>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeterInput>();
-                        asset.MeasureInputs = Database.Table<BackOfficeAssetMeasureInput>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeasureInput>();
-
-                        // Inputs go through the same culture conversion as in GetAssetsWithInputs,
-                        // so both loaders return values in the same form.
-                        foreach (var meterInput in asset.MeterInputs)
+                        // SQLite-net Get throws InvalidOperationException when no row has this key.
+                        // The catch below turns that into a null result.
+                        asset = Database.Get<BackOfficeAsset>(id);
+                        if (asset != null)
                         {
-                            meterInput.FromDB(cultureAndGlobalizationService);
-                        }
+                            asset.Bodies = Database.Table<BackOfficeAssetBody>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetBody>();
+                            asset.Files = Database.Table<BackOfficeAssetFile>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetFile>();
+                            asset.Meters = Database.Table<BackOfficeAssetMeter>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeter>();
+                            asset.Measures = Database.Table<BackOfficeAssetMeasure>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeasure>();
 
-                        foreach (var measureInput in asset.MeasureInputs)
-                        {
-                            measureInput.FromDB(cultureAndGlobalizationService);
+                            asset.MeterInputs = Database.Table<BackOfficeAssetMeterInput>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeterInput>();
+                            asset.MeasureInputs = Database.Table<BackOfficeAssetMeasureInput>().Where(x => x.AssetId == id)?.ToList() ?? new List<BackOfficeAssetMeasureInput>();
+
+                            // Inputs go through the same culture conversion as in GetAssetsWithInputs,
+                            // so both loaders return values in the same form.
+                            foreach (var meterInput in asset.MeterInputs)
+                            {
+                                meterInput.FromDB(cultureAndGlobalizationService);
+                            }
+
+                            foreach (var measureInput in asset.MeasureInputs)
+                            {
+                                measureInput.FromDB(cultureAndGlobalizationService);
+                            }
                         }
                     }
-                }
-                catch (InvalidOperationException)
-                {
-                    asset = null;
-                }
+                    catch (InvalidOperationException)
+                    {
+                        asset = null;
+                    }
 
-                return asset;
+                    return asset;
+                }
             });
         }
                        
@@ -378,21 +381,24 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                BackOfficeAssetBrand assetBrand;
-                try
+                lock (locker)
                 {
-                    assetBrand = Database.Get<BackOfficeAssetBrand>(id);
-                    if (assetBrand != null)
+                    BackOfficeAssetBrand assetBrand;
+                    try
                     {
-                        assetBrand.Bodies = Database.Table<BackOfficeAssetBrandBody>().Where(x => x.AssetBrandId == id)?.ToList() ?? new List<BackOfficeAssetBrandBody>();
+                        assetBrand = Database.Get<BackOfficeAssetBrand>(id);
+                        if (assetBrand != null)
+                        {
+                            assetBrand.Bodies = Database.Table<BackOfficeAssetBrandBody>().Where(x => x.AssetBrandId == id)?.ToList() ?? new List<BackOfficeAssetBrandBody>();
+                        }
                     }
-                }
-                catch (InvalidOperationException)
-                {
-                    assetBrand = null;
-                }
+                    catch (InvalidOperationException)
+                    {
+                        assetBrand = null;
+                    }
 
-                return assetBrand;
+                    return assetBrand;
+                }
             });
         }
 

@@ -77,21 +77,23 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    // Get throws InvalidOperationException when no row has this key. The catch
-                    // below turns that into a null result.
-                    var item = Database.Get<BackOfficeAssetCriticality>(id);
-                    if (item != null)
+                    try
                     {
-                        // This read runs without taking locker, unlike the list methods.
-                        item.Bodies = Database.Table<BackOfficeAssetCriticalityBody>().Where(x => x.AssetCriticalityId == id)?.ToList() ?? new List<BackOfficeAssetCriticalityBody>();
+                        // Get throws InvalidOperationException when no row has this key. The catch
+                        // below turns that into a null result.
+                        var item = Database.Get<BackOfficeAssetCriticality>(id);
+                        if (item != null)
+                        {
+                            item.Bodies = Database.Table<BackOfficeAssetCriticalityBody>().Where(x => x.AssetCriticalityId == id)?.ToList() ?? new List<BackOfficeAssetCriticalityBody>();
+                        }
+                        return item;
                     }
-                    return item;
-                }
-                catch (System.InvalidOperationException)
-                {
-                    return null;
+                    catch (System.InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
@@ -201,18 +203,21 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    var item = Database.Get<BackOfficeAssetFamily>(id);
-                    if (item != null)
+                    try
                     {
-                        item.Bodies = Database.Table<BackOfficeAssetFamilyBody>().Where(x => x.AssetFamilyId == id)?.ToList() ?? new List<BackOfficeAssetFamilyBody>();
+                        var item = Database.Get<BackOfficeAssetFamily>(id);
+                        if (item != null)
+                        {
+                            item.Bodies = Database.Table<BackOfficeAssetFamilyBody>().Where(x => x.AssetFamilyId == id)?.ToList() ?? new List<BackOfficeAssetFamilyBody>();
+                        }
+                        return item;
                     }
-                    return item;
-                }
-                catch (System.InvalidOperationException)
-                {
-                    return null;
+                    catch (System.InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
@@ -306,18 +311,21 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    var item = Database.Get<BackOfficeAssetModel>(id);
-                    if (item != null)
+                    try
                     {
-                        item.Bodies = Database.Table<BackOfficeAssetModelBody>().Where(x => x.AssetModelId == id)?.ToList() ?? new List<BackOfficeAssetModelBody>();
+                        var item = Database.Get<BackOfficeAssetModel>(id);
+                        if (item != null)
+                        {
+                            item.Bodies = Database.Table<BackOfficeAssetModelBody>().Where(x => x.AssetModelId == id)?.ToList() ?? new List<BackOfficeAssetModelBody>();
+                        }
+                        return item;
                     }
-                    return item;
-                }
-                catch (System.InvalidOperationException)
-                {
-                    return null;
+                    catch (System.InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
@@ -411,18 +419,21 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    var item = Database.Get<BackOfficeAssetState>(id);
-                    if (item != null)
+                    try
                     {
-                        item.Bodies = Database.Table<BackOfficeAssetStateBody>().Where(x => x.AssetStateId == id)?.ToList() ?? new List<BackOfficeAssetStateBody>();
+                        var item = Database.Get<BackOfficeAssetState>(id);
+                        if (item != null)
+                        {
+                            item.Bodies = Database.Table<BackOfficeAssetStateBody>().Where(x => x.AssetStateId == id)?.ToList() ?? new List<BackOfficeAssetStateBody>();
+                        }
+                        return item;
                     }
-                    return item;
-                }
-                catch (System.InvalidOperationException)
-                {
-                    return null;
+                    catch (System.InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }

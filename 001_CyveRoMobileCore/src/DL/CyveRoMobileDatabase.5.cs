@@ -164,26 +164,29 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                BackOfficePart backOfficePart;
-                try
+                lock (locker)
                 {
-
-                    // Get throws InvalidOperationException when no row has this key. The catch
-                    // below turns that into a null result.
-                    backOfficePart = Database.Get<BackOfficePart>(id);
-
-                    // When isWithoutChilds is true, the part is returned without loading its
-                    // bodies or stocks.
-                    if (backOfficePart != null && !isWithoutChilds)
+                    BackOfficePart backOfficePart;
+                    try
                     {
-                        backOfficePart.Bodies = Database.Table<BackOfficePartBody>().Where((x) => x.RefPart == id)?.ToList() ?? new List<BackOfficePartBody>();
-                        backOfficePart.PartStocks = Database.Table<BackOfficePartStock>().Where((x) => x.PartId == id)?.ToList() ?? new List<BackOfficePartStock>();
+
+                        // Get throws InvalidOperationException when no row has this key. The catch
+                        // below turns that into a null result.
+                        backOfficePart = Database.Get<BackOfficePart>(id);
+
+                        // When isWithoutChilds is true, the part is returned without loading its
+                        // bodies or stocks.
+                        if (backOfficePart != null && !isWithoutChilds)
+                        {
+                            backOfficePart.Bodies = Database.Table<BackOfficePartBody>().Where((x) => x.RefPart == id)?.ToList() ?? new List<BackOfficePartBody>();
+                            backOfficePart.PartStocks = Database.Table<BackOfficePartStock>().Where((x) => x.PartId == id)?.ToList() ?? new List<BackOfficePartStock>();
+                        }
+                        return backOfficePart;
                     }
-                    return backOfficePart;
-                }
-                catch (InvalidOperationException)
-                {
-                    return null;
+                    catch (InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
@@ -532,21 +535,24 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                BackOfficeRecipient recipient;
-                try
+                lock (locker)
                 {
-
-                    recipient = Database.Get<BackOfficeRecipient>(id);
-
-                    if (recipient != null)
+                    BackOfficeRecipient recipient;
+                    try
                     {
-                        recipient.Bodies = Database.Table<BackOfficeRecipientBody>().Where((x) => x.RefRecipient == id)?.ToList() ?? new List<BackOfficeRecipientBody>();
+
+                        recipient = Database.Get<BackOfficeRecipient>(id);
+
+                        if (recipient != null)
+                        {
+                            recipient.Bodies = Database.Table<BackOfficeRecipientBody>().Where((x) => x.RefRecipient == id)?.ToList() ?? new List<BackOfficeRecipientBody>();
+                        }
+                        return recipient;
                     }
-                    return recipient;
-                }
-                catch (InvalidOperationException)
-                {
-                    return null;
+                    catch (InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }

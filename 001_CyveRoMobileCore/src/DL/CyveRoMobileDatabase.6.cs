@@ -226,16 +226,19 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    // Get throws InvalidOperationException when no row has this key, which is
-                    // mapped to null. This lookup runs without taking locker.
-                    var result = Database.Get<BackOfficeStorageLocation>(id);
-                    return result;
-                }
-                catch (InvalidOperationException)
-                {
-                    return null;
+                    try
+                    {
+                        // Get throws InvalidOperationException when no row has this key, which is
+                        // mapped to null.
+                        var result = Database.Get<BackOfficeStorageLocation>(id);
+                        return result;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
@@ -472,21 +475,24 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    // A missing key throws InvalidOperationException, and the method returns null.
-                    // Bodies are loaded only for a found store.
-                    var result = Database.Get<BackOfficeStore>(id);
-                    if (result != null)
+                    try
                     {
-                        result.Bodies = Database.Table<BackOfficeStoreBody>().Where(x => x.StoreId == id)
-                            ?.ToList() ?? new List<BackOfficeStoreBody>();
+                        // A missing key throws InvalidOperationException, and the method returns null.
+                        // Bodies are loaded only for a found store.
+                        var result = Database.Get<BackOfficeStore>(id);
+                        if (result != null)
+                        {
+                            result.Bodies = Database.Table<BackOfficeStoreBody>().Where(x => x.StoreId == id)
+                                ?.ToList() ?? new List<BackOfficeStoreBody>();
+                        }
+                        return result;
                     }
-                    return result;
-                }
-                catch (InvalidOperationException)
-                {
-                    return null;
+                    catch (InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }

@@ -60,20 +60,23 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    var tech = Database.Get<BackOfficeTechnician>(id);
-                    if (tech != null)
+                    try
                     {
-                        // The body list is always replaced by what is stored, so bodies already
-                        // held in memory are discarded.
-                        tech.Bodies = Database.Table<BackOfficeTechnicianBody>().Where(x => x.RefTechnician == id)?.ToList() ?? new List<BackOfficeTechnicianBody>();
+                        var tech = Database.Get<BackOfficeTechnician>(id);
+                        if (tech != null)
+                        {
+                            // The body list is always replaced by what is stored, so bodies already
+                            // held in memory are discarded.
+                            tech.Bodies = Database.Table<BackOfficeTechnicianBody>().Where(x => x.RefTechnician == id)?.ToList() ?? new List<BackOfficeTechnicianBody>();
+                        }
+                        return tech;
                     }
-                    return tech;
-                }
-                catch (InvalidOperationException)
-                {
-                    return null;
+                    catch (InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
@@ -309,18 +312,21 @@ namespace CyveRo.Mobile.Core.DL
 
             return await Task.Run(() =>
             {
-                try
+                lock (locker)
                 {
-                    var workingRequestType = Database.Get<BackOfficeWorkingRequestType>(id);
-                    if (workingRequestType != null)
+                    try
                     {
-                        workingRequestType.Bodies = Database.Table<BackOfficeWorkingRequestTypeBody>().Where(x => x.RefWorkingRequestType == id)?.ToList() ?? new List<BackOfficeWorkingRequestTypeBody>();
+                        var workingRequestType = Database.Get<BackOfficeWorkingRequestType>(id);
+                        if (workingRequestType != null)
+                        {
+                            workingRequestType.Bodies = Database.Table<BackOfficeWorkingRequestTypeBody>().Where(x => x.RefWorkingRequestType == id)?.ToList() ?? new List<BackOfficeWorkingRequestTypeBody>();
+                        }
+                        return workingRequestType;
                     }
-                    return workingRequestType;
-                }
-                catch (InvalidOperationException)
-                {
-                    return null;
+                    catch (InvalidOperationException)
+                    {
+                        return null;
+                    }
                 }
             });
         }
