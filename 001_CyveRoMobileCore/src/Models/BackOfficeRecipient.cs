@@ -29,13 +29,12 @@ namespace CyveRo.Mobile.Core.Models
             {
                 return false;
             }
-            // Throws if this Id is null.
-            return this.Id.Equals(tmp.Id);
+            return Object.Equals(this.Id, tmp.Id);
         }
 
         public override Int32 GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         public override String ToString()

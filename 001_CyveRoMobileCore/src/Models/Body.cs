@@ -17,14 +17,13 @@ namespace CyveRo.Mobile.Core.Models
         {
             var b = obj as Body;
             if ((object)b == null) return false;
-            // Plain case-sensitive Id match; throws if this Id is null.
-            return Id.Equals(b.Id);
+            // Plain case-sensitive Id match.
+            return Object.Equals(Id, b.Id);
         }
 
         public override int GetHashCode()
         {
-            // Throws when Id is null.
-            return Id.GetHashCode();
+            return Id != null ? Id.GetHashCode() : 0;
         }
 
         public override string ToString()

@@ -25,15 +25,13 @@ namespace CyveRo.Mobile.Core.Models
             {
                 return false;
             }
-            // Expects a non-null Id on this instance; the comparison is ordinal and
-            // case-sensitive.
-            return Id.Equals(ec.Id);
+            // The comparison is ordinal and case-sensitive.
+            return object.Equals(Id, ec.Id);
         }
 
         public override int GetHashCode()
         {
-            // Expects a non-null Id, consistent with Equals.
-            return Id.GetHashCode();
+            return Id != null ? Id.GetHashCode() : 0;
         }
 
         public override string ToString()

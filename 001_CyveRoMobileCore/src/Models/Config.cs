@@ -64,12 +64,12 @@ namespace CyveRo.Mobile.Core.Models
             if (config == null)
                 return false;
 
-            return Id.Equals(config.Id);
+            return Object.Equals(Id, config.Id);
         }
 
         public override int GetHashCode()
         {
-            return Id.GetHashCode();
+            return Id != null ? Id.GetHashCode() : 0;
         }
 
         public override string ToString()

@@ -20,13 +20,12 @@ namespace CyveRo.Mobile.Core.Models
 			if (b == null)
 				return false;
 
-			// Throws if this instance's Id is null.
-			return Id.Equals(b.Id);
+			return Object.Equals(Id, b.Id);
 		}
 
 		public override int GetHashCode()
 		{
-			return Id.GetHashCode();
+			return Id != null ? Id.GetHashCode() : 0;
 		}
 
 		public override string ToString()

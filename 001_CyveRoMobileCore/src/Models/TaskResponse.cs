@@ -17,7 +17,7 @@ namespace CyveRo.Mobile.Core.Models
         #region Methods
 
         /// <summary>
-        /// Task responses are equal when their Ids are equal; the Id must not be null.
+        /// Task responses are equal when their Ids are equal.
         /// </summary>
         public override Boolean Equals(Object obj)
         {
@@ -26,12 +26,12 @@ namespace CyveRo.Mobile.Core.Models
             {
                 return false;
             }
-            return this.Id.Equals(tmp.Id);
+            return Object.Equals(this.Id, tmp.Id);
         }
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         /// <summary>

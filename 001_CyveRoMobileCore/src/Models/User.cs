@@ -18,7 +18,7 @@ namespace CyveRo.Mobile.Core.Models
         #region Methods
 
         /// <summary>
-        /// Users are equal when their Ids match; a null Id throws.
+        /// Users are equal when their Ids match; two null Ids match.
         /// </summary>
         public override Boolean Equals(Object obj)
         {
@@ -29,12 +29,12 @@ namespace CyveRo.Mobile.Core.Models
                 return false;
             }
 
-            return this.Id.Equals(tmp.Id);
+            return Object.Equals(this.Id, tmp.Id);
         }
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         /// <summary>

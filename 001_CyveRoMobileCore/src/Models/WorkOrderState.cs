@@ -20,10 +20,10 @@ namespace CyveRo.Mobile.Core.Models
             {
                 return false;
             }
-            return Id.Equals(value.Id);
+            return object.Equals(Id, value.Id);
         }
 
-        public override int GetHashCode() => Id.GetHashCode();
+        public override int GetHashCode() => Id?.GetHashCode() ?? 0;
 
         public override string ToString()
         {

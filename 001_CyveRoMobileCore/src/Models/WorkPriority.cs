@@ -26,13 +26,13 @@ namespace CyveRo.Mobile.Core.Models
             }
             else
             {
-                return this.Id.Equals(receivedPriority.Id);
+                return Object.Equals(this.Id, receivedPriority.Id);
             }
         }
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         /// <summary>

@@ -23,12 +23,9 @@ namespace CyveRo.Mobile.Core.Models
             return false;
         }
 
-        /// <summary>
-        /// Id must not be null here.
-        /// </summary>
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
         #endregion
     }

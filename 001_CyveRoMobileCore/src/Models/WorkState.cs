@@ -22,13 +22,13 @@ namespace CyveRo.Mobile.Core.Models
             }
             else
             {
-                return this.Id.Equals(receivedState.Id);
+                return Object.Equals(this.Id, receivedState.Id);
             }
         }
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace CyveRo.Mobile.Core.Models
 {
     #region ENTITY
     /// <summary>
-    /// Equality and hash use Id alone. Id must not be null.
+    /// Equality and hash use Id alone.
     /// </summary>
     [TypeToUrl("WSWorkTechno")]
     public class WorkTechno : WorkOrderTechnologyMobile, IBusinessEntity
@@ -22,13 +22,13 @@ namespace CyveRo.Mobile.Core.Models
             }
             else
             {
-                return this.Id.Equals(receivedTechno.Id);
+                return Object.Equals(this.Id, receivedTechno.Id);
             }
         }
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         /// <summary>

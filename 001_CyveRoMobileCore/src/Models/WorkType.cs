@@ -6,7 +6,7 @@ using CyveRo.Mobile.Core.Helpers;
 namespace CyveRo.Mobile.Core.Models
 {
     /// <summary>
-    /// Equality and hash use Id alone. Id must not be null.
+    /// Equality and hash use Id alone.
     /// </summary>
     [TypeToUrl("WSWorkType")]
     public class WorkType : WorkOrderTypeMobile, IBusinessEntity
@@ -21,13 +21,13 @@ namespace CyveRo.Mobile.Core.Models
             }
             else
             {
-                return this.Id.Equals(receivedType.Id);
+                return Object.Equals(this.Id, receivedType.Id);
             }
         }
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode();
+            return this.Id != null ? this.Id.GetHashCode() : 0;
         }
 
         /// <summary>
