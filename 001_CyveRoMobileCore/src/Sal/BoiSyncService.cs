@@ -377,16 +377,24 @@ namespace CyveRo.Mobile.Core.Sal
             // Part deletions, inventory saves and inventory deletions run inside one transaction,
             // committed together at the end. All three lists must be non-null.
             db.StartTransaction();
-            if ((partsToDel.Count > 0))
-                await db.DeleteItemsAsync(partsToDel);
+            try
+            {
+                if ((partsToDel.Count > 0))
+                    await db.DeleteItemsAsync(partsToDel);
 
-            if (toBeSaved.Count > 0) {
-                foreach (BackOfficeInventory backOfficeInventory in toBeSaved)
-                    await SaveBackOfficeInventoryAsync(backOfficeInventory);
+                if (toBeSaved.Count > 0) {
+                    foreach (BackOfficeInventory backOfficeInventory in toBeSaved)
+                        await SaveBackOfficeInventoryAsync(backOfficeInventory);
+                }
+                if ((toBeDeleted.Count > 0))
+                    await DeleteBackOfficeInventoriesAsync(toBeDeleted);
+                db.Commit();
             }
-            if ((toBeDeleted.Count > 0))
-                await DeleteBackOfficeInventoriesAsync(toBeDeleted);
-            db.Commit();
+            catch
+            {
+                db.RollBack();
+                throw;
+            }
 
             sw.Stop();
             mvxLog.Trace("Took {0} ms to save all", sw.ElapsedMilliseconds);

@@ -93,26 +93,34 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetCriticalities
 
             dbService.StartTransaction();
 
-            // Each step is skipped when its list is empty, so an empty result only opens and
-            // commits an empty transaction.
-            if (syncItemResult.ToSave?.Count > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeAssetCriticality", syncItemResult.ToSave.Count);
-                await dbService.SaveAssetCriticalitiesAsync(syncItemResult.ToSave);
-            }
+                // Each step is skipped when its list is empty, so an empty result only opens and
+                // commits an empty transaction.
+                if (syncItemResult.ToSave?.Count > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeAssetCriticality", syncItemResult.ToSave.Count);
+                    await dbService.SaveAssetCriticalitiesAsync(syncItemResult.ToSave);
+                }
 
-            if (syncItemResult.ToDelete?.Count > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficceAssetCriticality", syncItemResult.ToDelete.Count);
-                await dbService.DeleteAssetCriticalitiesAsync(syncItemResult.ToDelete);
+                if (syncItemResult.ToDelete?.Count > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficceAssetCriticality", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteAssetCriticalitiesAsync(syncItemResult.ToDelete);
+                }
+                if (syncItemResult.ToDeleteBodies?.Count > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAssetCriticalityBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+                // If any awaited call above throws, the transaction is rolled back.
+                dbService.Commit();
             }
-            if (syncItemResult.ToDeleteBodies?.Count > 0)
+            catch
             {
-                MvxLog.Trace("Will Delete {0} BackOfficeAssetCriticalityBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                dbService.RollBack();
+                throw;
             }
-            // If any awaited call above throws, Commit is not reached.
-            dbService.Commit();
         }
     }
 }

@@ -87,27 +87,35 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetFamilies
 
 			dbService.StartTransaction();
 
-			if (syncItemResult.ToSave?.Count > 0)
+			try
 			{
-				MvxLog.Trace("Will save {0} BackOfficeAssetFamily", syncItemResult.ToSave.Count);
-				await dbService.SaveAssetFamiliesAsync(syncItemResult.ToSave);
-			}
+				if (syncItemResult.ToSave?.Count > 0)
+				{
+					MvxLog.Trace("Will save {0} BackOfficeAssetFamily", syncItemResult.ToSave.Count);
+					await dbService.SaveAssetFamiliesAsync(syncItemResult.ToSave);
+				}
 
-			if (syncItemResult.ToDelete?.Count > 0)
+				if (syncItemResult.ToDelete?.Count > 0)
+				{
+					MvxLog.Trace("Will Delete {0} BackOfficceAssetFamily", syncItemResult.ToDelete.Count);
+					await dbService.DeleteAssetFamiliesAsync(syncItemResult.ToDelete);
+				}
+
+				// Bodies dropped from a family that still exists are removed here, since saving the
+				// family alone would leave them in the database.
+				if (syncItemResult.ToDeleteBodies?.Count > 0)
+				{
+					MvxLog.Trace("Will Delete {0} BackOfficeAssetFamilyBody", syncItemResult.ToDeleteBodies.Count);
+					await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+				}
+
+				dbService.Commit();
+			}
+			catch
 			{
-				MvxLog.Trace("Will Delete {0} BackOfficceAssetFamily", syncItemResult.ToDelete.Count);
-				await dbService.DeleteAssetFamiliesAsync(syncItemResult.ToDelete);
+				dbService.RollBack();
+				throw;
 			}
-
-			// Bodies dropped from a family that still exists are removed here, since saving the
-			// family alone would leave them in the database.
-			if (syncItemResult.ToDeleteBodies?.Count > 0)
-			{
-				MvxLog.Trace("Will Delete {0} BackOfficeAssetFamilyBody", syncItemResult.ToDeleteBodies.Count);
-				await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-			}
-
-			dbService.Commit();
 		}
 	}
 }

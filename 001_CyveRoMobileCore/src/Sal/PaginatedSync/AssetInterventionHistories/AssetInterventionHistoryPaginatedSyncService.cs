@@ -117,24 +117,32 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetInterventionHistories
 
 			dbService.StartTransaction();
 
-			if (syncItemResult.ToSave?.Count > 0)
+			try
 			{
-				// Server records carry no asset id of their own here, so it is stamped before
-				// saving, otherwise the next sync's asset filter would not find them.
-				foreach (var interv in syncItemResult.ToSave)
-					interv.AssetId = assetId;
+				if (syncItemResult.ToSave?.Count > 0)
+				{
+					// Server records carry no asset id of their own here, so it is stamped before
+					// saving, otherwise the next sync's asset filter would not find them.
+					foreach (var interv in syncItemResult.ToSave)
+						interv.AssetId = assetId;
 
-				MvxLog.Trace("Will save {0} BackOfficeAssetInterventionHistory", syncItemResult.ToSave.Count);
-				await dbService.SaveItemsAsync(syncItemResult.ToSave);
+					MvxLog.Trace("Will save {0} BackOfficeAssetInterventionHistory", syncItemResult.ToSave.Count);
+					await dbService.SaveItemsAsync(syncItemResult.ToSave);
+				}
+
+				if (syncItemResult.ToDelete?.Count > 0)
+				{
+					MvxLog.Trace("Will Delete {0} BackOfficceAssetInterventionHistory", syncItemResult.ToDelete.Count);
+					await dbService.DeleteItemsAsync<BackOfficeAssetInterventionHistory>(syncItemResult.ToDelete);
+				}
+
+				dbService.Commit();
 			}
-
-			if (syncItemResult.ToDelete?.Count > 0)
+			catch
 			{
-				MvxLog.Trace("Will Delete {0} BackOfficceAssetInterventionHistory", syncItemResult.ToDelete.Count);
-				await dbService.DeleteItemsAsync<BackOfficeAssetInterventionHistory>(syncItemResult.ToDelete);
+				dbService.RollBack();
+				throw;
 			}
-
-			dbService.Commit();
 		}
 	}
 }

@@ -97,30 +97,38 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetModels
                 return;
 
             // Saves, deletes and body deletions run inside one transaction so a sync result is
-            // applied as a whole. If a call throws, Commit is never reached.
+            // applied as a whole. If a call throws, the transaction is rolled back.
             dbService.StartTransaction();
 
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace($"Will save {syncItemResult.ToSave.Count} BackOfficeAssetModel");
-                await dbService.SaveAssetModelsAsync(syncItemResult.ToSave);
-            }
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace($"Will save {syncItemResult.ToSave.Count} BackOfficeAssetModel");
+                    await dbService.SaveAssetModelsAsync(syncItemResult.ToSave);
+                }
 
-            if (syncItemResult.ToDelete?.Count() > 0)
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace($"Will Delete {syncItemResult.ToDelete.Count} BackOfficceAssetModel");
+                    await dbService.DeleteAssetModelsAsync(syncItemResult.ToDelete);
+                }
+
+                // Bodies are deleted as rows in their own right, since a saved model no longer lists
+                // the bodies removed from it.
+                if (syncItemResult.ToDeleteBodies?.Count() > 0)
+                {
+                    MvxLog.Trace($"Will Delete {syncItemResult.ToDeleteBodies.Count} BackOfficeAssetModelBody");
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+
+                dbService.Commit();
+            }
+            catch
             {
-                MvxLog.Trace($"Will Delete {syncItemResult.ToDelete.Count} BackOfficceAssetModel");
-                await dbService.DeleteAssetModelsAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-
-            // Bodies are deleted as rows in their own right, since a saved model no longer lists
-            // the bodies removed from it.
-            if (syncItemResult.ToDeleteBodies?.Count() > 0)
-            {
-                MvxLog.Trace($"Will Delete {syncItemResult.ToDeleteBodies.Count} BackOfficeAssetModelBody");
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-            }
-
-            dbService.Commit();
         }
     }
 }

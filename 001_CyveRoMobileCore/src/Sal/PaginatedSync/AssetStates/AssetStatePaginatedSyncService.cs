@@ -100,32 +100,40 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetStates
                 return;
 
             // Saves, deletes and body deletions run inside one transaction so a sync result is
-            // applied as a whole. If a call throws, Commit is never reached.
+            // applied as a whole. If a call throws, the transaction is rolled back.
             dbService.StartTransaction();
 
-            // ToSave is created once and never reassigned, so the null check only guards against
-            // an empty list here.
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace($"Will save {syncItemResult.ToSave.Count} BackOfficeAssetState");
-                await dbService.SaveAssetStatesAsync(syncItemResult.ToSave);
-            }
+                // ToSave is created once and never reassigned, so the null check only guards against
+                // an empty list here.
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace($"Will save {syncItemResult.ToSave.Count} BackOfficeAssetState");
+                    await dbService.SaveAssetStatesAsync(syncItemResult.ToSave);
+                }
 
-            if (syncItemResult.ToDelete?.Count() > 0)
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace($"Will Delete {syncItemResult.ToDelete.Count} BackOfficceAssetState");
+                    await dbService.DeleteAssetStatesAsync(syncItemResult.ToDelete);
+                }
+
+                // Bodies are deleted as rows in their own right, since a saved state no longer lists
+                // the bodies removed from it.
+                if (syncItemResult.ToDeleteBodies?.Count() > 0)
+                {
+                    MvxLog.Trace($"Will Delete {syncItemResult.ToDeleteBodies.Count} BackOfficeAssetStateBody");
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+
+                dbService.Commit();
+            }
+            catch
             {
-                MvxLog.Trace($"Will Delete {syncItemResult.ToDelete.Count} BackOfficceAssetState");
-                await dbService.DeleteAssetStatesAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-
-            // Bodies are deleted as rows in their own right, since a saved state no longer lists
-            // the bodies removed from it.
-            if (syncItemResult.ToDeleteBodies?.Count() > 0)
-            {
-                MvxLog.Trace($"Will Delete {syncItemResult.ToDeleteBodies.Count} BackOfficeAssetStateBody");
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-            }
-
-            dbService.Commit();
         }
     }
 }

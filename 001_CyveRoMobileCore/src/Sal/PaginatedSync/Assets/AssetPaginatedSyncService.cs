@@ -86,63 +86,71 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
             // together.
             dbService.StartTransaction();
 
-            // Saving runs before deletion, so an asset in both lists ends up deleted.
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeAsset", syncItemResult.ToSave.Count);
-                await dbService.SaveAssetsAsync(syncItemResult.ToSave);
-            }
-            if (syncItemResult.ToDelete?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeAsset", syncItemResult.ToDelete.Count);
-                await dbService.DeleteAssetsAsync(syncItemResult.ToDelete);
-            }
-            if (syncItemResult.ToDeleteBodies?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeAssetBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-            }
-            if (syncItemResult.ToDeleteFiles?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeAssetFile", syncItemResult.ToDeleteFiles.Count);
+                // Saving runs before deletion, so an asset in both lists ends up deleted.
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeAsset", syncItemResult.ToSave.Count);
+                    await dbService.SaveAssetsAsync(syncItemResult.ToSave);
+                }
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAsset", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteAssetsAsync(syncItemResult.ToDelete);
+                }
+                if (syncItemResult.ToDeleteBodies?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAssetBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+                if (syncItemResult.ToDeleteFiles?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAssetFile", syncItemResult.ToDeleteFiles.Count);
 
-                // Only files that were downloaded and have a local name have anything on disk; the
-                // others are just removed from the database.
-                List<string> files = syncItemResult.ToDeleteFiles
-                    .Where(x => x.IsDownloaded && !string.IsNullOrEmpty(x.FileName))
-                    .Select(x => x.FileName)
-                    .ToList();
-                // The files on disk are deleted before their rows, so a failure here keeps the
-                // rows that point to them.
-                await loadAndSaveFile.DeleteFiles(files);
+                    // Only files that were downloaded and have a local name have anything on disk; the
+                    // others are just removed from the database.
+                    List<string> files = syncItemResult.ToDeleteFiles
+                        .Where(x => x.IsDownloaded && !string.IsNullOrEmpty(x.FileName))
+                        .Select(x => x.FileName)
+                        .ToList();
+                    // The files on disk are deleted before their rows, so a failure here keeps the
+                    // rows that point to them.
+                    await loadAndSaveFile.DeleteFiles(files);
 
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteFiles);
-            }
-            // Meter inputs are deleted before their meters, and measure inputs before their
-            // measures, so children go first.
-            if (syncItemResult.ToDeleteMeterInputs?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeAssetMeterInput", syncItemResult.ToDeleteMeterInputs.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeterInputs);
-            }
-            if (syncItemResult.ToDeleteMeters?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeAssetMeter", syncItemResult.ToDeleteMeters.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeters);
-            }
-            if (syncItemResult.ToDeleteMeasureInputs?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeAssetMeasureInput", syncItemResult.ToDeleteMeasureInputs.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeasureInputs);
-            }
-            if (syncItemResult.ToDeleteMeasures?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeAssetMeasure", syncItemResult.ToDeleteMeasures.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeasures);
-            }
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteFiles);
+                }
+                // Meter inputs are deleted before their meters, and measure inputs before their
+                // measures, so children go first.
+                if (syncItemResult.ToDeleteMeterInputs?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAssetMeterInput", syncItemResult.ToDeleteMeterInputs.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeterInputs);
+                }
+                if (syncItemResult.ToDeleteMeters?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAssetMeter", syncItemResult.ToDeleteMeters.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeters);
+                }
+                if (syncItemResult.ToDeleteMeasureInputs?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAssetMeasureInput", syncItemResult.ToDeleteMeasureInputs.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeasureInputs);
+                }
+                if (syncItemResult.ToDeleteMeasures?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeAssetMeasure", syncItemResult.ToDeleteMeasures.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteMeasures);
+                }
 
-            // Any exception above skips this commit and leaves the transaction open.
-            dbService.Commit();
+                // Any exception above skips this commit and rolls the transaction back.
+                dbService.Commit();
+            }
+            catch
+            {
+                dbService.RollBack();
+                throw;
+            }
         }
 
         #endregion

@@ -80,28 +80,36 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Issuers
             if (syncItemResult == null)
                 return;
 
-            // Saves and deletes commit together; an exception before Commit leaves the transaction
-            // uncommitted.
+            // Saves and deletes commit together; an exception before Commit rolls the transaction
+            // back.
             dbService.StartTransaction();
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeIssuer", syncItemResult.ToSave.Count);
-                await dbService.SaveIssuersAsync(syncItemResult.ToSave);
-            }
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeIssuer", syncItemResult.ToSave.Count);
+                    await dbService.SaveIssuersAsync(syncItemResult.ToSave);
+                }
 
-            if (syncItemResult.ToDelete?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficceIssuer", syncItemResult.ToDelete.Count);
-                await dbService.DeleteIssuersAsync(syncItemResult.ToDelete);
-            }
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficceIssuer", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteIssuersAsync(syncItemResult.ToDelete);
+                }
 
-            // Removed bodies are deleted by entity, while removed issuers are deleted by Id.
-            if (syncItemResult.ToDeleteBodies?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeIssuerBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                // Removed bodies are deleted by entity, while removed issuers are deleted by Id.
+                if (syncItemResult.ToDeleteBodies?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeIssuerBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+                dbService.Commit();
             }
-            dbService.Commit();
+            catch
+            {
+                dbService.RollBack();
+                throw;
+            }
         }
     }
 }

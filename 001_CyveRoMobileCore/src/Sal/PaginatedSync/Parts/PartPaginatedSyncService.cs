@@ -98,37 +98,45 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Parts
             // Saves and deletes for one page share a transaction so a page is stored all or
             // nothing.
             dbService.StartTransaction();
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficePart", syncItemResult.ToSave.Count);
-                await dbService.SavePartsAsync(syncItemResult.ToSave);
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficePart", syncItemResult.ToSave.Count);
+                    await dbService.SavePartsAsync(syncItemResult.ToSave);
 
+                }
+
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficcePart", syncItemResult.ToDelete.Count);
+                    await dbService.DeletePartsAsync(syncItemResult.ToDelete);
+                }
+
+                // Bodies and stocks are deleted as rows of their own; deleting parts by id does not
+                // list them.
+                if (syncItemResult.ToDeleteBodies?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficePartBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+
+                }
+
+                if (syncItemResult.ToDeletePartStocks?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficePartStock", syncItemResult.ToDeletePartStocks.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeletePartStocks);
+
+                }
+
+                // An exception in any step above skips the commit and rolls the transaction back.
+                dbService.Commit();
             }
-
-            if (syncItemResult.ToDelete?.Count() > 0)
+            catch
             {
-                MvxLog.Trace("Will Delete {0} BackOfficcePart", syncItemResult.ToDelete.Count);
-                await dbService.DeletePartsAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-
-            // Bodies and stocks are deleted as rows of their own; deleting parts by id does not
-            // list them.
-            if (syncItemResult.ToDeleteBodies?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficePartBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-
-            }
-
-            if (syncItemResult.ToDeletePartStocks?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficePartStock", syncItemResult.ToDeletePartStocks.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeletePartStocks);
-
-            }
-
-            // An exception in any step above skips the commit and leaves the transaction open.
-            dbService.Commit();
         }
     }
 }

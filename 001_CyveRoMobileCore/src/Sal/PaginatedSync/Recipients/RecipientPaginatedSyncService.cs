@@ -90,26 +90,34 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Recipients
 
             dbService.StartTransaction();
 
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeRecipient", syncItemResult.ToSave.Count);
-                await dbService.SaveRecipientsAsync(syncItemResult.ToSave);
-            }
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeRecipient", syncItemResult.ToSave.Count);
+                    await dbService.SaveRecipientsAsync(syncItemResult.ToSave);
+                }
 
-            if (syncItemResult.ToDelete?.Count() > 0)
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficceRecipient", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteRecipientsAsync(syncItemResult.ToDelete);
+                }
+
+                // Body deletes come last, after the recipient saves and deletes.
+                if (syncItemResult.ToDeleteBodies?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeRecipientBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+
+                dbService.Commit();
+            }
+            catch
             {
-                MvxLog.Trace("Will Delete {0} BackOfficceRecipient", syncItemResult.ToDelete.Count);
-                await dbService.DeleteRecipientsAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-
-            // Body deletes come last, after the recipient saves and deletes.
-            if (syncItemResult.ToDeleteBodies?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeRecipientBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-            }
-
-            dbService.Commit();
         }
     }
 }

@@ -90,20 +90,28 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.StorageLocations
 
             dbService.StartTransaction();
 
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeStorageLocation", syncItemResult.ToSave.Count);
-                await dbService.SaveStorageLocationsAsync(syncItemResult.ToSave);
-            }
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeStorageLocation", syncItemResult.ToSave.Count);
+                    await dbService.SaveStorageLocationsAsync(syncItemResult.ToSave);
+                }
 
-            // Deletes run after saves, inside the same transaction.
-            if (syncItemResult.ToDelete?.Count() > 0)
+                // Deletes run after saves, inside the same transaction.
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficceStorageLocation", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteStorageLocationsAsync(syncItemResult.ToDelete);
+                }
+
+                dbService.Commit();
+            }
+            catch
             {
-                MvxLog.Trace("Will Delete {0} BackOfficceStorageLocation", syncItemResult.ToDelete.Count);
-                await dbService.DeleteStorageLocationsAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-
-            dbService.Commit();
         }
     }
 }

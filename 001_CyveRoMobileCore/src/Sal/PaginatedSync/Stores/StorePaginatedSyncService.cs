@@ -88,27 +88,35 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Stores
             // Saves and deletes run in one transaction so a partial sync is not committed.
             dbService.StartTransaction();
 
-            // Order is save stores, delete stores, then delete orphaned bodies; Commit runs only
-            // if no call throws.
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeStore", syncItemResult.ToSave.Count);
-                await dbService.SaveStoresAsync(syncItemResult.ToSave);
-            }
+                // Order is save stores, delete stores, then delete orphaned bodies; Commit runs only
+                // if no call throws.
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeStore", syncItemResult.ToSave.Count);
+                    await dbService.SaveStoresAsync(syncItemResult.ToSave);
+                }
 
-            if (syncItemResult.ToDelete?.Count() > 0)
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficceStore", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteStoresAsync(syncItemResult.ToDelete);
+                }
+
+                if (syncItemResult.ToDeleteBodies?.Count > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeStoreBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+
+                dbService.Commit();
+            }
+            catch
             {
-                MvxLog.Trace("Will Delete {0} BackOfficceStore", syncItemResult.ToDelete.Count);
-                await dbService.DeleteStoresAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-
-            if (syncItemResult.ToDeleteBodies?.Count > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeStoreBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-            }
-
-            dbService.Commit();
         }
     }
 }

@@ -87,27 +87,35 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Technicians
             // Saves and deletes run in one transaction so a partial sync is not committed.
             dbService.StartTransaction();
 
-            // Order is save technicians, delete technicians, then delete orphaned bodies; Commit
-            // runs only if no call throws.
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeTechnician", syncItemResult.ToSave.Count);
-                await dbService.SaveTechniciansAsync(syncItemResult.ToSave);
-            }
+                // Order is save technicians, delete technicians, then delete orphaned bodies; Commit
+                // runs only if no call throws.
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeTechnician", syncItemResult.ToSave.Count);
+                    await dbService.SaveTechniciansAsync(syncItemResult.ToSave);
+                }
 
-            if (syncItemResult.ToDelete?.Count() > 0)
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficceTechnician", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteTechniciansAsync(syncItemResult.ToDelete);
+                }
+
+                if (syncItemResult.ToDeleteBodies?.Count > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeTechnicianBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+
+                dbService.Commit();
+            }
+            catch
             {
-                MvxLog.Trace("Will Delete {0} BackOfficceTechnician", syncItemResult.ToDelete.Count);
-                await dbService.DeleteTechniciansAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-
-            if (syncItemResult.ToDeleteBodies?.Count > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeTechnicianBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-            }
-
-            dbService.Commit();
         }
     }
 }

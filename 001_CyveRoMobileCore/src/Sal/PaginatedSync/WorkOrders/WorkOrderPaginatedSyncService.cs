@@ -170,124 +170,132 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkOrders
             // Every database call up to the commit belongs to this transaction.
             dbService.StartTransaction();            
 
-            // The null-conditional yields a null count when the result is null, and a null count
-            // compared with zero is false, so a null result skips each branch; the lists
-            // themselves are dereferenced without a null check.
-            if (syncItemResult?.UserInLinesToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.UserInLinesToDel);
+            try
+            {
+                // The null-conditional yields a null count when the result is null, and a null count
+                // compared with zero is false, so a null result skips each branch; the lists
+                // themselves are dereferenced without a null check.
+                if (syncItemResult?.UserInLinesToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.UserInLinesToDel);
 
-            if (syncItemResult?.AuthStatesToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.AuthStatesToDel);
+                if (syncItemResult?.AuthStatesToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.AuthStatesToDel);
 
-            if (syncItemResult?.RTasksToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.RTasksToDel);
+                if (syncItemResult?.RTasksToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.RTasksToDel);
 
-            if (syncItemResult?.RJobTasksToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.RJobTasksToDel);
+                if (syncItemResult?.RJobTasksToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.RJobTasksToDel);
 
-            if (syncItemResult?.RJobTaskTasksToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.RJobTaskTasksToDel);
+                if (syncItemResult?.RJobTaskTasksToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.RJobTaskTasksToDel);
 
-            if (syncItemResult?.TasksToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.TasksToDel);
+                if (syncItemResult?.TasksToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.TasksToDel);
 
-            if (syncItemResult?.JobTasksToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.JobTasksToDel);
+                if (syncItemResult?.JobTasksToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.JobTasksToDel);
 
-            if (syncItemResult?.JobTaskTasksToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.JobTaskTasksToDel);
+                if (syncItemResult?.JobTaskTasksToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.JobTaskTasksToDel);
 
-            if (syncItemResult?.WoMeterToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.WoMeterToDel);
+                if (syncItemResult?.WoMeterToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.WoMeterToDel);
 
-            if (syncItemResult?.WrMeterToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.WrMeterToDel);
+                if (syncItemResult?.WrMeterToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.WrMeterToDel);
 
-            if (syncItemResult?.PartsToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.PartsToDel);
+                if (syncItemResult?.PartsToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.PartsToDel);
             
-            if (syncItemResult?.TechniciansToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.TechniciansToDel);
+                if (syncItemResult?.TechniciansToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.TechniciansToDel);
             
-            // Collects paths from several lists of deleted file rows so the files can be removed
-            // from disk in one call.
-            var filesToDel = new List<string>();
-            if (syncItemResult?.FilesToDel.Count > 0)
-            {                
-                foreach (var file in syncItemResult?.FilesToDel)
-                {
-                    // An empty name is skipped, but this check does not catch a null name, unlike
-                    // the job-task file check below.
-                    if (file.IsDownloaded && file.FileName != string.Empty)
-                        filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
-                }                
-            }
-            // The file rows are deleted only after their paths have been read from them.
-            if (syncItemResult?.FilesToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.FilesToDel);
-
-            if (syncItemResult?.RelatedFilesToDel.Count > 0)
-            {                
-                foreach (var file in syncItemResult?.RelatedFilesToDel)
-                {
-                    if (file.IsDownloaded && file.FileName != string.Empty)
-                        filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
+                // Collects paths from several lists of deleted file rows so the files can be removed
+                // from disk in one call.
+                var filesToDel = new List<string>();
+                if (syncItemResult?.FilesToDel.Count > 0)
+                {                
+                    foreach (var file in syncItemResult?.FilesToDel)
+                    {
+                        // An empty name is skipped, but this check does not catch a null name, unlike
+                        // the job-task file check below.
+                        if (file.IsDownloaded && file.FileName != string.Empty)
+                            filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
+                    }                
                 }
-            }
-            if (syncItemResult?.RelatedFilesToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.RelatedFilesToDel);
+                // The file rows are deleted only after their paths have been read from them.
+                if (syncItemResult?.FilesToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.FilesToDel);
 
-            if (syncItemResult?.JobTaskFilesToDel.Count > 0)
-            {                
-                foreach (var file in syncItemResult?.JobTaskFilesToDel)
-                {
-                    if (file.IsDownloaded && !string.IsNullOrEmpty(file.FileName))
-                        filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
+                if (syncItemResult?.RelatedFilesToDel.Count > 0)
+                {                
+                    foreach (var file in syncItemResult?.RelatedFilesToDel)
+                    {
+                        if (file.IsDownloaded && file.FileName != string.Empty)
+                            filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
+                    }
                 }
-            }
-            if (syncItemResult?.JobTaskFilesToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.JobTaskFilesToDel);
+                if (syncItemResult?.RelatedFilesToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.RelatedFilesToDel);
 
-
-            if (syncItemResult?.SignatureToDel.Count > 0)
-            {                
-                foreach (var file in syncItemResult?.SignatureToDel)
-                {
-                    if (file.IsDownloaded && file.FileName != string.Empty)
-                        filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
+                if (syncItemResult?.JobTaskFilesToDel.Count > 0)
+                {                
+                    foreach (var file in syncItemResult?.JobTaskFilesToDel)
+                    {
+                        if (file.IsDownloaded && !string.IsNullOrEmpty(file.FileName))
+                            filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
+                    }
                 }
+                if (syncItemResult?.JobTaskFilesToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.JobTaskFilesToDel);
+
+
+                if (syncItemResult?.SignatureToDel.Count > 0)
+                {                
+                    foreach (var file in syncItemResult?.SignatureToDel)
+                    {
+                        if (file.IsDownloaded && file.FileName != string.Empty)
+                            filesToDel.Add(Path.Combine(appGmPath.BackOfficeFilePath, file.FileName));
+                    }
+                }
+                if (syncItemResult?.SignatureToDel.Count > 0)
+                    await dbService.DeleteItemsAsync(syncItemResult?.SignatureToDel);
+
+                // Files are deleted before the commit, so a failure after this point leaves the
+                // database rows while their files are already gone.
+                if (filesToDel.Count > 0)
+                {
+                    await loadAndSaveFile.DeleteFiles(filesToDel);
+                }      
+
+                // Saved work orders are written after the child rows are cleared, so stale children
+                // are gone before the new ones arrive.
+                if (syncItemResult?.ToSave?.Count > 0)
+                {
+                    MvxLog.Trace("Will save {0} WorkOrder", syncItemResult.ToSave.Count);
+                    await dbService.SaveBackOfficeWorkOrders(syncItemResult.ToSave);
+                }
+
+                if (syncItemResult?.ToDelete?.Count() > 0)
+                {
+                    // More than 100 deletions can take a noticeable time, so an already visible
+                    // progress view is switched to a processing label.
+                    if (syncItemResult?.ToDelete?.Count() > 100)
+                        UpdateProgressViewSetIsProcessing();                
+
+                    MvxLog.Trace("Will Delete {0} WorkOrder", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteBackOfficeWorkOrders(syncItemResult.ToDelete);
+                }
+
+                // Makes all deletions and saves of this page durable together.
+                dbService.Commit();
             }
-            if (syncItemResult?.SignatureToDel.Count > 0)
-                await dbService.DeleteItemsAsync(syncItemResult?.SignatureToDel);
-
-            // Files are deleted before the commit, so a failure after this point leaves the
-            // database rows while their files are already gone.
-            if (filesToDel.Count > 0)
+            catch
             {
-                await loadAndSaveFile.DeleteFiles(filesToDel);
-            }      
-
-            // Saved work orders are written after the child rows are cleared, so stale children
-            // are gone before the new ones arrive.
-            if (syncItemResult?.ToSave?.Count > 0)
-            {
-                MvxLog.Trace("Will save {0} WorkOrder", syncItemResult.ToSave.Count);
-                await dbService.SaveBackOfficeWorkOrders(syncItemResult.ToSave);
+                dbService.RollBack();
+                throw;
             }
-
-            if (syncItemResult?.ToDelete?.Count() > 0)
-            {
-                // More than 100 deletions can take a noticeable time, so an already visible
-                // progress view is switched to a processing label.
-                if (syncItemResult?.ToDelete?.Count() > 100)
-                    UpdateProgressViewSetIsProcessing();                
-
-                MvxLog.Trace("Will Delete {0} WorkOrder", syncItemResult.ToDelete.Count);
-                await dbService.DeleteBackOfficeWorkOrders(syncItemResult.ToDelete);
-            }
-
-            // Makes all deletions and saves of this page durable together.
-            dbService.Commit();
 
             stopwatch.Stop();
             MvxLog.Trace("Took {0} ms to save all", stopwatch.ElapsedMilliseconds);

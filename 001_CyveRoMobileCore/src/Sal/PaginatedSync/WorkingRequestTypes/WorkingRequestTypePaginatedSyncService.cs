@@ -73,7 +73,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkingRequestTypes
 
         /// <summary>
         /// Saves run before deletes, then orphaned bodies are removed, all between StartTransaction
-        /// and Commit. If any await throws, Commit is never reached.
+        /// and Commit. If any await throws, the transaction is rolled back.
         /// </summary>
         protected override async Task SaveSyncResult(WorkingRequestTypeSyncItemResult syncItemResult)
         {
@@ -82,24 +82,32 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkingRequestTypes
 
             dbService.StartTransaction();
 
-            // Count() on a null list yields null, and null > 0 is false, so null and empty lists
-            // are both skipped.
-            if (syncItemResult.ToSave?.Count() > 0)
+            try
             {
-                MvxLog.Trace("Will save {0} BackOfficeWorkingRequestType", syncItemResult.ToSave.Count);
-                await dbService.SaveWorkingRequestTypesAsync(syncItemResult.ToSave);
+                // Count() on a null list yields null, and null > 0 is false, so null and empty lists
+                // are both skipped.
+                if (syncItemResult.ToSave?.Count() > 0)
+                {
+                    MvxLog.Trace("Will save {0} BackOfficeWorkingRequestType", syncItemResult.ToSave.Count);
+                    await dbService.SaveWorkingRequestTypesAsync(syncItemResult.ToSave);
+                }
+                if (syncItemResult.ToDelete?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficceWorkingRequestType", syncItemResult.ToDelete.Count);
+                    await dbService.DeleteWorkingRequestTypesAsync(syncItemResult.ToDelete);
+                }
+                if (syncItemResult.ToDeleteBodies?.Count() > 0)
+                {
+                    MvxLog.Trace("Will Delete {0} BackOfficeWorkingRequestTypeBody", syncItemResult.ToDeleteBodies.Count);
+                    await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
+                }
+                dbService.Commit();
             }
-            if (syncItemResult.ToDelete?.Count() > 0)
+            catch
             {
-                MvxLog.Trace("Will Delete {0} BackOfficceWorkingRequestType", syncItemResult.ToDelete.Count);
-                await dbService.DeleteWorkingRequestTypesAsync(syncItemResult.ToDelete);
+                dbService.RollBack();
+                throw;
             }
-            if (syncItemResult.ToDeleteBodies?.Count() > 0)
-            {
-                MvxLog.Trace("Will Delete {0} BackOfficeWorkingRequestTypeBody", syncItemResult.ToDeleteBodies.Count);
-                await dbService.DeleteItemsAsync(syncItemResult.ToDeleteBodies);
-            }
-            dbService.Commit();
         }
     }
 }
