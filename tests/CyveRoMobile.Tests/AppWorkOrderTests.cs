@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using SQLite;
 using Xunit;
 
@@ -24,14 +25,17 @@ namespace CyveRo.Mobile.Tests
             // Choosing the component first fills its asset in.
             Assert.Contains("[1] PMP-001-MOT |", Do(device, "tap appWoInfoComponentSearch"));
             Do(device, "pick searchItems 1");
+            // Choosing the same asset again keeps the component.
+            string assets = Do(device, "tap appWoInfoAssetSearch");
+            Do(device, "pick searchItems " + assets.Split('\n').First(l => l.Contains("] PMP-001 |")).Split('[', ']')[1]);
             Do(device, "pick appWoInfoType 1");
             Do(device, "pick appWoInfoPriority 1");
             Do(device, "type appWoInfoComment The seal drips");
             Assert.Contains("homeNewWorkOrders TextView \"1\"", Do(device, "back"));
 
             using SQLiteConnection db = new SQLiteConnection(Path.Combine(device.Device.DataFolder, "cyveromobiledb.db3"));
-            Assert.Equal("Pump P-12 leaks|SITE-N|PMP-001|PMP-001-MOT|WT1|P1|The seal drips|1", db.ExecuteScalar<string>(
-                "select Title || '|' || DefaultCostCenter || '|' || AssetCode || '|' || ComponentCode || '|' || RefType || '|' || RefPriority || '|' || Comment || '|' || SyncWanted from AppWorkOrder"));
+            Assert.Equal("Pump P-12 leaks|SITE-N|PMP-001|PMP-001-MOT|A2|WT1|P1|The seal drips|1", db.ExecuteScalar<string>(
+                "select Title || '|' || DefaultCostCenter || '|' || AssetCode || '|' || ComponentCode || '|' || ComponentId || '|' || RefType || '|' || RefPriority || '|' || Comment || '|' || SyncWanted from AppWorkOrder"));
         }
 
         [Fact]
