@@ -21,6 +21,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetStates
             {
                 TargetInstance.Id = SourceInstance.Id ?? string.Empty;
                 TargetInstance.Name = SourceInstance.Name ?? string.Empty;
+                TargetInstance.Servicing = SourceInstance.Servicing;
                 SyncAssetStateBodies(syncResult.ToDeleteBodies);
                 return true;
             }
