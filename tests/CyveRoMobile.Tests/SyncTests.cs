@@ -24,6 +24,7 @@ namespace CyveRo.Mobile.Tests
             d.BackOffice.PutItem("Assets", "{\"Id\":\"A9\",\"Code\":\"NEW-9\",\"Designation\":\"Hoist\",\"EntityType\":\"Asset\",\"Bodies\":[{\"Id\":\"A9-B1\",\"AssetId\":\"A9\",\"BodyId\":\"B1\"}]}");
             d.BackOffice.PutItem("Parts", "{\"Id\":\"P1\",\"Code\":\"BRG-6205X\"}");
             d.BackOffice.RemoveItem("StorageLocations", "SL2");
+            d.BackOffice.PutItem("Assets", "{\"Id\":\"A1\",\"Files\":[{\"Id\":\"F1\",\"Name\":\"pump-manual-v2.txt\",\"DownloadUrl\":\"files/F1\"}]}");
 
             Drawer(d, 0, 1);
 
@@ -31,6 +32,7 @@ namespace CyveRo.Mobile.Tests
             Assert.Contains("BRG-6205X", Query(d, "select Code from BackOfficePart"));
             Assert.DoesNotContain("SL2", Query(d, "select Id from BackOfficeStorageLocation"));
             Assert.DoesNotContain("VEH-003", Query(d, "select Code from BackOfficeAsset"));
+            Assert.Equal("pump-manual-v2.txt", Query(d, "select Name from BackOfficeAssetFile where Id = 'F1'").Single());
             // MX syncs the stores in full, so those unchanged stay.
             d.Execute("tap homePartMovements");
             d.Execute("dialog pick 1");

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Threading;
+using SQLite;
 using Xunit;
 
 namespace CyveRo.Mobile.Tests
@@ -116,8 +117,11 @@ namespace CyveRo.Mobile.Tests
             d.Execute("pick woReportState 1");
             d.Execute("type woReportText Bearing replaced");
             d.Execute("back");
-            d.BackOffice.PutItem("WorkOrders", "{\"Id\": \"WO1\", \"AuthorizedStates\": [{\"Id\": \"WO1-S1\", \"RefState\": \"S1\", \"RefWO\": \"WO1\"}]}");
+            d.BackOffice.PutItem("WorkOrders", "{\"Id\": \"WO1\", \"AuthorizedStates\": [{\"Id\": \"WO1-S1\", \"RefState\": \"S1\", \"RefWO\": \"WO1\"}], \"Tasks\": [{\"Id\": \"WO1-K1\", \"RefWO\": \"WO1\", \"Code\": \"CHK\", \"Order\": 1}]}");
             Assert.Contains("anthra_shield", Rows(d.Execute("tap wosSync"), "recyclerView").Split('\n').Single(r => r.Contains("OT1001")));
+            // The open report takes the task that the back office added to its work order.
+            using (SQLiteConnection db = new SQLiteConnection(Path.Combine(d.Device.DataFolder, "cyveromobiledb.db3")))
+                Assert.Contains("WO1-K1", db.QueryScalars<string>("select Id from WRTask"));
             Assert.Contains("OT1001", Rows(d.Execute("tap wosInError"), "recyclerView"));
         }
 
