@@ -48,7 +48,7 @@ namespace DMA.Common.Models
         MxMeter = Meter,
 
         /// <summary>
-        /// Count entered without choosing a readable (MeterValue).
+        /// Count entered without choosing a readable (MeasureValue).
         /// </summary>
         Counter = 5,
 

@@ -133,7 +133,8 @@ namespace CyveRo.Mobile.Core.ViewModels
         /// </summary>
         public override void ViewDestroy(bool viewFinishing)
         {
-            UnsubscribeMessages();
+            if (viewFinishing)
+                UnsubscribeMessages();
 
             if (cancellationTokenSource != null)
             {

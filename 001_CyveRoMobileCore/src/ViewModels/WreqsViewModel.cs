@@ -132,8 +132,9 @@ namespace CyveRo.Mobile.Core.ViewModels
 
         public override void ViewDestroy(bool viewFinishing)
         {
-            // Unsubscribing first stops handlers from touching a view that is going away.
-            UnsubscribeMessages();
+            // Unsubscribing first stops handlers from touching a view that is going away for good.
+            if (viewFinishing)
+                UnsubscribeMessages();
 
             // Only a finishing view cancels the pending result, so an awaiting caller is released.
             // A view destroyed without finishing leaves it pending.

@@ -263,8 +263,10 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
             // The subscriptions of a finishing view are removed first, so scheduler messages
             // arriving during teardown do not touch the cleared order.
             if (viewFinishing)
+            {
                 UnsubscribeMessage();
-            ClearCurrentEditingDocument();
+                ClearCurrentEditingDocument();
+            }
 
             base.ViewDestroy( viewFinishing );
         }

@@ -155,6 +155,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
                 // The list is built once and cached; later adds, edits and deletes change this
                 // same collection instead of rebuilding it.
                 if (parts != null) return parts;
+                if (WOrder == null) return new MvxObservableCollection<PartVM>();
                 // Droits
                 achivedPartRight = NewControlService.GetControlInfoForBody(ControlIdentifier.CorrelatedQte, WOrder.RefBody);
                 quantityPartRight = NewControlService.GetControlInfoForBody(ControlIdentifier.PartQuantity, WOrder.RefBody);

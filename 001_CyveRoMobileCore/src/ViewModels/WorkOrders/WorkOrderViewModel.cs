@@ -198,10 +198,12 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
 
         public override void ViewDestroy(bool viewFinishing)
         {
-            UnsubscribeMessage();
-            // The shared editing document is cleared when the view is destroyed, so nothing else
+            if (viewFinishing)
+                UnsubscribeMessage();
+            // The shared editing document is cleared when the view finishes, so nothing else
             // keeps working on this order after the screen is gone.
-            currentEditingDocument.WorkOrder = null;
+            if (viewFinishing)
+                currentEditingDocument.WorkOrder = null;
             base.ViewDestroy(viewFinishing);
         }
 

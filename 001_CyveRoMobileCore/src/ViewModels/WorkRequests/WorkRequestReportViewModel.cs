@@ -536,7 +536,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                     return _defaultWorkingRequestType;
                 }
 
-                return _wreqSyncService.WorkingRequestTypes.FirstOrDefault(type => type.Id == WRequest.RefWReqType) ?? _defaultWorkingRequestType;
+                return _wreqSyncService.WorkingRequestTypes?.FirstOrDefault(type => type.Id == WRequest.RefWReqType) ?? _defaultWorkingRequestType;
             }
             set
             {
@@ -711,7 +711,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                     return _defaultType;
                 }
 
-                return _wreqSyncService.Types.FirstOrDefault(type => type.Id == WReport.TypeId) ?? _defaultType;
+                return _wreqSyncService.Types?.FirstOrDefault(type => type.Id == WReport.TypeId) ?? _defaultType;
             }
             set
             {
