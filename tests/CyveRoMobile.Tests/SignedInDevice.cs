@@ -13,10 +13,18 @@ namespace CyveRo.Mobile.Tests
     public sealed class SignedInDevice : IDisposable
     {
         /// <summary>
-        /// Signs in as amartin through the MX QR code; throws when Home is not shown at the end.
+        /// Signs in as amartin through the MX QR code (see <see cref="SignInOnMX"/>).
         /// </summary>
         public SignedInDevice()
             : this(null)
+        {
+            SignInOnMX();
+        }
+
+        /// <summary>
+        /// Signs in as amartin through the MX QR code; throws when Home is not shown at the end.
+        /// </summary>
+        public void SignInOnMX()
         {
             Scan("mx");
             Execute("dialog field 0 amartin");

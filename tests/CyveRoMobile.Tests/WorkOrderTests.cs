@@ -126,6 +126,21 @@ namespace CyveRo.Mobile.Tests
         }
 
         [Fact]
+        public void MinusStopsAPartAtZero_AndACounterTaskKeepsItsReading()
+        {
+            using var d = new SignedInDevice(null);
+            d.BackOffice.PutItem("WorkOrders", "{\"Id\": \"WO1\", \"Parts\": [{\"Id\": \"WO1-P1\", \"RefWO\": \"WO1\", \"PartId\": \"P1\", \"Code\": \"BRG-6205\", \"StoreId\": \"ST1\", \"UnitId\": \"UN-PC\", \"DueQuantity\": 2, \"RealQuantity\": 0.5}], "
+                + "\"JobTasks\": [{\"Id\": \"WO1-J2\", \"Code\": \"GAM-CNT\", \"RefWO\": \"WO1\", \"Files\": [], \"Tasks\": [{\"Id\": \"WO1-J2-1\", \"JobId\": \"WO1-J2\", \"Title\": \"Count\", \"Position\": 1, \"DisplayablePosition\": \"1\", \"TaskType\": \"Counter\", \"MeasureValue\": 42}]}]}");
+            d.SignInOnMX();
+            d.Execute("tap homeWorkOrders");
+            OpenOT1001(d);
+            Assert.EndsWith("| 2.00 | 0.00 | [ ] Réalisé", Rows(d.Execute("tap woPartMinus"), "part_recycler_view").Split('\n')[0]);
+            Assert.Contains("42", Line(d.Execute("pick woJobTasks 1"), "taskEditMeasure"));
+            d.Execute("tap taskEditValid");
+            Assert.Contains("42", Line(d.Execute("pick woJobTasks 1"), "taskEditMeasure"));
+        }
+
+        [Fact]
         public void SwipedLocalReportIsDeletedOnceConfirmed()
         {
             using var d = Open(true);
