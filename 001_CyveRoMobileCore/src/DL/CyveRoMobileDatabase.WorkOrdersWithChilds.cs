@@ -40,7 +40,7 @@ namespace CyveRo.Mobile.Core.DL
                     // reference. Rows whose reference sorts before the work order being filled match
                     // no parent and are skipped; the cursor then takes the rows equal to that one.
                     var allowedStatesTable = Database.Table<WOAuthorizedState>().OrderBy(x => x.RefWO).GetEnumerator();
-                    var otherUsersTable = Database.Table<WOMeter>().OrderBy(x => x.RefWO).GetEnumerator();
+                    var woMetersTable = Database.Table<WOMeter>().OrderBy(x => x.RefWO).GetEnumerator();
                     var woFilesTable = Database.Table<WOFile>().OrderBy(x => x.RefWO).GetEnumerator();
                     var woRelatedFilesTable = Database.Table<WORelatedFile>().OrderBy(x => x.RefWO).GetEnumerator();
                     var woSignaturesTable = Database.Table<WOSignature>().OrderBy(x => x.RefWO).GetEnumerator();
@@ -59,8 +59,8 @@ namespace CyveRo.Mobile.Core.DL
 
                     // These cursors are keyed by work report Id, not work order Id. They are
                     // consumed in the second pass, which walks reports in ascending Id.
-                    var woNewPartsTable = Database.Table<WRNewPart>().OrderBy(x => x.RefWR).GetEnumerator();
-                    var woWrFilesTable = Database.Table<WRFile>().OrderBy(x => x.RefWR).GetEnumerator();
+                    var wrNewPartsTable = Database.Table<WRNewPart>().OrderBy(x => x.RefWR).GetEnumerator();
+                    var wrFilesTable = Database.Table<WRFile>().OrderBy(x => x.RefWR).GetEnumerator();
                     var wrMetersTable = Database.Table<WRMeter>().OrderBy(x => x.RefWR).GetEnumerator();
                     var wrJobTasks = Database.Table<WRJobTask>().OrderBy(x => x.RefWR).ThenBy(x => x.Id).GetEnumerator();
                     var wrjobTaskTasks = Database.Table<WRJobTaskTask>().OrderBy(x => x.RefWR).ThenBy(x => x.JobId).GetEnumerator();
@@ -74,7 +74,7 @@ namespace CyveRo.Mobile.Core.DL
                     // MoveNext returns false and Current stays null, so every matching loop below
                     // is skipped.
                     allowedStatesTable.MoveNext();
-                    otherUsersTable.MoveNext();
+                    woMetersTable.MoveNext();
                     woFilesTable.MoveNext();
                     woRelatedFilesTable.MoveNext();
                     woSignaturesTable.MoveNext();
@@ -88,8 +88,8 @@ namespace CyveRo.Mobile.Core.DL
                     woWorkReportsTable.MoveNext();
                     woTechsTable.MoveNext();
 
-                    woNewPartsTable.MoveNext();
-                    woWrFilesTable.MoveNext();
+                    wrNewPartsTable.MoveNext();
+                    wrFilesTable.MoveNext();
                     wrMetersTable.MoveNext();
                     wrJobTasks.MoveNext();
                     wrjobTaskTasks.MoveNext();
@@ -114,14 +114,14 @@ namespace CyveRo.Mobile.Core.DL
                             allowedStatesTable.MoveNext();
                         }
                         wo.Meters = wo.Meters ?? new List<WOMeter>();
-                        SkipUnmatchedChildren(otherUsersTable, x => x.RefWO, wo.Id);
-                        while (otherUsersTable.Current != null && otherUsersTable.Current.RefWO == wo.Id)
+                        SkipUnmatchedChildren(woMetersTable, x => x.RefWO, wo.Id);
+                        while (woMetersTable.Current != null && woMetersTable.Current.RefWO == wo.Id)
                         {
                             // Rows are converted through the culture service before being
                             // attached, so the lists hold converted values.
-                            otherUsersTable.Current.FromDB(cultureAndGlobalizationService);
-                            wo.Meters.Add(otherUsersTable.Current);
-                            otherUsersTable.MoveNext();
+                            woMetersTable.Current.FromDB(cultureAndGlobalizationService);
+                            wo.Meters.Add(woMetersTable.Current);
+                            woMetersTable.MoveNext();
                         }
                         wo.UsersInLines = wo.UsersInLines ?? new List<UserInWosLine>();
                         SkipUnmatchedChildren(usersInWOsTable, x => x.RefWO, wo.Id);
@@ -234,21 +234,21 @@ namespace CyveRo.Mobile.Core.DL
                     {
                         workReport.NewParts = workReport.NewParts ?? new List<WRNewPart>();
                         // Rows whose reference is unset or below this report have no collected report.
-                        SkipUnmatchedChildren(woNewPartsTable, x => x.RefWR, workReport.Id);
+                        SkipUnmatchedChildren(wrNewPartsTable, x => x.RefWR, workReport.Id);
                         // Same merge rule as above, keyed on RefWR. Rows stop matching at the
                         // first reference greater than this report's Id.
-                        while (woNewPartsTable.Current != null && woNewPartsTable.Current.RefWR == workReport.Id)
+                        while (wrNewPartsTable.Current != null && wrNewPartsTable.Current.RefWR == workReport.Id)
                         {
-                            workReport.NewParts.Add(woNewPartsTable.Current);
-                            woNewPartsTable.MoveNext();
+                            workReport.NewParts.Add(wrNewPartsTable.Current);
+                            wrNewPartsTable.MoveNext();
                         }
                         workReport.Files = workReport.Files ?? new List<WRFile>();
-                        SkipUnmatchedChildren(woWrFilesTable, x => x.RefWR, workReport.Id);
-                        while (woWrFilesTable.Current != null && woWrFilesTable.Current.RefWR == workReport.Id)
+                        SkipUnmatchedChildren(wrFilesTable, x => x.RefWR, workReport.Id);
+                        while (wrFilesTable.Current != null && wrFilesTable.Current.RefWR == workReport.Id)
                         {
-                            woWrFilesTable.Current.FromDB(cultureAndGlobalizationService);
-                            workReport.Files.Add(woWrFilesTable.Current);
-                            woWrFilesTable.MoveNext();
+                            wrFilesTable.Current.FromDB(cultureAndGlobalizationService);
+                            workReport.Files.Add(wrFilesTable.Current);
+                            wrFilesTable.MoveNext();
                         }
                         workReport.Meters = workReport.Meters ?? new List<WRMeter>();
                         SkipUnmatchedChildren(wrMetersTable, x => x.RefWR, workReport.Id);
@@ -266,14 +266,14 @@ namespace CyveRo.Mobile.Core.DL
                         SkipUnmatchedChildren(wrjobTaskTasks, x => x.RefWR, workReport.Id);
                         while (wrJobTasks.Current != null && (wrJobTasks.Current as AppWorkReportJobTasksMobileAbstract<WRJobTaskTask>).RefWR == workReport.Id)
                         {
-                            var awo = wrJobTasks.Current;
-                            awo.Tasks = awo.Tasks ?? new List<WRJobTaskTask>();
+                            var wrJobTask = wrJobTasks.Current;
+                            wrJobTask.Tasks = wrJobTask.Tasks ?? new List<WRJobTaskTask>();
                             // Tasks must belong both to this report and to this job task.
-                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && string.CompareOrdinal((wrjobTaskTasks.Current as BaseJobTask).JobId, awo.Id) < 0) wrjobTaskTasks.MoveNext();
-                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && (wrjobTaskTasks.Current as BaseJobTask).JobId == awo.Id)
+                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && string.CompareOrdinal((wrjobTaskTasks.Current as BaseJobTask).JobId, wrJobTask.Id) < 0) wrjobTaskTasks.MoveNext();
+                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && (wrjobTaskTasks.Current as BaseJobTask).JobId == wrJobTask.Id)
                             {
                                 wrjobTaskTasks.Current.FromDB(cultureAndGlobalizationService);
-                                awo.Tasks.Add(wrjobTaskTasks.Current);
+                                wrJobTask.Tasks.Add(wrjobTaskTasks.Current);
                                 wrjobTaskTasks.MoveNext();
                             }
                             workReport.JobTasks.Add(wrJobTasks.Current);
