@@ -201,38 +201,38 @@ namespace CyveRo.Mobile.Core.DL
                 // attach it back to this order.
                 if (wo.Parts != null)
                 {
-                    foreach (var item2 in wo.Parts)
+                    foreach (var part in wo.Parts)
                     {
-                        item2.RefWO = wo.Id;
+                        part.RefWO = wo.Id;
                     }
                 }
 
                 if (wo.Photos != null)
                 {
-                    foreach (var item2 in wo.Photos)
+                    foreach (var photo in wo.Photos)
                     {
-                        item2.RefWO = wo.Id;
+                        photo.RefWO = wo.Id;
                     }
                 }
 
                 if (wo.Technicians != null)
                 {
-                    foreach (var item3 in wo.Technicians)
+                    foreach (var technician in wo.Technicians)
                     {
-                        item3.RefWO = wo.Id;
+                        technician.RefWO = wo.Id;
                     }
                 }
 
                 // This flag is true only when this call opened the transaction. In that case this
                 // call also commits it, and a transaction opened by a caller is left for that
                 // caller to finish.
-                bool transactionAlreadyExists = false;
+                bool hasToCommit = false;
                 lock (locker)
                 {
                     if (!Database.IsInTransaction)
                     {
                         Database.BeginTransaction();
-                        transactionAlreadyExists = true;
+                        hasToCommit = true;
                     }
 
                     // The order and its children are written under the same lock and transaction,
@@ -250,11 +250,11 @@ namespace CyveRo.Mobile.Core.DL
                     }
                     catch
                     {
-                        if (transactionAlreadyExists) Database.Rollback();
+                        if (hasToCommit) Database.Rollback();
                         throw;
                     }
 
-                    if (transactionAlreadyExists) Database.Commit();
+                    if (hasToCommit) Database.Commit();
                 }
             });
         }
