@@ -135,13 +135,13 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSAsset(Config config, DateTime notModifiedAfterDate, int start, int count)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             // DateTime.MinValue converted to UTC marks "never synced". In that case the last-sync
             // slot in the suffix is filled with an empty string, so the server gets no incremental
             // filter and sends the full set.
             if (settings.LastAssetSyncDate != DateTime.MinValue.ToUniversalTime())
             {
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastAssetSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastAssetSyncDate);
             }
 
             string modifiedAfterString = string.Empty;
@@ -157,7 +157,7 @@ namespace CyveRo.Mobile.Core.Sal
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSAssetSuffix,
-                    modifiedAfterString, hasLastSyncDate, start, count));
+                    modifiedAfterString, lastSyncDateString, start, count));
         }
 
         public Uri WSAssetCount(DateTime notModifiedAfterDate)
@@ -166,9 +166,9 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSAssetCount(Config config, DateTime notModifiedAfterDate)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastAssetSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastAssetSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastAssetSyncDate);
 
             string modifiedAfterString = string.Empty;
             if (notModifiedAfterDate != DateTime.MinValue.ToUniversalTime())
@@ -177,7 +177,7 @@ namespace CyveRo.Mobile.Core.Sal
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSAssetCountSuffix,
-                        modifiedAfterString, hasLastSyncDate));
+                        modifiedAfterString, lastSyncDateString));
         }
 
         public Uri WSAssetInformationInfo(string assetId)
@@ -253,16 +253,16 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSBackOfficeInventory(Config config, int start, int count)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastBackOfficeInventorySyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastBackOfficeInventorySyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastBackOfficeInventorySyncDate);
 
             // The argument order here differs from the other paged lists: {0} start, {1} count,
             // {2} last sync.
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSInventorySuffix,
-                        start, count, hasLastSyncDate));
+                        start, count, lastSyncDateString));
         }
 
         public Uri WSBackOfficeInventoryCount()
@@ -271,12 +271,12 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSBackOfficeInventoryCount(Config config)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastBackOfficeInventorySyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastBackOfficeInventorySyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastBackOfficeInventorySyncDate);
 
             return
-                new Uri(config.UrlRootWS + string.Format(CultureInfo.CurrentCulture, config.WSInventoryCountSuffix, hasLastSyncDate));
+                new Uri(config.UrlRootWS + string.Format(CultureInfo.CurrentCulture, config.WSInventoryCountSuffix, lastSyncDateString));
         }
 
         /// <summary>
@@ -325,16 +325,16 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSPart(Config config, int start, int count)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastPartSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastPartSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastPartSyncDate);
 
             // Parts, storage locations, stores and work request types all use {0} last sync, {1}
             // start, {2} count.
             return new Uri(
                 config.UrlRootWS +
                     string.Format(CultureInfo.CurrentCulture, config.WSPartSuffix,
-                        hasLastSyncDate, start, count));
+                        lastSyncDateString, start, count));
         }
 
         public Uri WSPartCount()
@@ -343,14 +343,14 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSPartCount(Config config)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastPartSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastPartSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastPartSyncDate);
 
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSPartCountSuffix,
-                        hasLastSyncDate));
+                        lastSyncDateString));
         }
 
         public Uri WSPutWorkOrder()
@@ -395,14 +395,14 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSStorageLocation(Config config, int start, int count)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastStorageLocationSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastStorageLocationSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastStorageLocationSyncDate);
 
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSStorageLocationSuffix,
-                        hasLastSyncDate, start, count));
+                        lastSyncDateString, start, count));
         }
 
         public Uri WSStorageLocationCount()
@@ -411,14 +411,14 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSStorageLocationCount(Config config)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastStorageLocationSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastStorageLocationSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastStorageLocationSyncDate);
 
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSStorageLocationCountSuffix,
-                        hasLastSyncDate));
+                        lastSyncDateString));
         }
 
         public Uri WSStore(int start, int count)
@@ -427,14 +427,14 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSStore(Config config, int start, int count)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastStoreSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastStoreSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastStoreSyncDate);
 
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSStoreSuffix,
-                        hasLastSyncDate, start, count));
+                        lastSyncDateString, start, count));
         }
 
         public Uri WSStoreCount()
@@ -443,14 +443,14 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSStoreCount(Config config)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastStoreSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastStoreSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastStoreSyncDate);
 
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSStoreCountSuffix,
-                        hasLastSyncDate));
+                        lastSyncDateString));
         }
 
         public Uri WSTranslation()
@@ -493,14 +493,14 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSWorkingRequestType(Config config, int start, int count)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastWorkingRequestTypeSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkingRequestTypeSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkingRequestTypeSyncDate);
 
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSWorkingRequestTypeSuffix,
-                        hasLastSyncDate, start, count));
+                        lastSyncDateString, start, count));
         }
 
         public Uri WSWorkingRequestTypeCount()
@@ -509,13 +509,13 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSWorkingRequestTypeCount(Config config)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastWorkingRequestTypeSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkingRequestTypeSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkingRequestTypeSyncDate);
 
             return new Uri(
                 config.UrlRootWS + string.Format(CultureInfo.CurrentCulture,
-                    config.WSWorkingRequestTypeCountSuffix, hasLastSyncDate));
+                    config.WSWorkingRequestTypeCountSuffix, lastSyncDateString));
         }
 
         public Uri WSWorkOrder(DateTime notModifiedAfterDate, int start, int count)
@@ -526,9 +526,9 @@ namespace CyveRo.Mobile.Core.Sal
             config = config ?? CurrentConfig;
             var result = string.IsNullOrEmpty(settings.CurrentLang) ? settings.DefaultLang.Id : settings.CurrentLang;
 
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastWorkOrderSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkOrderSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkOrderSyncDate);
 
             var lowerLimitDate = string.Empty;
             var upperLimitDate = string.Empty;
@@ -556,7 +556,7 @@ namespace CyveRo.Mobile.Core.Sal
             return new Uri(
                 config.UrlRootWS +
                     string.Format(CultureInfo.CurrentCulture, config.WSWorkOrderSuffix,
-                        result, start, count, modifiedAfterString, hasLastSyncDate, lowerLimitDate, upperLimitDate));
+                        result, start, count, modifiedAfterString, lastSyncDateString, lowerLimitDate, upperLimitDate));
         }
 
         public Uri WSWorkOrderCount(DateTime notModifiedAfterDate)
@@ -565,9 +565,9 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSWorkOrderCount(Config config, DateTime notModifiedAfterDate)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastWorkOrderSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkOrderSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkOrderSyncDate);
 
             var lowerLimitDate = string.Empty;
             var upperLimitDate = string.Empty;
@@ -594,7 +594,7 @@ namespace CyveRo.Mobile.Core.Sal
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSWorkOrderCountSuffix,
-                        modifiedAfterString, hasLastSyncDate, lowerLimitDate, upperLimitDate));
+                        modifiedAfterString, lastSyncDateString, lowerLimitDate, upperLimitDate));
         }
 
         public Uri WSWorkReport()
@@ -634,9 +634,9 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSWorkRequest(Config config, DateTime notModifiedAfterDate, int start, int count)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastWorkRequestSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkRequestSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkRequestSyncDate);
 
             string modifiedAfterString = string.Empty;
             if (notModifiedAfterDate != DateTime.MinValue.ToUniversalTime())
@@ -646,7 +646,7 @@ namespace CyveRo.Mobile.Core.Sal
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSWorkRequestSuffix,
-                        start, count, modifiedAfterString, hasLastSyncDate));
+                        start, count, modifiedAfterString, lastSyncDateString));
         }
 
         public Uri WSWorkRequestCount(DateTime notModifiedAfterDate)
@@ -655,9 +655,9 @@ namespace CyveRo.Mobile.Core.Sal
         public Uri WSWorkRequestCount(Config config, DateTime notModifiedAfterDate)
         {
             config = config ?? CurrentConfig;
-            var hasLastSyncDate = string.Empty;
+            var lastSyncDateString = string.Empty;
             if (settings.LastWorkRequestSyncDate != DateTime.MinValue.ToUniversalTime())
-                hasLastSyncDate = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkRequestSyncDate);
+                lastSyncDateString = cultureAndGlobalizationService.ToIsoFormat(settings.LastWorkRequestSyncDate);
 
             string modifiedAfterString = string.Empty;
             if (notModifiedAfterDate != DateTime.MinValue.ToUniversalTime())
@@ -668,7 +668,7 @@ namespace CyveRo.Mobile.Core.Sal
             return new Uri(
                 config.UrlRootWS
                     + string.Format(CultureInfo.CurrentCulture, config.WSWorkRequestCountSuffix,
-                        modifiedAfterString, hasLastSyncDate));
+                        modifiedAfterString, lastSyncDateString));
         }
 
         public Uri WSWorkState()
