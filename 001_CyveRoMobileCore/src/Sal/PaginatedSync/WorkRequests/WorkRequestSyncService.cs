@@ -33,12 +33,12 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
     {
       
        
-        private readonly ISyncService<WReqBackOfficeFiles> woFileSyncService;
+        private readonly ISyncService<WReqBackOfficeFiles> wReqFileSyncService;
         private readonly IBackOfficeComparisonService<WReqBackOfficeFiles> wReqBackOfficeFilesComparisonService;
         private readonly IBackOfficeComparisonService<WRNewWorkRequestRecipient> wReqRecipientsComparisonService;
         private readonly ISyncService<WRNewWorkRequestRecipient> wReqRecipientSyncService;
 
-        public WorkRequestSyncService(ISyncService<WReqBackOfficeFiles> woFileSyncService,
+        public WorkRequestSyncService(ISyncService<WReqBackOfficeFiles> wReqFileSyncService,
             IBackOfficeComparisonService<WReqBackOfficeFiles> wReqBackOfficeFilesComparisonService,
             ISyncService<WRNewWorkRequestRecipient> wReqRecipientSyncService,
             IBackOfficeComparisonService<WRNewWorkRequestRecipient> wReqRecipientsComparisonService)
@@ -46,7 +46,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
         {
           
             
-            this.woFileSyncService = woFileSyncService;
+            this.wReqFileSyncService = wReqFileSyncService;
             this.wReqBackOfficeFilesComparisonService = wReqBackOfficeFilesComparisonService;
             this.wReqRecipientSyncService = wReqRecipientSyncService;
             this.wReqRecipientsComparisonService = wReqRecipientsComparisonService;
@@ -72,19 +72,19 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
                         {
                             // DownloadUrl is the file's identity here, so two files with the same
                             // URL are treated as one.
-                            var columnIndx = TargetInstance.Files.FirstOrDefault(x => x.DownloadUrl == newF.DownloadUrl);
+                            var targetFile = TargetInstance.Files.FirstOrDefault(x => x.DownloadUrl == newF.DownloadUrl);
 
-                            if (columnIndx == null)
+                            if (targetFile == null)
                             {
                                 hasChange = true;
                                 // Adding to the target while looping over the source is allowed
                                 // because the loop enumerates a different list.
                                 TargetInstance.Files.Add(newF);
                             }
-                            else if (!wReqBackOfficeFilesComparisonService.IsEqual(columnIndx, newF))
+                            else if (!wReqBackOfficeFilesComparisonService.IsEqual(targetFile, newF))
                             {
                                 hasChange = true;
-                                woFileSyncService.SyncBaseProperties(newF, columnIndx);
+                                wReqFileSyncService.SyncBaseProperties(newF, targetFile);
                             }
                         }
 
@@ -92,8 +92,8 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
                         // are never collected.
                         foreach (var origC in TargetInstance.Files)
                         {
-                            var indx = SourceInstance.Files.FirstOrDefault(x => x.DownloadUrl == origC.DownloadUrl);
-                            if (indx == null)
+                            var sourceFile = SourceInstance.Files.FirstOrDefault(x => x.DownloadUrl == origC.DownloadUrl);
+                            if (sourceFile == null)
                             {
                                 // With a null toDel, stale files are neither collected nor removed
                                 // and stay on the target.
@@ -153,23 +153,23 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
 					{
 						foreach (var newT in SourceInstance.Recipients)
 						{
-							var columnIndx = TargetInstance.Recipients.FirstOrDefault(x => x.RefRecipient == newT.RefRecipient);
-							if (columnIndx == null)
+							var targetRecipient = TargetInstance.Recipients.FirstOrDefault(x => x.RefRecipient == newT.RefRecipient);
+							if (targetRecipient == null)
 							{
 								hasChange = true;
 								TargetInstance.Recipients.Add(newT);
 							}
-							else if (!wReqRecipientsComparisonService.IsEqual(columnIndx, newT))
+							else if (!wReqRecipientsComparisonService.IsEqual(targetRecipient, newT))
 							{
 								hasChange = true;
-								wReqRecipientSyncService.SyncBaseProperties(newT, columnIndx);
+								wReqRecipientSyncService.SyncBaseProperties(newT, targetRecipient);
 							}
 						}
 
 						foreach (var origR in TargetInstance.Recipients)
 						{
-							var indx = SourceInstance.Recipients.FirstOrDefault(x => x.RefRecipient == origR.RefRecipient);
-							if (indx == null)
+							var sourceRecipient = SourceInstance.Recipients.FirstOrDefault(x => x.RefRecipient == origR.RefRecipient);
+							if (sourceRecipient == null)
 							{
 								if (toDel != null)
 								{
