@@ -178,7 +178,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
             }
         }
 
-        private async Task cel() {
+        private async Task SearchTitleFromPartialTitle() {
             await this.BeginSearchTitle(this.partialTitle);
         }
 
@@ -216,12 +216,12 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                     this.partialTitle = value;
                     // The search is not awaited, so the setter returns at once. It reads
                     // partialTitle when it runs, not the value passed here.
-                    Task.Run(this.cel);
+                    Task.Run(this.SearchTitleFromPartialTitle);
                 }
             }
         }
 
-        private async Task cem() {
+        private async Task SearchTitleFromPartialTitleIos() {
             await this.BeginSearchTitle(this.partialTitle);
         }
 
@@ -240,7 +240,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                     if (string.IsNullOrEmpty(value))
                         this.SetTitlesSuggestionsEmpty();
                     else
-                        Task.Run(this.cem);
+                        Task.Run(this.SearchTitleFromPartialTitleIos);
                 }
             }
         }
