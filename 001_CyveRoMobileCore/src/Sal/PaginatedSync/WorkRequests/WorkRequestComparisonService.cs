@@ -110,16 +110,16 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
                     // Recipients are matched by Id, not by position, so reordering on the server
                     // is not a change. With duplicate Ids, FirstOrDefault pairs every local copy
                     // with the first server match.
-                    foreach (var wfactBO in CurrentInstance.Recipients)
+                    foreach (var currentRecipient in CurrentInstance.Recipients)
                     {
-                        var wfBO = BackOfficeInstance.Recipients.FirstOrDefault(x => x.Id == wfactBO.Id);
-                        if (wfBO == null)
+                        var backOfficeRecipient = BackOfficeInstance.Recipients.FirstOrDefault(x => x.Id == currentRecipient.Id);
+                        if (backOfficeRecipient == null)
                         {
                             retVal = false;
                             break;
                         }
 
-                        if (!wReqRecipientComparisonService.IsEqual(wfactBO, wfBO))
+                        if (!wReqRecipientComparisonService.IsEqual(currentRecipient, backOfficeRecipient))
                         {
                             retVal = false;
                             break;
@@ -156,16 +156,16 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
                     // Files are matched by DownloadUrl rather than Id. With equal counts, two
                     // local files sharing one URL can both match the same server file and still
                     // compare equal.
-                    foreach (var wofact in CurrentInstance.Files)
+                    foreach (var currentFile in CurrentInstance.Files)
                     {
-                        var wofBO = BackOfficeInstance.Files.FirstOrDefault(x => x.DownloadUrl == wofact.DownloadUrl);
-                        if (wofBO == null)
+                        var backOfficeFile = BackOfficeInstance.Files.FirstOrDefault(x => x.DownloadUrl == currentFile.DownloadUrl);
+                        if (backOfficeFile == null)
                         {
                             retVal = false;
                             break;
                         }
 
-                        if (!wReqBackOfficeFilesComparisonService.IsEqual(wofact, wofBO))
+                        if (!wReqBackOfficeFilesComparisonService.IsEqual(currentFile, backOfficeFile))
                         {
                             retVal = false;
                             break;
