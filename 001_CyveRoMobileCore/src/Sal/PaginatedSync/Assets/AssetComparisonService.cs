@@ -36,17 +36,17 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
         /// <summary>
         /// Files are compared by Name and DownloadUrl only.
         /// </summary>
-        private bool AssetFileBackOfficeEqual(BackOfficeAssetFile originalMeasure, BackOfficeAssetFile newMeasure)
+        private bool AssetFileBackOfficeEqual(BackOfficeAssetFile originalFile, BackOfficeAssetFile newFile)
         {
-            if (originalMeasure == null)
-                throw new ArgumentNullException("originalMeasure");
+            if (originalFile == null)
+                throw new ArgumentNullException("originalFile");
 
-            if (newMeasure == null)
-                throw new ArgumentNullException("newMeasure");
+            if (newFile == null)
+                throw new ArgumentNullException("newFile");
 
             return
-                originalMeasure.Name.StringAreBackOfficeEqual(newMeasure.Name)
-                && originalMeasure.DownloadUrl.StringAreBackOfficeEqual(newMeasure.DownloadUrl);
+                originalFile.Name.StringAreBackOfficeEqual(newFile.Name)
+                && originalFile.DownloadUrl.StringAreBackOfficeEqual(newFile.DownloadUrl);
         }
 
         private bool AssetMeasureBackOfficeEqual(BackOfficeAssetMeasure originalMeasure, BackOfficeAssetMeasure newMeasure)
@@ -103,76 +103,76 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
         private bool BodiesAreBackOfficeEqual()
         {
             // A null list counts as zero items, so null and empty compare equal.
-            int originalMetersCount = CurrentInstance.Bodies?.Count ?? 0;
+            int originalCount = CurrentInstance.Bodies?.Count ?? 0;
 
-            if (originalMetersCount != (BackOfficeInstance.Bodies?.Count ?? 0))
+            if (originalCount != (BackOfficeInstance.Bodies?.Count ?? 0))
                 return false;
 
             // With both counts zero there is nothing to match.
-            if (originalMetersCount == 0)
+            if (originalCount == 0)
                 return true;
 
-            bool originalMetersFound = true;
+            bool allFound = true;
             // Bodies are matched only by BodyId; their other fields are not compared. Each local
             // body must have a match, and since the counts are equal that covers both sides unless
             // ids repeat.
             foreach (BackOfficeAssetBody originalBody in CurrentInstance.Bodies)
             {
-                BackOfficeAssetBody backOfficeMeasure = BackOfficeInstance.Bodies
+                BackOfficeAssetBody backOfficeBody = BackOfficeInstance.Bodies
                     .FirstOrDefault(x =>
                         x.BodyId == originalBody.BodyId);
 
-                if (backOfficeMeasure == null)
+                if (backOfficeBody == null)
                 {
-                    originalMetersFound = false;
+                    allFound = false;
                     break;
                 }
             }
 
-            return originalMetersFound;
+            return allFound;
         }
 
         private bool FilesAreBackOfficeEqual()
         {
-            int originalMetersCount = CurrentInstance.Files?.Count ?? 0;
+            int originalCount = CurrentInstance.Files?.Count ?? 0;
 
-            if (originalMetersCount != (BackOfficeInstance.Files?.Count ?? 0))
+            if (originalCount != (BackOfficeInstance.Files?.Count ?? 0))
                 return false;
 
-            if (originalMetersCount == 0)
+            if (originalCount == 0)
                 return true;
 
-            bool originalMetersFound = true;
+            bool allFound = true;
             foreach (BackOfficeAssetFile originalFile in CurrentInstance.Files)
             {
                 // Files are matched by exact DownloadUrl here, then compared with
                 // AssetFileBackOfficeEqual.
-                BackOfficeAssetFile backOfficeMeasure = BackOfficeInstance.Files
+                BackOfficeAssetFile backOfficeFile = BackOfficeInstance.Files
                     .FirstOrDefault(x =>
                         x.DownloadUrl == originalFile.DownloadUrl
                             );
 
-                if (backOfficeMeasure == null || !AssetFileBackOfficeEqual(originalFile, backOfficeMeasure))
+                if (backOfficeFile == null || !AssetFileBackOfficeEqual(originalFile, backOfficeFile))
                 {
-                    originalMetersFound = false;
+                    allFound = false;
                     break;
                 }
             }
 
-            return originalMetersFound;
+            return allFound;
         }
 
         private bool MeasuresAreBackOfficeEqual()
         {
-            int originalMetersCount = CurrentInstance.Measures?.Count ?? 0;
+            int originalCount = CurrentInstance.Measures?.Count ?? 0;
 
-            if (originalMetersCount != (BackOfficeInstance.Measures?.Count ?? 0))
+            if (originalCount != (BackOfficeInstance.Measures?.Count ?? 0))
                 return false;
 
-            if (originalMetersCount == 0)
+            if (originalCount == 0)
                 return true;
 
-            bool originalMetersFound = true;
+            bool allFound = true;
             foreach (BackOfficeAssetMeasure originalMeasure in CurrentInstance.Measures)
             {
                 // Measures are paired by Id and then compared field by field, so an edited measure
@@ -184,12 +184,12 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
 
                 if (backOfficeMeasure == null || !AssetMeasureBackOfficeEqual(originalMeasure, backOfficeMeasure))
                 {
-                    originalMetersFound = false;
+                    allFound = false;
                     break;
                 }
             }
 
-            return originalMetersFound;
+            return allFound;
         }
 
         private bool MetersAreBackOfficeEqual()
