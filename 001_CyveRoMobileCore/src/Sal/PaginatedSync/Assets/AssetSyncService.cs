@@ -176,31 +176,31 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
                 if(TargetInstance.Files.Count > 0)
                 {
                     //insert elements if not exists
-                    foreach(var newBody in SourceInstance.Files)
+                    foreach(var newFile in SourceInstance.Files)
                     {
                         //check if new exists in original
-                        var comparator = TargetInstance.Files.FirstOrDefault(x => x.DownloadUrl == newBody.DownloadUrl);
+                        var comparator = TargetInstance.Files.FirstOrDefault(x => x.DownloadUrl == newFile.DownloadUrl);
                         // Files are matched on DownloadUrl; two files with the same URL count as
                         // one.
                         if(comparator == null)
                         {
                             reSync = true;
-                            TargetInstance.Files.Add(newBody);
+                            TargetInstance.Files.Add(newFile);
                         }
-                        else if(!comparator.Name.StringAreBackOfficeEqual(newBody.Name))
+                        else if(!comparator.Name.StringAreBackOfficeEqual(newFile.Name))
                         {
                             reSync = true;
-                            comparator.Name = newBody.Name;
+                            comparator.Name = newFile.Name;
                         }
                     }
 
                     //check for deleted ones
-                    foreach(var origBody in TargetInstance.Files)
+                    foreach(var origFile in TargetInstance.Files)
                     {
                         // check if originalExists in new
-                        var comparator = SourceInstance.Files.FirstOrDefault(x => x.DownloadUrl == origBody.DownloadUrl);
+                        var comparator = SourceInstance.Files.FirstOrDefault(x => x.DownloadUrl == origFile.DownloadUrl);
                         if(comparator == null)
-                            toDel.Add(origBody);
+                            toDel.Add(origFile);
                     }
 
                     foreach(var del in toDel)
@@ -364,8 +364,8 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Assets
 
                     foreach(var origMeter in TargetInstance.Meters)
                     {
-                        var newMeasure = SourceInstance.Meters.FirstOrDefault(x => x.Id == origMeter.Id);
-                        if(newMeasure == null)
+                        var newMeter = SourceInstance.Meters.FirstOrDefault(x => x.Id == origMeter.Id);
+                        if(newMeter == null)
                         {
                             meterToDel.Add(origMeter);
                         }
