@@ -162,16 +162,16 @@ namespace CyveRo.Mobile.Core.Sal
 
                 bool result = false;
 
-                foreach (var woTask in InstanceToCheck.Parts)
+                foreach (var woPart in InstanceToCheck.Parts)
                 {
-                    var wrTask = InstanceToCheck.WR.Parts.FirstOrDefault(x => x.Id == woTask.Id);
-                    if (wrTask == null)
+                    var wrPart = InstanceToCheck.WR.Parts.FirstOrDefault(x => x.Id == woPart.Id);
+                    if (wrPart == null)
                     {
                         result = true;
                         break;
                     }
 
-                    if (!partComparisonService.IsEqual(woTask, wrTask))
+                    if (!partComparisonService.IsEqual(woPart, wrPart))
                     {
                         result = true;
                         break;
@@ -254,10 +254,10 @@ namespace CyveRo.Mobile.Core.Sal
 
                 bool result = false;
 
-                foreach (var woTask in InstanceToCheck.Technicians)
+                foreach (var woTechnician in InstanceToCheck.Technicians)
                 {
-                    var wrTask = InstanceToCheck.WR.Technicians.FirstOrDefault(x => x.Id == woTask.Id);
-                    if (wrTask == null)
+                    var wrTechnician = InstanceToCheck.WR.Technicians.FirstOrDefault(x => x.Id == woTechnician.Id);
+                    if (wrTechnician == null)
                     {
                         result = true;
                         break;
@@ -266,7 +266,7 @@ namespace CyveRo.Mobile.Core.Sal
                     // A technician line is dirty when its Achieved flag differs or any time
                     // difference is recorded, whatever its sign. For example, 0.5 or -0.5 both
                     // count.
-                    if (wrTask.Achieved != woTask.Achieved || wrTask.InterventionTimeDifferenceQuantity != decimal.Zero)
+                    if (wrTechnician.Achieved != woTechnician.Achieved || wrTechnician.InterventionTimeDifferenceQuantity != decimal.Zero)
                     {
                         result = true;
                         break;
