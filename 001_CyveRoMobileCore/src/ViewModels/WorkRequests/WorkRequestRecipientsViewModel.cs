@@ -87,21 +87,21 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                     foreach (var aWreqRecipient in WRequest.Recipients)
                     {
                         var reqName = string.Empty;
-                        var appTech = backOfficeRecipients.FirstOrDefault(x => x.Id == aWreqRecipient.RefRecipient);
+                        var backOfficeRecipient = backOfficeRecipients.FirstOrDefault(x => x.Id == aWreqRecipient.RefRecipient);
                         // A recipient missing from the back-office list keeps an empty name
                         // instead of failing.
-                        if (appTech != null)
+                        if (backOfficeRecipient != null)
                         {
-                            reqName = GetNameFromTechnicianRef(appTech.Id);
+                            reqName = GetNameFromRecipientRef(backOfficeRecipient.Id);
                         }
-                        var app = new NewRecipientVM<WRNewWorkRequestRecipient>(
+                        var recipientVM = new NewRecipientVM<WRNewWorkRequestRecipient>(
                             RaiseRecipientsChanged, aWreqRecipient, ExecuteFlashCodeAsync, ViewIsEnabled)
                         {
                             IsEven = isEven,
                             DeleteCommand = DeleteNewRecipientCommand,
                             Name = reqName
                         };
-                        ret.Add(app);
+                        ret.Add(recipientVM);
                         isEven = !isEven;
                     }
                     // Safe only because the guard above ensures at least one recipient; marks the
@@ -114,7 +114,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
         /// <summary>
         /// Returns an empty string when the reference is not in the back-office list.
         /// </summary>
-        string GetNameFromTechnicianRef(string refRecipient)
+        string GetNameFromRecipientRef(string refRecipient)
         {
             string ret = string.Empty;
 
