@@ -621,13 +621,13 @@ namespace CyveRo.Mobile.Core.Sal
                 // same list, which would break a foreach over it.
                 var toDelete = new List<string>();
 
-                // Recherche des techniciens à supprimer.
+                // Recherche des destinataires à supprimer.
                 foreach (var wrRecipient in workRequest.Recipients)
                     if (!recipientsService.IsRecipientOnBody(wrRecipient.RefRecipient, workRequest.RefBody)) toDelete.Add(wrRecipient.Id);
 
-                // On supprime les techniciens.
-                foreach (var woTechnicianId in toDelete)
-                    await DeleteRecipientAsync(workRequest, woTechnicianId);
+                // On supprime les destinataires.
+                foreach (var recipientId in toDelete)
+                    await DeleteRecipientAsync(workRequest, recipientId);
             }
 
             return workRequest;
