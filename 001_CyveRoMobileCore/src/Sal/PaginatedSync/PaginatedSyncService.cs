@@ -658,8 +658,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync
                 if (Object.ReferenceEquals(tItem, null)) return 0;
                 // Uses the same Id that Equals compares, so equal items always produce the same
                 // hash.
-                int hShangeName = tItem.Id == null ? 0 : tItem.Id.GetHashCode();
-                return hShangeName;
+                return tItem.Id == null ? 0 : tItem.Id.GetHashCode();
             }
         }
 
