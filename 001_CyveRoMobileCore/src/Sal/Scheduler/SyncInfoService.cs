@@ -189,15 +189,15 @@ namespace CyveRo.Mobile.Core.Sal.Scheduler
                         break;
 
                     case AsyncWorkType.WorkOrderSend:
-                        ErrorType res2 = ErrorType.None;
-                        if (message.SendRes != null) res2 = ErrorFromSendResult(message.SendRes);
-                        OnReceiveSyncEndMessage(message, null, res2);
+                        ErrorType woSendError = ErrorType.None;
+                        if (message.SendRes != null) woSendError = ErrorFromSendResult(message.SendRes);
+                        OnReceiveSyncEndMessage(message, null, woSendError);
                         break;
 
                     case AsyncWorkType.WorkOrderSync:
-                        ErrorType alreadySync = ErrorType.None;
-                        if (message.SendRes != null) alreadySync = ErrorFromSendResult(message.SendRes);
-                        OnReceiveSyncEndMessage(message, settings.LastWorkOrderSyncDate, alreadySync);
+                        ErrorType woSyncError = ErrorType.None;
+                        if (message.SendRes != null) woSyncError = ErrorFromSendResult(message.SendRes);
+                        OnReceiveSyncEndMessage(message, settings.LastWorkOrderSyncDate, woSyncError);
                         break;
 
                     case AsyncWorkType.WorkRequestSend:
