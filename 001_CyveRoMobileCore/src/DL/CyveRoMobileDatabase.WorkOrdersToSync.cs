@@ -44,7 +44,7 @@ namespace CyveRo.Mobile.Core.DL
                         // one query per report.
                         var workReportsNewParts = Database.Table<WRNewPart>().Where(x => workReportsIds.Contains(x.RefWR)).OrderBy(x => x.RefWR).GetEnumerator();
                         var workReportsFiles = Database.Table<WRFile>().Where(x => workReportsIds.Contains(x.RefWR)).OrderBy(x => x.RefWR).GetEnumerator();
-                        var workReportsMeasures = Database.Table<WRMeter>().Where(x => workReportsIds.Contains(x.RefWR)).OrderBy(x => x.RefWR).GetEnumerator();
+                        var workReportsMeters = Database.Table<WRMeter>().Where(x => workReportsIds.Contains(x.RefWR)).OrderBy(x => x.RefWR).GetEnumerator();
                         // Job tasks are sorted by Id within a report. Their task rows are sorted
                         // by JobId, so the nested merge at the job task level can also advance in
                         // step.
@@ -59,7 +59,7 @@ namespace CyveRo.Mobile.Core.DL
                         // then stops.
                         workReportsNewParts.MoveNext();
                         workReportsFiles.MoveNext();
-                        workReportsMeasures.MoveNext();
+                        workReportsMeters.MoveNext();
                         workReportsJobTasks.MoveNext();
                         workReportJobTaskTasks.MoveNext();
                         workReportsTasks.MoveNext();
@@ -92,11 +92,11 @@ namespace CyveRo.Mobile.Core.DL
                                 workReportsFiles.MoveNext();
                             }
                             workReport.Meters = workReport.Meters ?? new List<WRMeter>();
-                            while (workReportsMeasures.Current != null && workReportsMeasures.Current.RefWR == workReport.Id)
+                            while (workReportsMeters.Current != null && workReportsMeters.Current.RefWR == workReport.Id)
                             {
-                                workReportsMeasures.Current.FromDB(cultureAndGlobalizationService);
-                                workReport.Meters.Add(workReportsMeasures.Current);
-                                workReportsMeasures.MoveNext();
+                                workReportsMeters.Current.FromDB(cultureAndGlobalizationService);
+                                workReport.Meters.Add(workReportsMeters.Current);
+                                workReportsMeters.MoveNext();
                             }
                             workReport.JobTasks = workReport.JobTasks ?? new List<WRJobTask>();
                             while (workReportsJobTasks.Current != null && workReportsJobTasks.Current.RefWR == workReport.Id)
