@@ -25,8 +25,8 @@ namespace PasswordHelper
             {
                 // The empty list means no user-specific words are added to the strength check, so
                 // the name only counts through the exact comparison below.
-                var passwordService = Zxcvbn.Zxcvbn.MatchPassword(password, new List<string>());
-                int score = passwordService.Score;
+                var result = Zxcvbn.Zxcvbn.MatchPassword(password, new List<string>());
+                int score = result.Score;
 
                 // The name check ignores case only, so "Alice" equals "ALICE" but "alice1" passes.
                 // Item2 holds the score even when the verdict is false.
