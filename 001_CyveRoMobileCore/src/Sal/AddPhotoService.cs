@@ -83,8 +83,7 @@ namespace CyveRo.Mobile.Core.Sal
                             // The stream is copied into memory so it can be disposed in the
                             // finally block while the bytes are still returned.
                             await strm.CopyToAsync(ms);
-                            var path = ms.ToArray();
-                            return path;
+                            return ms.ToArray();
                         }
                     }
 
