@@ -152,8 +152,8 @@ namespace CyveRo.Mobile.Core.DL
                         {
                             // Only the last page can be shorter than pageSize; this keeps Take
                             // from reaching past the end.
-                            var pageCount = Math.Min(pageSize, totalToDelete - pageIdx * pageSize);
-                            var currentIds = workingRequestTypesIds.Skip(pageIdx * pageSize).Take(pageCount);
+                            var curPageSize = Math.Min(pageSize, totalToDelete - pageIdx * pageSize);
+                            var currentIds = workingRequestTypesIds.Skip(pageIdx * pageSize).Take(curPageSize);
                             // Bodies for the page go before their types, inside the same
                             // transaction, so a failure rolls back every page.
                             Database.Table<BackOfficeWorkingRequestTypeBody>().Delete(x => currentIds.Contains(x.RefWorkingRequestType));
