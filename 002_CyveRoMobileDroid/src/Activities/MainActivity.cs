@@ -50,12 +50,12 @@ namespace CyveRo.Mobile.Droid.Activities
         {
             if (menu != null)
             {
-                var actionView = menu.FindItem(500);
-                if (actionView != null)
+                var initialsItem = menu.FindItem(500);
+                if (initialsItem != null)
                 {
                     // This assumes the existing item 500 holds the TextView added below; any other
                     // action view would make the cast return null.
-                    var textView = actionView.ActionView as TextView;
+                    var textView = initialsItem.ActionView as TextView;
                     textView.Text = ViewModel.UserCode;
                 }
                 else
