@@ -31,13 +31,13 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
             {
                 // The placeholder always comes first, then requesters sorted by last name and then
                 // first name; a null service list leaves only the placeholder.
-                List<Requester> priorities = new List<Requester>();
-                priorities.Add(EmptyItem);
+                List<Requester> requesters = new List<Requester>();
+                requesters.Add(EmptyItem);
 
                 if (customFieldService.Requesters != null)
-                    priorities.AddRange(customFieldService.Requesters.OrderBy(o => o.LastName).ThenBy(o => o.FirstName));
+                    requesters.AddRange(customFieldService.Requesters.OrderBy(o => o.LastName).ThenBy(o => o.FirstName));
 
-                return priorities;
+                return requesters;
             }
         }
     }

@@ -29,13 +29,13 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
             {
                 // The placeholder comes first, then only authorized work types sorted by Value; a
                 // null service list yields only the placeholder.
-                List<WorkType> priorities = new List<WorkType>();
-                priorities.Add(EmptyItem);
+                List<WorkType> workTypes = new List<WorkType>();
+                workTypes.Add(EmptyItem);
 
                 if (customFieldService.WorkTypes != null)
-                    priorities.AddRange(customFieldService.WorkTypes.Where(x => x.IsAuthorized).OrderBy(o => o.Value));
+                    workTypes.AddRange(customFieldService.WorkTypes.Where(x => x.IsAuthorized).OrderBy(o => o.Value));
 
-                return priorities;
+                return workTypes;
             }
         }
     }
