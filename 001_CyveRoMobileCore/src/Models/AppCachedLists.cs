@@ -42,9 +42,9 @@ namespace CyveRo.Mobile.Core.Models
 
         public override bool Equals(object obj)
         {
-            ObjectId command = obj as ObjectId;
+            ObjectId other = obj as ObjectId;
 
-            if (command == null)
+            if (other == null)
                 return false;
             else
             {
@@ -52,10 +52,10 @@ namespace CyveRo.Mobile.Core.Models
                 // compare equal.
                 Id = Id ?? string.Empty;
                 ObjectType = ObjectType ?? string.Empty;
-                command.Id = command.Id ?? string.Empty;
-                command.ObjectType = command.ObjectType ?? string.Empty;
+                other.Id = other.Id ?? string.Empty;
+                other.ObjectType = other.ObjectType ?? string.Empty;
 
-                return Id == command.Id && ObjectType == command.ObjectType;
+                return Id == other.Id && ObjectType == other.ObjectType;
             }
         }
 

@@ -15,10 +15,10 @@ namespace CyveRo.Mobile.Core.Models
         #region PUBLIC METHODS
         public override bool Equals(object obj)
         {
-            WorkRequestTitle receivedState = obj as WorkRequestTitle;
-            if (receivedState != null)
+            WorkRequestTitle other = obj as WorkRequestTitle;
+            if (other != null)
             {
-                return StringHelper.StringAreBackOfficeEqual(this.Id, receivedState.Id);
+                return StringHelper.StringAreBackOfficeEqual(this.Id, other.Id);
             }
             return false;
         }
