@@ -141,18 +141,18 @@ namespace CyveRo.Mobile.Core.Sal
                     // to a file that was not written. A failure after the write leaves the file
                     // with no row.
                     await this.loadAndSaveFile.SaveFileAsync(path, dataImg);
-                    var wrFile = new AppWOFile()
+                    var photo = new AppWOFile()
                     {
                         FileName = name,
                         RefWO = wOrder.Id
                     };
 
-                    await this.dbService.SaveItemAsync(wrFile);
+                    await this.dbService.SaveItemAsync(photo);
 
                     if (wOrder.Photos == null)
                         wOrder.Photos = new List<AppWOFile>();
 
-                    wOrder.Photos.Add(wrFile);
+                    wOrder.Photos.Add(photo);
                 }
                 catch (Exception)
                 {
