@@ -80,10 +80,10 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
 				else if (task.TaskType == JobTaskType.Meter)
 				{
 					var sb = new StringBuilder();
-					var measureName = getReadableNameFunc(task.TaskType, task.MeterId);
-					if (!string.IsNullOrEmpty(measureName))
+					var meterName = getReadableNameFunc(task.TaskType, task.MeterId);
+					if (!string.IsNullOrEmpty(meterName))
 					{
-						sb.Append(measureName);
+						sb.Append(meterName);
 						sb.Append(" : ");
 					}
 					if (task.NotFeasible)
