@@ -84,10 +84,10 @@ namespace CyveRo.Mobile.Core.DL
         public async Task<bool> IsAssetSharedRightEnabledForConnectedUser(
             RightDocumentCode rightDocumentCode, RightDocumentType rightDocumentTypeSupEqual)
         {
-            var documentType = await GetSharedRightDocumentByCode(rightDocumentCode);
+            var sharedRightDocument = await GetSharedRightDocumentByCode(rightDocumentCode);
             // The comparison uses the enum's underlying numeric order, so RightDocumentType values
             // must be declared from lowest to highest right.
-            return documentType != null && documentType.RightDocumentType >= rightDocumentTypeSupEqual;
+            return sharedRightDocument != null && sharedRightDocument.RightDocumentType >= rightDocumentTypeSupEqual;
         }
 
         #endregion Electronic Document Rights
