@@ -420,10 +420,10 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
 
             // A default cost center is set only when exactly one matching composed asset exists
             // for the body. With none or several, DefaultCostCenter is left as it is.
-            var costCenter = await assetsService.GetAssetsLightWhere(string.Empty, wOrder.RefBody, EntityType.Composed, string.Empty, AssetDest.IsForWorkRequestAndWorkOrder, backOfficeParametersService.GetAssetParameters().DocumentRightPerBody );
-            if (costCenter.Count == 1)
+            var costCenterIds = await assetsService.GetAssetsLightWhere(string.Empty, wOrder.RefBody, EntityType.Composed, string.Empty, AssetDest.IsForWorkRequestAndWorkOrder, backOfficeParametersService.GetAssetParameters().DocumentRightPerBody );
+            if (costCenterIds.Count == 1)
             {
-                var costCenterId = costCenter.Single().Id;
+                var costCenterId = costCenterIds.Single().Id;
 
                 var costCenterResult = await assetsService.GetAssetLight(costCenterId);
 

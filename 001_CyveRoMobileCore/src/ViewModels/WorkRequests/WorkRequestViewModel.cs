@@ -341,15 +341,15 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
                 wRequest = await wreqSyncService.GetWorkRequest(wReqId, !String.IsNullOrEmpty(bodyId) ? bodyId : null);
             }
 
-            IList<ObjectId> costCenter = await assetsService.GetAssetsLightWhere(String.Empty,
-                                                                                 wRequest.RefBody,
-                                                                                 EntityType.CentreDeCout, string.Empty,
-                                                                                 AssetDest.IsForWorkRequestAndWorkOrder,
-                                                                                 true);
+            IList<ObjectId> costCenterIds = await assetsService.GetAssetsLightWhere(String.Empty,
+                                                                                    wRequest.RefBody,
+                                                                                    EntityType.CentreDeCout, string.Empty,
+                                                                                    AssetDest.IsForWorkRequestAndWorkOrder,
+                                                                                    true);
             // A default cost center is set only when exactly one cost center applies to the body;
             // with none or several the user picks one.
-            if (costCenter.Count == 1)
-                wRequest.DefaultCostCenter = (await assetsService.GetAssetLight(costCenter.Single().Id)).Code;
+            if (costCenterIds.Count == 1)
+                wRequest.DefaultCostCenter = (await assetsService.GetAssetLight(costCenterIds.Single().Id)).Code;
 
             // Body and asset from the caller replace the loaded values only when both are given.
             if (!String.IsNullOrEmpty(bodyId) && !String.IsNullOrEmpty(assetId))
