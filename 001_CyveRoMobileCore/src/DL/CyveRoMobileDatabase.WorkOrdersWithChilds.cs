@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
-using DMA.Common.Models;
 using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
@@ -145,19 +144,18 @@ namespace CyveRo.Mobile.Core.DL
                             woRelatedFilesTable.MoveNext();
                         }
                         wo.JobTasks = wo.JobTasks ?? new List<WOJobTask>();
-                        // The cast reaches RefWO as declared on the abstract base type.
-                        SkipUnmatchedChildren(woJobTasksTable, x => (x as BackOfficeWorkOrderJobTasksMobileAbstract<WOJobTaskTask, WOJobTaskFile>).RefWO, wo.Id);
+                        SkipUnmatchedChildren(woJobTasksTable, x => x.RefWO, wo.Id);
                         SkipUnmatchedChildren(woJobTasksTasksTable, x => x.RefWO, wo.Id);
                         SkipUnmatchedChildren(woJobTaskFilesTable, x => x.RefWO, wo.Id);
-                        while (woJobTasksTable.Current != null && (woJobTasksTable.Current as BackOfficeWorkOrderJobTasksMobileAbstract<WOJobTaskTask, WOJobTaskFile>).RefWO == wo.Id)
+                        while (woJobTasksTable.Current != null && woJobTasksTable.Current.RefWO == wo.Id)
                         {
                             var jobTask = woJobTasksTable.Current;
                             jobTask.Tasks = jobTask.Tasks ?? new List<WOJobTaskTask>();
                             // Inner rows must match both the work order and this job task. Because
                             // of the RefWO, JobId sort, rows for job 1 of work order 5 come before
                             // job 2 of work order 5, which come before anything of work order 6.
-                            while (woJobTasksTasksTable.Current != null && woJobTasksTasksTable.Current.RefWO == wo.Id && string.CompareOrdinal((woJobTasksTasksTable.Current as BaseJobTask).JobId, jobTask.Id) < 0) woJobTasksTasksTable.MoveNext();
-                            while (woJobTasksTasksTable.Current != null && woJobTasksTasksTable.Current.RefWO == wo.Id && (woJobTasksTasksTable.Current as BaseJobTask).JobId == jobTask.Id)
+                            while (woJobTasksTasksTable.Current != null && woJobTasksTasksTable.Current.RefWO == wo.Id && string.CompareOrdinal(woJobTasksTasksTable.Current.JobId, jobTask.Id) < 0) woJobTasksTasksTable.MoveNext();
+                            while (woJobTasksTasksTable.Current != null && woJobTasksTasksTable.Current.RefWO == wo.Id && woJobTasksTasksTable.Current.JobId == jobTask.Id)
                             {
                                 woJobTasksTasksTable.Current.FromDB(cultureAndGlobalizationService);
                                 jobTask.Tasks.Add(woJobTasksTasksTable.Current);
@@ -166,8 +164,8 @@ namespace CyveRo.Mobile.Core.DL
                             jobTask.Files = jobTask.Files ?? new List<WOJobTaskFile>();
                             // Files follow the same two-key rule, ordered by RefWO and then
                             // RefJobTask.
-                            while (woJobTaskFilesTable.Current != null && woJobTaskFilesTable.Current.RefWO == wo.Id && string.CompareOrdinal((woJobTaskFilesTable.Current as BackOfficeWorkOrderJobTaskFileMobileAbstract).RefJobTask, jobTask.Id) < 0) woJobTaskFilesTable.MoveNext();
-                            while (woJobTaskFilesTable.Current != null && woJobTaskFilesTable.Current.RefWO == wo.Id && (woJobTaskFilesTable.Current as BackOfficeWorkOrderJobTaskFileMobileAbstract).RefJobTask == jobTask.Id)
+                            while (woJobTaskFilesTable.Current != null && woJobTaskFilesTable.Current.RefWO == wo.Id && string.CompareOrdinal(woJobTaskFilesTable.Current.RefJobTask, jobTask.Id) < 0) woJobTaskFilesTable.MoveNext();
+                            while (woJobTaskFilesTable.Current != null && woJobTaskFilesTable.Current.RefWO == wo.Id && woJobTaskFilesTable.Current.RefJobTask == jobTask.Id)
                             {
                                 jobTask.Files.Add(woJobTaskFilesTable.Current);
                                 woJobTaskFilesTable.MoveNext();
@@ -177,8 +175,8 @@ namespace CyveRo.Mobile.Core.DL
                             woJobTasksTable.MoveNext();
                         }
                         wo.Tasks = wo.Tasks ?? new List<WOTask>();
-                        SkipUnmatchedChildren(woTasksTable, x => (x as BackOfficeWorkOrderTaskMobileAbstract).RefWO, wo.Id);
-                        while (woTasksTable.Current != null && (woTasksTable.Current as BackOfficeWorkOrderTaskMobileAbstract).RefWO == wo.Id)
+                        SkipUnmatchedChildren(woTasksTable, x => x.RefWO, wo.Id);
+                        while (woTasksTable.Current != null && woTasksTable.Current.RefWO == wo.Id)
                         {
                             wo.Tasks.Add(woTasksTable.Current);
                             woTasksTable.MoveNext();
@@ -259,18 +257,17 @@ namespace CyveRo.Mobile.Core.DL
                             wrMetersTable.MoveNext();
                         }
                         workReport.JobTasks = workReport.JobTasks ?? new List<WRJobTask>();
-                        // The cast reaches RefWR as declared on the abstract base type. Job tasks
-                        // are sorted by RefWR then Id, matching the RefWR, JobId order of their
-                        // tasks.
-                        SkipUnmatchedChildren(wrJobTasks, x => (x as AppWorkReportJobTasksMobileAbstract<WRJobTaskTask>).RefWR, workReport.Id);
+                        // Job tasks are sorted by RefWR then Id, matching the RefWR, JobId order of
+                        // their tasks.
+                        SkipUnmatchedChildren(wrJobTasks, x => x.RefWR, workReport.Id);
                         SkipUnmatchedChildren(wrjobTaskTasks, x => x.RefWR, workReport.Id);
-                        while (wrJobTasks.Current != null && (wrJobTasks.Current as AppWorkReportJobTasksMobileAbstract<WRJobTaskTask>).RefWR == workReport.Id)
+                        while (wrJobTasks.Current != null && wrJobTasks.Current.RefWR == workReport.Id)
                         {
                             var wrJobTask = wrJobTasks.Current;
                             wrJobTask.Tasks = wrJobTask.Tasks ?? new List<WRJobTaskTask>();
                             // Tasks must belong both to this report and to this job task.
-                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && string.CompareOrdinal((wrjobTaskTasks.Current as BaseJobTask).JobId, wrJobTask.Id) < 0) wrjobTaskTasks.MoveNext();
-                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && (wrjobTaskTasks.Current as BaseJobTask).JobId == wrJobTask.Id)
+                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && string.CompareOrdinal(wrjobTaskTasks.Current.JobId, wrJobTask.Id) < 0) wrjobTaskTasks.MoveNext();
+                            while (wrjobTaskTasks.Current != null && wrjobTaskTasks.Current.RefWR == workReport.Id && wrjobTaskTasks.Current.JobId == wrJobTask.Id)
                             {
                                 wrjobTaskTasks.Current.FromDB(cultureAndGlobalizationService);
                                 wrJobTask.Tasks.Add(wrjobTaskTasks.Current);
@@ -280,8 +277,8 @@ namespace CyveRo.Mobile.Core.DL
                             wrJobTasks.MoveNext();
                         }
                         workReport.Tasks = workReport.Tasks ?? new List<WRTask>();
-                        SkipUnmatchedChildren(wrTasks, x => (x as AppWorkReportTaskMobileAbstract).RefWR, workReport.Id);
-                        while (wrTasks.Current != null && (wrTasks.Current as AppWorkReportTaskMobileAbstract).RefWR == workReport.Id)
+                        SkipUnmatchedChildren(wrTasks, x => x.RefWR, workReport.Id);
+                        while (wrTasks.Current != null && wrTasks.Current.RefWR == workReport.Id)
                         {
                             workReport.Tasks.Add(wrTasks.Current);
                             wrTasks.MoveNext();
