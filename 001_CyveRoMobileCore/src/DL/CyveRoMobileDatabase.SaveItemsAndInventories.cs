@@ -1,4 +1,3 @@
-using DMA.Common.Models.Inventory;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Logging;
@@ -445,15 +444,14 @@ namespace CyveRo.Mobile.Core.DL
 
                         foreach (var report in backofficeInventoriesReports)
                         {
-                            var reportResource = (ResourceInventoryMobile<InventoryReportPart>)report;
-                            reportResource.Parts = reportResource.Parts ?? new List<InventoryReportPart>();
+                            report.Parts = report.Parts ?? new List<InventoryReportPart>();
                             // Lines are consumed only while their report Id equals the current
                             // report's Id. This relies on both sequences sharing the same order; a
                             // mismatch would leave the lines of later reports unattached.
                             while (reportsParts.Current != null && reportsParts.Current.RefInventoryReport == report.Id)
                             {
                                 reportsParts.Current.FromDB(cultureAndGlobalizationService);
-                                reportResource.Parts.Add(reportsParts.Current);
+                                report.Parts.Add(reportsParts.Current);
                                 reportsParts.MoveNext();
                             }
 
@@ -475,12 +473,11 @@ namespace CyveRo.Mobile.Core.DL
                             parts.MoveNext();
                             foreach (var inv in backofficeInventories)
                             {
-                                var invResource = (ResourceInventoryMobile<BackOfficeInventoryPart>)inv;
-                                invResource.Parts = invResource.Parts ?? new List<BackOfficeInventoryPart>();
+                                inv.Parts = inv.Parts ?? new List<BackOfficeInventoryPart>();
                                 while (parts.Current != null && parts.Current.RefBackOfficeInventory == inv.Id)
                                 {
                                     parts.Current.FromDB(cultureAndGlobalizationService);
-                                    invResource.Parts.Add(parts.Current);
+                                    inv.Parts.Add(parts.Current);
                                     parts.MoveNext();
                                 }
 
@@ -533,15 +530,14 @@ namespace CyveRo.Mobile.Core.DL
 
                     foreach (var inv in invWithoutParts)
                     {
-                        var invResource = (ResourceInventoryMobile<BackOfficeInventoryPart>)inv;
-                        invResource.Parts = invResource.Parts ?? new List<BackOfficeInventoryPart>();
+                        inv.Parts = inv.Parts ?? new List<BackOfficeInventoryPart>();
 
                         // a backofficeinventory can have 0 parts
                         SkipUnmatchedChildren(backofficeInventoriesPartsEnum, x => x.RefBackOfficeInventory, inv.Id);
                         while (backofficeInventoriesPartsEnum.Current != null && backofficeInventoriesPartsEnum.Current.RefBackOfficeInventory == inv.Id)
                         {
                             backofficeInventoriesPartsEnum.Current.FromDB(cultureAndGlobalizationService);
-                            invResource.Parts.Add(backofficeInventoriesPartsEnum.Current);
+                            inv.Parts.Add(backofficeInventoriesPartsEnum.Current);
                             backofficeInventoriesPartsEnum.MoveNext();
                         }
 
@@ -560,13 +556,12 @@ namespace CyveRo.Mobile.Core.DL
                     // a backofficeinventory report can have 0 parts
                     foreach (var report in backofficeInventories.Where(x => x.Report != null).Select(x => x.Report).OrderBy(x => x.Id, StringComparer.Ordinal))
                     {
-                        var reportResource = (ResourceInventoryMobile<InventoryReportPart>)report;
-                        reportResource.Parts = reportResource.Parts ?? new List<InventoryReportPart>();
+                        report.Parts = report.Parts ?? new List<InventoryReportPart>();
                         SkipUnmatchedChildren(reportPartsEnum, x => x.RefInventoryReport, report.Id);
                         while (reportPartsEnum.Current != null && reportPartsEnum.Current.RefInventoryReport == report.Id)
                         {
                             reportPartsEnum.Current.FromDB(cultureAndGlobalizationService);
-                            reportResource.Parts.Add(reportPartsEnum.Current);
+                            report.Parts.Add(reportPartsEnum.Current);
                             reportPartsEnum.MoveNext();
                         }
                     }
