@@ -1,6 +1,5 @@
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.UIHelper;
-using DMA.Common.Models;
 using MvvmCross.ViewModels;
 
 namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
@@ -11,9 +10,9 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
 
         public WOJobVM(WRJobTask job, bool isCollapsed)
         {
-            Code = ((WorkOrderJob)job)?.Code ?? string.Empty;
-            Description = ((WorkOrderJob)job)?.Description ?? string.Empty;
-            JobId = ((WorkOrderJob)job).Id;
+            Code = job?.Code ?? string.Empty;
+            Description = job?.Description ?? string.Empty;
+            JobId = job.Id;
             JobTasks = new System.Collections.Generic.List<IBaseVMLine>();
             IsCollapsed = isCollapsed;
         }
