@@ -158,10 +158,10 @@ public abstract class ItemSearchSingleResultViewModel<TItem, TCell, TSearchViewM
         {
             return default;
         }
-        if (((ItemCell)lastSelected!)?.Id == oId.Id)
+        if (lastSelected?.Id == oId.Id)
         {
             lastSelected = itemCell;
-            ((ItemCell)itemCell).IsSelected = true;
+            itemCell.IsSelected = true;
         }
         return itemCell;        
     }
