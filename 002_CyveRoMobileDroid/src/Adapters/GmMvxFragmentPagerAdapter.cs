@@ -46,7 +46,7 @@ namespace CyveRo.Mobile.Droid.Adapters
 			if (fragmentInformation.CachedFragment == null)
 			{
 				fragmentInformation.CachedFragment = AndroidX.Fragment.App.Fragment.Instantiate(_context, FragmentJavaName(fragmentInformation.FragmentType));
-				((IMvxView)fragmentInformation.CachedFragment).ViewModel = (IMvxViewModel)fragmentInformation.ViewModel;
+				((IMvxView)fragmentInformation.CachedFragment).ViewModel = fragmentInformation.ViewModel;
 			}
 
 			return fragmentInformation.CachedFragment;
