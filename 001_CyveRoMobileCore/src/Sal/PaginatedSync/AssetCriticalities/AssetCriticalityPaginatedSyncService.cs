@@ -1,3 +1,4 @@
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Base;
@@ -43,7 +44,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetCriticalities
         /// <summary>
         /// With Paginated false the page size is not used to split the download.
         /// </summary>
-        protected override int PageSize => 2000;
+        protected override int PageSize => NumericHelper.PaginatedSyncPageSize;
 
         protected override bool Paginated => false;
 

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.Interfaces;
 using MvvmCross.Logging;
@@ -45,7 +46,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetFamilies
 		}
 
 		protected override bool CanSyncDiff => false;
-		protected override int PageSize => 2000;
+		protected override int PageSize => NumericHelper.PaginatedSyncPageSize;
         protected override bool Paginated => false;
 
 		protected override async Task DeleteItems(IList<string> ids)

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.Interfaces;
 using MvvmCross.Logging;
@@ -60,7 +61,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetInterventionHistories
 		/// Full comparison rather than diff sync, paged 100 records per request.
 		/// </summary>
 		protected override bool CanSyncDiff => false;
-		protected override int PageSize => 100;
+		protected override int PageSize => NumericHelper.PaginatedSyncAssetInterventionHistoryPageSize;
         protected override bool Paginated => true;
 
 		public async Task SyncAssetInteventionHistory(string assetId, bool displayProgress, CancellationToken cancellationToken)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Base;
@@ -43,7 +44,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.AssetStates
         {
             get
             {
-                return 2000;
+                return NumericHelper.PaginatedSyncPageSize;
             }
         }
 

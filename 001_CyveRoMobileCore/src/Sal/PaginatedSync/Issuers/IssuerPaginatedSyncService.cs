@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Base;
@@ -35,7 +36,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Issuers
         /// </summary>
         protected override bool CanSyncDiff => false;
 
-        protected override int PageSize => 2000;
+        protected override int PageSize => NumericHelper.PaginatedSyncPageSize;
 
         protected override bool Paginated => false;
 

@@ -1,3 +1,4 @@
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Base;
@@ -52,7 +53,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Parts
         /// The parts parameters pick a page of 500 or 2000 parts; smaller pages mean more requests
         /// but less held in memory per page.
         /// </summary>
-        protected override int PageSize => backOfficeParametersService.GetPartParameters().SmallPageSizePaginatedSync ? 500 : 2000;
+        protected override int PageSize => backOfficeParametersService.GetPartParameters().SmallPageSizePaginatedSync ? NumericHelper.PaginatedSyncSmallPartPageSize : NumericHelper.PaginatedSyncPageSize;
         protected override bool Paginated => true;
 
         protected override async Task DeleteItems(IList<string> ids)

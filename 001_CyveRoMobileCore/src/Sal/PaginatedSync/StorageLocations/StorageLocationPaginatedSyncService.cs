@@ -1,3 +1,4 @@
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Base;
@@ -39,7 +40,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.StorageLocations
         /// </summary>
         protected override bool CanSyncDiff => true;
 
-        protected override int PageSize => 2000;
+        protected override int PageSize => NumericHelper.PaginatedSyncPageSize;
 
         protected override bool Paginated => true;
 

@@ -42,7 +42,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Stores
         /// </summary>
         protected override bool CanSyncDiff => this.backOfficeParametersService.GetStoreParameters().HasSyncDiff;
 
-        protected override int PageSize => 2000;
+        protected override int PageSize => NumericHelper.PaginatedSyncPageSize;
 
         /// <summary>
         /// Stores are fetched in pages of 2000 using the start and count given to GetItemUrl.

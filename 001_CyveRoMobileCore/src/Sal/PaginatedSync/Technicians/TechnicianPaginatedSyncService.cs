@@ -39,7 +39,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.Technicians
         /// </summary>
         protected override bool CanSyncDiff => false;
 
-        protected override int PageSize => 2000;
+        protected override int PageSize => NumericHelper.PaginatedSyncPageSize;
 
         protected override bool Paginated => false;
 

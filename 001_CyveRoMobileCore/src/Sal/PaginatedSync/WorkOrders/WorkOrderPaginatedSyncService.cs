@@ -41,7 +41,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkOrders
 
         protected override bool CanSyncDiff => true;
 
-        protected override int PageSize => 50;
+        protected override int PageSize => NumericHelper.PaginatedSyncWorkOrderPageSize;
 
         protected override bool Paginated => true;
 

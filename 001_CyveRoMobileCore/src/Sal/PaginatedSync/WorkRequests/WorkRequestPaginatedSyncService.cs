@@ -56,7 +56,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkRequests
         /// With 200 per page, 450 server items are fetched as start/count windows 0/200, 200/200
         /// and 400/200.
         /// </summary>
-        protected override int PageSize => 200;
+        protected override int PageSize => NumericHelper.PaginatedSyncWorkRequestPageSize;
 
         protected override bool Paginated => true;
 

@@ -1,3 +1,4 @@
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Base;
@@ -33,7 +34,7 @@ namespace CyveRo.Mobile.Core.Sal.PaginatedSync.WorkingRequestTypes
         /// </summary>
         protected override bool CanSyncDiff => backOfficeParametersService.GetWorkingRequestTypeParameters().HasSyncDiff;
         protected override bool DisplayProgress { get; set; } = false;
-        protected override int PageSize => 2000;
+        protected override int PageSize => NumericHelper.PaginatedSyncPageSize;
 
         protected override bool Paginated => true;
         protected override async Task DeleteItems(IList<string> ids) => await dbService.DeleteWorkingRequestTypesAsync(ids);
