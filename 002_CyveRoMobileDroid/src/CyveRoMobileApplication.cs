@@ -99,7 +99,7 @@ namespace CyveRo.Mobile.Droid
             {
                 // 20000 ms gives a 20-second grace period. Returning to the foreground within it
                 // cancels the delay, and no pause happens.
-                await Task.Delay(20000, cancellationToken);
+                await Task.Delay(NumericHelper.DelayBeforeStopScheduler, cancellationToken);
 
                 // App is still in background and the periodic task is not cancelled
                 if (schedulerService.RunningState == SchedulerRunningState.Running && !cancellationToken.IsCancellationRequested)
