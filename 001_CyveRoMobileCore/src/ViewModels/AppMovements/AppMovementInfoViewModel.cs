@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using DMA.Common.Enums;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels.Common;
@@ -52,7 +53,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppMovements
         /// Upper bound for Quantity. AddQuantity clamps to it and InputQuantity rejects anything
         /// above it.
         /// </summary>
-        private readonly decimal maxQuantity = 99999M;
+        private readonly decimal maxQuantity = NumericHelper.MaxMovementQuantityDecimal;
 
         private IMvxCommand removeQuantityCommand;
 
