@@ -1,5 +1,6 @@
 using DMA.Common.Enums;
 using System;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using System.Threading.Tasks;
 using CyveRo.Mobile.Core.Models;
@@ -49,7 +50,7 @@ namespace CyveRo.Mobile.Core.Sal
         /// <summary>
         /// Cap for accumulated time, 99999 hours, applied when a timer stops.
         /// </summary>
-        private TimeSpan maxTimeSpan = new TimeSpan(99999, 0, 0);
+        private TimeSpan maxTimeSpan = new TimeSpan(NumericHelper.MaxTimeSpanInteger, 0, 0);
         private SpentTimeServiceState spentTimeState = EmptySpentTimeSpent;
         #endregion les propriétés
 

@@ -25,7 +25,7 @@ namespace CyveRo.Mobile.Core.Sal
         /// <summary>
         /// 99999 hours.
         /// </summary>
-        private TimeSpan MaxTimeSpanValue = new TimeSpan(99999, 00, 00);
+        private TimeSpan MaxTimeSpanValue = new TimeSpan(NumericHelper.MaxTimeSpanInteger, 00, 00);
 
         private readonly ICultureAndGlobalizationService _ICultureAndGlobalizationService;
         private readonly ICurrentEditingDocument _ICurrentEditingDocument;

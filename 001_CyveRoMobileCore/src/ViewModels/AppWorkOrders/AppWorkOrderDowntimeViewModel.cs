@@ -27,7 +27,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
         /// Upper bound of 99999 hours. The Minutes setter clamps to it, and AddHourCommand stops at
         /// the same value.
         /// </summary>
-        private TimeSpan maxTimeSpan = new TimeSpan(99999, 0, 0);
+        private TimeSpan maxTimeSpan = new TimeSpan(NumericHelper.MaxTimeSpanInteger, 0, 0);
         #endregion
 
         #region Constructor
@@ -145,7 +145,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
         #region Commands
 
         private MvxCommand addHourCommand;
-        public IMvxCommand AddHourCommand => addHourCommand = addHourCommand ?? new MvxCommand(() => { if (Hours < 99999) Hours++; });
+        public IMvxCommand AddHourCommand => addHourCommand = addHourCommand ?? new MvxCommand(() => { if (Hours < NumericHelper.MaxTimeSpanInteger) Hours++; });
 
         private MvxCommand checkCommand;
         public IMvxCommand CheckCommand => checkCommand = checkCommand ?? new MvxCommand(() => SyncWanted = !SyncWanted);

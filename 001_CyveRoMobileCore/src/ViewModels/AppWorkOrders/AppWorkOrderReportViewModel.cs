@@ -268,7 +268,7 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
                 {
                     // Upper bound kept equal to maxTimeSpan so the button stops at 99999 hours.
                     // The Hours setter would clamp anyway.
-                    if (Hours < 99999) Hours++;
+                    if (Hours < NumericHelper.MaxTimeSpanInteger) Hours++;
                 }) ;
                 return addHourCommand;
             }
@@ -493,6 +493,6 @@ namespace CyveRo.Mobile.Core.ViewModels.AppWorkOrders
         /// Upper bound for the spent time: 99999 hours, with zero minutes and seconds. Shared by
         /// the Hours and Minutes setters and the add-hour command.
         /// </summary>
-        private TimeSpan maxTimeSpan = new TimeSpan(99999, 0, 0);
+        private TimeSpan maxTimeSpan = new TimeSpan(NumericHelper.MaxTimeSpanInteger, 0, 0);
     }
 }

@@ -1,5 +1,6 @@
 using DMA.Common.Enums;
 using DMA.Common.Helpers;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using MvvmCross.Commands;
@@ -22,7 +23,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
         /// <summary>
         /// Upper bound of 99999 hours, matching the limit the add-hour command enforces.
         /// </summary>
-        private TimeSpan maxTimeSpan = new TimeSpan(99999, 0, 0); 
+        private TimeSpan maxTimeSpan = new TimeSpan(NumericHelper.MaxTimeSpanInteger, 0, 0); 
                
         public WorkOrderDowntimeViewModel(ICheckAuthService checkAuthService, ICurrentEditingDocument currentEditingDocument, ITranslationsService transService, IMvxLogProvider mvxLogProvider, IBackOfficeParametersService backOfficeParametersService, IMessageDialog messageDialog, ICultureAndGlobalizationService cultureAndGlobalizationService, INewControlService newControlService) : base(checkAuthService, currentEditingDocument, mvxLogProvider, newControlService)
         {
@@ -157,7 +158,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
             {
                 // SetSyncWanted runs even when the limit blocks the increment; the Hours setter
                 // already calls it on a real change.
-                addHourCommand = addHourCommand ?? new MvxCommand(() => { if (this.Hours < 99999) this.Hours++; this.SetSyncWanted(); });
+                addHourCommand = addHourCommand ?? new MvxCommand(() => { if (this.Hours < NumericHelper.MaxTimeSpanInteger) this.Hours++; this.SetSyncWanted(); });
                 return addHourCommand;
             }
         }

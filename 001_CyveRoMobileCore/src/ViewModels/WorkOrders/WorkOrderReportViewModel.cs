@@ -31,7 +31,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
         private readonly IMessageDialog messageDialog;
         private readonly ICultureAndGlobalizationService cultureAndGlobalizationService;
         private BackOfficeAsset component;
-        private readonly TimeSpan maxTimeSpan = new TimeSpan(99999, 00, 00);
+        private readonly TimeSpan maxTimeSpan = new TimeSpan(NumericHelper.MaxTimeSpanInteger, 00, 00);
         private bool isVerifyItemExist = false;
         private List<WorkState> states = null;
 
@@ -403,7 +403,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkOrders
         public IMvxCommand AddHourCommand => addHourCommand ?? (addHourCommand = new MvxCommand(() =>
         {
             // The 99999 bound matches the cap in maxTimeSpan, so the button cannot push past it.
-            if (Hours < 99999) Hours += 1;
+            if (Hours < NumericHelper.MaxTimeSpanInteger) Hours += 1;
             SetSyncWanted();
         }));
 

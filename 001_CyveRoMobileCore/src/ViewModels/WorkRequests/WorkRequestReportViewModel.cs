@@ -1,5 +1,6 @@
 using DMA.Common.Enums;
 using DMA.Common.ModelsAbstractClass;
+using CyveRo.Mobile.Core.Helpers;
 using CyveRo.Mobile.Core.Interfaces;
 using CyveRo.Mobile.Core.Models;
 using CyveRo.Mobile.Core.ViewModels.Assets;
@@ -86,7 +87,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
 
         private MvxAsyncCommand _setBeginTimeCommand;
 
-        private TimeSpan MAX_TIMESPAN = new TimeSpan(99999, 0, 0);
+        private TimeSpan MAX_TIMESPAN = new TimeSpan(NumericHelper.MaxTimeSpanInteger, 0, 0);
 
         /// <summary>
         /// Define view data
@@ -899,7 +900,7 @@ namespace CyveRo.Mobile.Core.ViewModels.WorkRequests
         {
             // The guard keeps the button from asking for more than the 99999-hour cap that the
             // Hours setter applies.
-            if (Hours < 99999)
+            if (Hours < NumericHelper.MaxTimeSpanInteger)
             {
                 Hours += 1;
             }
