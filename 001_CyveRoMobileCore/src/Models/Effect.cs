@@ -39,7 +39,7 @@ namespace CyveRo.Mobile.Core.Models
         /// </summary>
         public override string ToString()
         {
-            return string.IsNullOrEmpty(Value) ? "-" : Value;
+            return string.IsNullOrEmpty(Value) ? StringHelper.EmptyPlaceHolder : Value;
         }
     }
 }

@@ -37,7 +37,7 @@ namespace CyveRo.Mobile.Core.Models
         public override string ToString()
         {
             // Shows "-" when Value is null or empty, so lists never show a blank entry.
-            return string.IsNullOrEmpty(Value) ? "-" : Value;
+            return string.IsNullOrEmpty(Value) ? StringHelper.EmptyPlaceHolder : Value;
         }
     }
 }
