@@ -72,10 +72,9 @@ namespace CyveRo.Mobile.Core.DL
                     Database.BeginTransaction();
                 }
 
-                    StartTransaction();
                     try
                     {
-                        var esito = Database.Execute(query, args);
+                        Database.Execute(query, args);
 
                         // Se in auto commit committo - [AUTO COMMIT] -
                         if (autoCommit) Commit();
