@@ -68,9 +68,8 @@ namespace CyveRo.Mobile.Core.Sal
 
                 ImRecipient = _MainSettings.WorkRequestFilteredOnImRecipient;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string errmsg = ex.Message;
             }
         }
 

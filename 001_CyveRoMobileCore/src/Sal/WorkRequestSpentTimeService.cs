@@ -92,9 +92,8 @@ namespace CyveRo.Mobile.Core.Sal
                     CurrentState.Begin = GetDateTimeNow();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string errmsg = ex.Message;
             }
         }
     }

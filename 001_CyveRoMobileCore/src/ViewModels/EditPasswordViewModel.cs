@@ -342,9 +342,8 @@ namespace CyveRo.Mobile.Core.ViewModels
                 // is later reused as if cached.
                 LastResult = PasswordCheckHelper.IsPasswordValid(LastLogin, LastPassword);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var m = e.Message;
             }
             return LastResult;
         }
