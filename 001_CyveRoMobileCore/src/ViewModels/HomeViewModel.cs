@@ -633,7 +633,7 @@ namespace CyveRo.Mobile.Core.ViewModels
             try
             {
                 // An empty WorkOrderId opens the work order screen for a new order.
-                var mustReopenVm = await this.NavigationService.Navigate<AppWorkOrders.AppWorkOrderViewModel, WorkOrderViewModelParameters, bool>(new WorkOrderViewModelParameters { WorkOrderId = string.Empty });
+                await this.NavigationService.Navigate<AppWorkOrders.AppWorkOrderViewModel, WorkOrderViewModelParameters, bool>(new WorkOrderViewModelParameters { WorkOrderId = string.Empty });
             }
             finally
             {
@@ -648,7 +648,7 @@ namespace CyveRo.Mobile.Core.ViewModels
             try
             {
                 // An empty Parameter opens the request screen for a new request.
-                var mustReopenVm = await this.NavigationService.Navigate<WorkRequestViewModel, WorkRequestViewModelParameters, bool>(new WorkRequestViewModelParameters {Parameter = string.Empty });
+                await this.NavigationService.Navigate<WorkRequestViewModel, WorkRequestViewModelParameters, bool>(new WorkRequestViewModelParameters {Parameter = string.Empty });
             }
             finally
             {
@@ -680,7 +680,7 @@ namespace CyveRo.Mobile.Core.ViewModels
         {
             try
             {
-                var mustReopenVm = await this.NavigationService.Navigate<WosViewModel, bool>();
+                await this.NavigationService.Navigate<WosViewModel, bool>();
             }
             finally
             {
@@ -694,7 +694,7 @@ namespace CyveRo.Mobile.Core.ViewModels
         {
             try
             {
-                var mustReopenVm = await this.NavigationService.Navigate<WreqsViewModel, bool>();
+                await this.NavigationService.Navigate<WreqsViewModel, bool>();
             }
             finally
             {
