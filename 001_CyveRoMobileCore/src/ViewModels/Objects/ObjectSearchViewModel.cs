@@ -45,8 +45,7 @@ namespace CyveRo.Mobile.Core.ViewModels.Objects
         {
             get
             {
-                var title = string.Empty;
-                return title;
+                return string.Empty;
             }
         }
         public override bool IsProgressBarVisible => false;
