@@ -301,8 +301,6 @@ namespace CyveRo.Mobile.Core.ViewModels.Common
                     // handled in turn.
                     await UpdateItems(textToSearchRelance);
                 }
-
-                textToSearchRelance = null;
             }
         }
 
