@@ -53,7 +53,7 @@ namespace CyveRo.Mobile.Core.DL
                         // stops when Current is null, which ends the stream. For example, photos
                         // with RefWO A, A, B attach two photos to order A and leave B as Current
                         // for the next order.
-                        while (dbPhotos.Current != null && string.CompareOrdinal(dbPhotos.Current.RefWO, appWorkOrder.Id) < 0) dbPhotos.MoveNext();
+                        SkipUnmatchedChildren(dbPhotos, x => x.RefWO, appWorkOrder.Id);
                         while (dbPhotos.Current != null && dbPhotos.Current.RefWO == appWorkOrder.Id)
                         {
                             appWorkOrder.Photos.Add(dbPhotos.Current);
@@ -61,7 +61,7 @@ namespace CyveRo.Mobile.Core.DL
                         }
 
                         appWorkOrder.Parts = appWorkOrder.Parts ?? new List<AppWOPart>();
-                        while (dbParts.Current != null && string.CompareOrdinal(dbParts.Current.RefWO, appWorkOrder.Id) < 0) dbParts.MoveNext();
+                        SkipUnmatchedChildren(dbParts, x => x.RefWO, appWorkOrder.Id);
                         while (dbParts.Current != null && dbParts.Current.RefWO == appWorkOrder.Id)
                         {
                             appWorkOrder.Parts.Add(dbParts.Current);
@@ -69,7 +69,7 @@ namespace CyveRo.Mobile.Core.DL
                         }
 
                         appWorkOrder.Technicians = appWorkOrder.Technicians ?? new List<AppWOTechnician>();
-                        while (dbTechnicians.Current != null && string.CompareOrdinal(dbTechnicians.Current.RefWO, appWorkOrder.Id) < 0) dbTechnicians.MoveNext();
+                        SkipUnmatchedChildren(dbTechnicians, x => x.RefWO, appWorkOrder.Id);
                         while (dbTechnicians.Current != null && dbTechnicians.Current.RefWO == appWorkOrder.Id)
                         {
                             appWorkOrder.Technicians.Add(dbTechnicians.Current);

@@ -137,14 +137,14 @@ namespace CyveRo.Mobile.Core.DL
                         foreach (var part in parts)
                         {
                             part.Bodies = part.Bodies ?? new List<BackOfficePartBody>();
-                            while (bodyEnum.Current != null && (bodyEnum.Current.RefPart == null || string.CompareOrdinal(bodyEnum.Current.RefPart, part.Id) < 0)) bodyEnum.MoveNext();
+                            SkipUnmatchedChildren(bodyEnum, x => x.RefPart, part.Id);
                             // This takes rows while they belong to this part and leaves the
                             // enumerator on the first row of a later part. It relies on parts and
                             // bodies being sorted in the same order.
                             for (; bodyEnum.Current != null && bodyEnum.Current.RefPart == part.Id; bodyEnum.MoveNext()) part.Bodies.Add(bodyEnum.Current);
 
                             part.PartStocks = part.PartStocks ?? new List<BackOfficePartStock>();
-                            while (stockEnum.Current != null && (stockEnum.Current.PartId == null || string.CompareOrdinal(stockEnum.Current.PartId, part.Id) < 0)) stockEnum.MoveNext();
+                            SkipUnmatchedChildren(stockEnum, x => x.PartId, part.Id);
                             for (; stockEnum.Current != null && stockEnum.Current.PartId == part.Id; stockEnum.MoveNext()) part.PartStocks.Add(stockEnum.Current);
                         }
                     }
@@ -519,7 +519,7 @@ namespace CyveRo.Mobile.Core.DL
                         foreach (var recipient in recipients)
                         {
                             recipient.Bodies = recipient.Bodies ?? new List<BackOfficeRecipientBody>();
-                            while (bodyEnum.Current != null && (bodyEnum.Current.RefRecipient == null || string.CompareOrdinal(bodyEnum.Current.RefRecipient, recipient.Id) < 0)) bodyEnum.MoveNext();
+                            SkipUnmatchedChildren(bodyEnum, x => x.RefRecipient, recipient.Id);
                             for (; bodyEnum.Current != null && bodyEnum.Current.RefRecipient == recipient.Id; bodyEnum.MoveNext()) recipient.Bodies.Add(bodyEnum.Current);
                         }
                     }
