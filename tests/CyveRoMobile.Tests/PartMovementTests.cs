@@ -37,6 +37,11 @@ namespace CyveRo.Mobile.Tests
             string screen = d.Execute("tap movementSend");
             Assert.Contains("-- HomeFragment", screen);
             Assert.Contains("Roulement 6205 (Magasin nord) : 30 demandé(s), 24 mouvementé(s)", screen);
+
+            // The next movement starts at the store last used, whose bodies narrow the part search.
+            d.Execute("tap homePartMovements");
+            Assert.Contains("movementStore TextView \"Magasin nord\"", d.Execute("dialog pick 1"));
+            Assert.Contains("== PartSearchActivity", d.Execute("tap movementPart"));
         }
 
         [Fact]

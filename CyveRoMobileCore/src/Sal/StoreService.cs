@@ -9,7 +9,7 @@ namespace CyveRo.Mobile.Core.Sal
     /// <summary>
     /// Local lookups of back-office stores. The default store of a body is its "Store" default
     /// value; the last used store is kept in the settings. The light forms leave the store's
-    /// bodies unloaded.
+    /// bodies unloaded; the default and last used stores come with them.
     /// </summary>
     public class StoreService : IStoreService
     {
@@ -48,12 +48,12 @@ namespace CyveRo.Mobile.Core.Sal
         /// Null when the body has no default store, or when that store is not on the device.
         /// </summary>
         public async Task<BackOfficeStore> GetDefaultStore(string refBody = null)
-            => await GetStoreLightOrNull(dbService.GetPartionnedDefaultUserStoreId(refBody));
+            => await GetStoreWithChildsOrNull(dbService.GetPartionnedDefaultUserStoreId(refBody));
 
         /// <summary>
         /// Null when no store was recorded, or when that store is no longer on the device.
         /// </summary>
-        public async Task<BackOfficeStore> GetLastUsedStore() => await GetStoreLightOrNull(settings.LastUsedStore);
+        public async Task<BackOfficeStore> GetLastUsedStore() => await GetStoreWithChildsOrNull(settings.LastUsedStore);
 
         public async Task<BackOfficeStore> GetStoreLight(string id) => await dbService.GetItemAsync<BackOfficeStore>(id);
 
@@ -85,12 +85,12 @@ namespace CyveRo.Mobile.Core.Sal
             settings.LastUsedStore = store;
         }
 
-        private async Task<BackOfficeStore> GetStoreLightOrNull(string id)
+        private async Task<BackOfficeStore> GetStoreWithChildsOrNull(string id)
         {
             if (string.IsNullOrEmpty(id))
                 return null;
 
-            return await GetStoreLight(id);
+            return await GetStoreWithChilds(id);
         }
     }
 }
