@@ -105,15 +105,9 @@ namespace CyveRo.Mobile.Core.Models
         public TimeSpan BeginDateOffset { get => _beginDateOffset; set => _beginDateOffset = value; }
         [JsonIgnore]
         public DateTime BeginDateUtc { get => _beginDateUtc; set => _beginDateUtc = value; }
-        /// <summary>
-        /// Unlike the BeginDate pair, the downtime UTC and offset columns are marked Ignore, so
-        /// SQLite-net does not store them.
-        /// </summary>
-        [Ignore]
         [JsonIgnore]
         public TimeSpan BeginDowntimeDateOffset { get => _beginDowntimeDateOffset; set => _beginDowntimeDateOffset = value; }
         [JsonIgnore]
-        [Ignore]
         public DateTime BeginDowntimeDateUtc { get => _beginDowntimeDateUtc; set => _beginDowntimeDateUtc = value; }
 
         [JsonIgnore]
