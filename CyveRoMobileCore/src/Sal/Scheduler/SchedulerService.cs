@@ -5,6 +5,7 @@ using CyveRo.Mobile.Core.Sal.Scheduler.AsyncWork;
 using MvvmCross.Plugin.Messenger;
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -234,10 +235,12 @@ namespace CyveRo.Mobile.Core.Sal.Scheduler
 
         private void ReorganizeQueue(IAsyncWork newWork)
         {
-            // The snapshot and rebuild run under semaphoreForRequestSync, so two requests never
-            // interleave their reorders.
-            IAsyncWork[] oldWorks = concurrentQueue.ToArray();
-            while (concurrentQueue.TryDequeue(out _)) { }
+            // The rebuild runs under semaphoreForRequestSync, so two requests never interleave
+            // their reorders. Each old work is dequeued here, so one the drain loop takes at the
+            // same moment is not queued again.
+            var oldWorks = new List<IAsyncWork>();
+            while (concurrentQueue.TryDequeue(out IAsyncWork oldWork))
+                oldWorks.Add(oldWork);
 
             concurrentQueue.Enqueue(newWork);
 
